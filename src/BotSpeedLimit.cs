@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// A trigger zone that caps bot speed. It only applies to bots entering in the zone's forward
+/// direction, that is, with a positive dot product.
+/// </summary>
+public class BotSpeedLimit : MonoBehaviour
+{
+    [SerializeField]
+    float SpeedLimit = 5;
+    private void OnTriggerEnter(Collider other)
+    {
+        var bi = other.transform.root.GetComponent<DesertWars.VehicleBotInput>();
+        if(bi != null)
+        {
+            var tr = other.transform.root;
+            if(Vector3.Dot(tr.forward, transform.forward) > 0)
+            {
+                bi.SpeedLimit = SpeedLimit;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Any exit clears the cap, whichever direction the bot leaves in.
+    /// </summary>
+    private void OnTriggerExit(Collider other)
+    {
+        var bi = other.transform.root.GetComponent<DesertWars.VehicleBotInput>();
+        if (bi != null)
+        {
+            {
+                bi.SpeedLimit = float.MaxValue;
+            }
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using LordaraLib.SharedLogic.Defs;
+using LordaraLib.SharedLogicClient;
+
+namespace DesertWars
+{
+	using System.Collections.Generic;
+	using Consts;
+	using Google2u;
+	using LordaraLib.SharedLogic;
+	using LordaraLib.SharedLogic.Resources;
+	using LordaraLib.Serialized;
+	using SharedLogic.Data;
+	using UnityEngine;
+	using System;
+	using System.IO;
+	using System.Linq;
+
+	public class DefinitionsContainer : MonoBehaviour, ISerializationCallbackReceiver
+	{
+		[SerializeField] LordaraLib.SharedLogic.Definitions _definitions;
+		public LordaraLib.SharedLogic.Definitions             Defs { get { return _definitions; } }
+
+		[SerializeField] LordaraLib.SharedLogic.Defs.LocalizationDefContainer _localizationDefContainer = null;
+		public           LocalizationDefContainer                             LocalizationDefContainer { get { return _localizationDefContainer; } }
+
+		public void OnBeforeSerialize()
+		{
+		}
+
+		/// <summary>
+		/// Forwards Unity's deserialization so the definitions are rebuilt whenever the asset
+		/// loads.
+		/// </summary>
+		public void OnAfterDeserialize()
+		{
+			_definitions.OnAfterDeserialize();
+		}
+
+		/// <summary>
+		/// Editor tool that collects every character used by the localization texts, for example to
+		/// build font character sets.
+		/// </summary>
+		[ContextMenu("Get all chars")]
+		public void GetAllChars()
+		{
+			// Set 1 holds the cased locales in both upper and lower case. Set 2 holds Japanese and
+			// Korean, and set 3 holds Chinese. HashSet drops duplicates, so the output order is
+			// unspecified.
+			HashSet<char>         hashSet1         = new HashSet<char>();
+			HashSet<char>         hashSet2         = new HashSet<char>();
+			HashSet<char>         hashSet3         = new HashSet<char>();
+			// The first 13 localization entries are skipped. Every locale field listed below must
+			// be non-null, or ToLower, ToUpper or UnionWith throws.
+			for (int i = 13; i < _localizationDefContainer.LocalizationDef.Count; i++)
+			{
+				var loc = _localizationDefContainer.LocalizationDef[i];
+				hashSet1.UnionWith((IEnumerable<char>) loc.ru_RU.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.ru_RU.ToUpper());
+				hashSet1.UnionWith((IEnumerable<char>) loc.en_US.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.en_US.ToUpper());
+				hashSet1.UnionWith((IEnumerable<char>) loc.fr_FR.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.fr_FR.ToUpper());
+				hashSet1.UnionWith((IEnumerable<char>) loc.it_IT.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.it_IT.ToUpper());
+				hashSet1.UnionWith((IEnumerable<char>) loc.de_DE.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.de_DE.ToUpper());
+				hashSet1.UnionWith((IEnumerable<char>) loc.es_ES.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.es_ES.ToUpper());
+				hashSet1.UnionWith((IEnumerable<char>) loc.es_MX.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.es_MX.ToUpper());
+				hashSet1.UnionWith((IEnumerable<char>) loc.pt_BR.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.pt_BR.ToUpper());
+				hashSet1.UnionWith((IEnumerable<char>) loc.pt_PT.ToLower());
+				hashSet1.UnionWith((IEnumerable<char>) loc.pt_PT.ToUpper());
+				hashSet2.UnionWith((IEnumerable<char>) loc.ja_JP);
+				hashSet2.UnionWith((IEnumerable<char>) loc.ko_KR);
+				hashSet3.UnionWith((IEnumerable<char>) loc.zh_CN);
+				hashSet3.UnionWith((IEnumerable<char>) loc.zh_TW);
+			}
+			var array1 = Enumerable.ToArray<char>((IEnumerable<char>) hashSet1);
+			var str1   = new string(array1);
+			Debug.Log((object) (hashSet1.Count.ToString() + " chars"));
+			Debug.Log((object) str1);
+			// Each file is written under the Assets folder and overwrites any earlier output.
+			var path1 = Application.dataPath + "/chars.txt";
+			Debug.Log((object) path1);
+			File.WriteAllText(path1, str1);
+			var array2 = Enumerable.ToArray<char>((IEnumerable<char>) hashSet2);
+			var str2   = new string(array2);
+			Debug.Log((object) (hashSet2.Count.ToString() + " jp kr chars"));
+			Debug.Log((object) str2);
+			var path2 = Application.dataPath + "/jp_kr_chars.txt";
+			Debug.Log((object) path2);
+			File.WriteAllText(path2, str2);
+			var array3 = Enumerable.ToArray<char>((IEnumerable<char>) hashSet3);
+			var str3   = new string(array3);
+			Debug.Log((object) (hashSet3.Count.ToString() + " cn chars"));
+			Debug.Log((object) str3);
+			var path3 = Application.dataPath + "/cn_chars.txt";
+			Debug.Log((object) path3);
+			File.WriteAllText(path3, str3);
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using LordaraLib.UI;
+using UnityDI;
+using UnityEngine;
+using UnityStandardAssets.ImageEffects;
+
+namespace DesertWars
+{
+	[RequireComponent(typeof(BlurOptimized))]
+	[RequireComponent(typeof(Camera))]
+	public class MainCameraBlurController : MonoBehaviour
+	{
+		[Dependency] private Gui _gui;
+
+		private Camera _mainCamera;
+		private BlurOptimized _blur;
+		private string[] _screens = new []{"PremiumShopScreen"};
+
+
+		private void Awake()
+		{
+			// Inject _gui before subscribing to its screen event.
+			ContainerHolder.Container.BuildUp(this);
+			_mainCamera = GetComponent<Camera>();
+			_blur = GetComponent<BlurOptimized>();
+			_gui.OnChangeScreen += BlurOnChangeScreen;
+		}
+
+		/// <summary>
+		/// Blur stays on for every top screen except the main menu, including when there is no
+		/// screen.
+		/// </summary>
+		private void BlurOnChangeScreen(Component from, Component to)
+		{
+			if (_blur == null) return;
+			_blur.enabled = _gui.TopScreen == null || _gui.TopScreen.name != "MainMenuScreen";
+		}
+
+		private void OnDestroy()
+		{
+			// Unsubscribe so the Gui stops calling into a destroyed controller.
+			_gui.OnChangeScreen -= BlurOnChangeScreen;
+		}
+	}
+}

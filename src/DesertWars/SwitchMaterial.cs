@@ -1,0 +1,28 @@
+using System.Collections;
+using TestPlugins.DesertWars.Protobuff;
+using UnityEngine;
+
+namespace DesertWars
+{
+    public class SwitchMaterial : MonoBehaviour
+    {
+        [SerializeField] private Team  _team;
+        [SerializeField] private Material _allyMaterial;
+        [SerializeField] private Material _enemyMaterial;
+        [SerializeField] private Renderer _renderer;
+        
+        private IEnumerator Start()
+        {
+            // Clones the assets so later edits to these materials stay on this tank and never
+            // reach the shared assets.
+            _allyMaterial = Instantiate(_allyMaterial);
+            _enemyMaterial = Instantiate(_enemyMaterial);
+            while (true)
+            {
+                yield return new WaitForSeconds(1);
+                // Rechecked every second, since the local player's team can change after start.
+                _renderer.material = PhotonNetwork.player.GetTeam() != _team ? _enemyMaterial : _allyMaterial;
+            }
+        }
+    }
+}

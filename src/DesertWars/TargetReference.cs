@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DesertWars
+{
+    public class TargetReference : MonoBehaviour
+    {
+        public Transform Target;
+    }
+}

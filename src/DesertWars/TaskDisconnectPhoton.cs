@@ -1,0 +1,27 @@
+using PestelLib.TaskQueueLib;
+using PestelLib.Utils;
+using UnityEngine;
+using UnityDI;
+using PestelLib.UI;
+using PestelLib.SharedLogic.LogicSubsystem;
+using UnityEngine.SceneManagement;
+
+namespace DesertWars
+{
+    public class TaskDisconnectPhoton : Task
+    {
+        public TaskDisconnectPhoton()
+        {
+        }
+
+        /// <summary>
+        /// Completes at once, without waiting for the disconnect callback, so the next task may run
+        /// while still connected.
+        /// </summary>
+        public override void Run()
+        {
+            PhotonNetwork.Disconnect();
+            OnComplete(this);
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using PestelLib.ServerShared;
+using PestelLib.SharedLogic;
+using PestelLib.SharedLogic.LogicSubsystem;
+using PestelLib.SharedLogic.Modules;
+using PestelLib.SharedLogicClient;
+using PestelLib.TaskQueueLib;
+using PestelLib.UI;
+using PestelLib.Utils;
+using static PestelLib.SharedLogicClient.SharedLogicCommand;
+using static PestelLib.SharedLogicClient.FormulaCalculator;
+using ExitGames.Client.Photon;
+using UnityDI;
+using UnityEngine;
+using System;
+using Random = UnityEngine.Random;
+
+namespace DesertWars
+{
+    /// <summary>
+    /// Shows the results dialog only when the module holds results. The task always completes, even
+    /// when there is nothing to show.
+    /// </summary>
+    public class TaskShowBattleResults : Task
+    {
+        [Dependency] private Gui _gui;
+        [Dependency] private BattleResultsModule _battleResultsModule;
+        public TaskShowBattleResults()
+        {
+        }
+
+        public override void Run()
+        {
+            // Dependencies are injected on Run rather than in the constructor, so the container is
+            // resolved when the queue reaches this task.
+            ContainerHolder.Container.BuildUp(this);
+            if (_battleResultsModule.Results != null)
+            {
+                _gui.Show<ResultsScreen>(GuiScreenType.Dialog);
+            }
+
+            OnComplete(this);
+        }
+    }
+}
