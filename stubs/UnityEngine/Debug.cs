@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.Debug (Unity engine): the log goes to the console and to Application.logMessageReceived.
+using System;
+
+namespace UnityEngine
+{
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+
+	public static class Debug
+	{
+		public static void Log(object message) { Write(LogType.Log, message); }
+		public static void LogWarning(object message) { Write(LogType.Warning, message); }
+		public static void LogError(object message) { Write(LogType.Error, message); }
+		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
+
+		static void Write(LogType type, object message)
+		{
+			string text = message == null ? "Null" : message.ToString();
+			if (Engine.LogToConsole)
+				Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+			Application.RaiseLog(text, type == LogType.Exception ? message.ToString() : "", type);
+		}
+	}
+}
