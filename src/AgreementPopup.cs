@@ -1,4 +1,4 @@
-using PestelLib.UI;
+using LordaraLib.UI;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;

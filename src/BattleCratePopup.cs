@@ -1,7 +1,7 @@
-using PestelLib.Localization;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.UI;
-using PestelLib.Utils;
+using LordaraLib.Localization;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.UI;
+using LordaraLib.Utils;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;

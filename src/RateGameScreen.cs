@@ -1,6 +1,6 @@
-using PestelLib;
-using PestelLib.SharedLogicClient;
-using PestelLib.UI;
+using LordaraLib;
+using LordaraLib.SharedLogicClient;
+using LordaraLib.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityDI;

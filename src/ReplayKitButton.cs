@@ -1,8 +1,8 @@
 using DarkTonic.MasterAudio;
 using I2.Loc;
 using I2.Loc.SimpleJSON;
-using PestelLib.Localization;
-using PestelLib.UI;
+using LordaraLib.Localization;
+using LordaraLib.UI;
 using TMPro;
 using UnityDI;
 using UnityEngine;

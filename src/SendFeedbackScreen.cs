@@ -1,9 +1,9 @@
 using DarkTonic.MasterAudio;
 using MessagePack;
-using PestelLib.Localization;
-using PestelLib.ServerClientUtils;
-using PestelLib.SharedLogicClient.SharedLogicCommand;
-using PestelLib.UI;
+using LordaraLib.Localization;
+using LordaraLib.ServerClientUtils;
+using LordaraLib.SharedLogicClient.SharedLogicCommand;
+using LordaraLib.UI;
 using S;
 using TMPro;
 using UnityDI;

@@ -19,7 +19,6 @@ using LordaraLib.SharedLogicClient;
 using LordaraLib.UI;
 using LordaraLib.Serializer;
 using DesertWars;
-using Photon.Pun;
 using LordaraLib.ServerClientUtils;
 using LordaraLib.SharedModels;
 using LordaraLib.Utils;

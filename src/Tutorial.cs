@@ -1,8 +1,8 @@
 using DesertWars;
-using PestelLib.SharedLogic.Modules;
+using LordaraLib.SharedLogic.Modules;
 using UnityDI;
-using PestelLib.UI;
-using PestelLib.SharedLogicClient;
+using LordaraLib.UI;
+using LordaraLib.SharedLogicClient;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,7 +21,7 @@ public class Tutorial : MonoBehaviour {
 	[Dependency] private GameStatisticsModule _gameStatsModule;
 	[Dependency] private WeaponsModule _weaponsModule;
 	[Dependency] private DesertWarsConfig _config;
-    [Dependency] private PestelLib.ServerClientUtils.SharedTime _sharedTime;
+    [Dependency] private LordaraLib.ServerClientUtils.SharedTime _sharedTime;
 
     [SerializeField]
     private TutorialStep Step;

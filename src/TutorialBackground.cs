@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PestelLib.UI;
+using LordaraLib.UI;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using System;
 using DG.Tweening;
 using DG.Tweening.Core;
-using PestelLib.UI;
+using LordaraLib.UI;
 using UnityDI;
 using UnityEngine;
 

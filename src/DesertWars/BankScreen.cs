@@ -1,9 +1,9 @@
-using PestelLib.SharedLogic;
-using PestelLib.UI;
+using LordaraLib.SharedLogic;
+using LordaraLib.UI;
 using UnityDI;
 using UnityEngine;
-using PestelLib.PremiumShop;
-using PestelLib.SharedLogic.Modules;
+using LordaraLib.PremiumShop;
+using LordaraLib.SharedLogic.Modules;
 
 namespace DesertWars {
 	public class BankScreen : MonoBehaviour {

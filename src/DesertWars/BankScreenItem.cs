@@ -1,7 +1,7 @@
-using PestelLib.Localization;
-using PestelLib.PremiumShop;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.UI;
+using LordaraLib.Localization;
+using LordaraLib.PremiumShop;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.UI;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-using PestelLib.SharedLogic;
+using LordaraLib.SharedLogic;
 using UnityEngine;
 
 namespace DesertWars

@@ -1,6 +1,5 @@
-using PestelLib.SharedLogic;
-using PestelLib.Ui;
-using PestelLib.UI;
+using LordaraLib.SharedLogic;
+using LordaraLib.UI;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;

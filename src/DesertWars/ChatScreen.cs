@@ -1,14 +1,13 @@
-using PestelLib;
-using PestelLib.ChatClient;
-using PestelLib.SharedLogic;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.UI;
-using PestelLib.Ui;
+using LordaraLib;
+using LordaraLib.ChatClient;
+using LordaraLib.SharedLogic;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.UI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityDI;
-using PestelLib.ServerClientUtils;
+using LordaraLib.ServerClientUtils;
 
 namespace DesertWars
 {

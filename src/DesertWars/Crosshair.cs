@@ -1,4 +1,4 @@
-using PestelLib.UI;
+using LordaraLib.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

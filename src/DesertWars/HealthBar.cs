@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using DG.Tweening;
-using PestelLib.UI;
+using LordaraLib.UI;
 using TMPro;
 using UnityDI;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using PestelLib.Utils;
+using LordaraLib.Utils;
 
 namespace DesertWars
 {

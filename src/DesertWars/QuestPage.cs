@@ -2,16 +2,16 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.Localization;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.Localization;
 using TMPro;
 using UnityDI;
 using UnityEngine.Purchasing;
-using PestelLib.ServerClientUtils;
-using PestelLib.UI;
+using LordaraLib.ServerClientUtils;
+using LordaraLib.UI;
 using S;
 using PlayFabInternal;
-using PestelLib.Chests;
+using LordaraLib.Chests;
 
 namespace DesertWars
 {
@@ -51,7 +51,7 @@ namespace DesertWars
             _questModule.OnQuestCompleted.Subscribe(OnQuestCompleted);
             // Asks the shared logic to refresh quest events before the first Rebuild below, so the
             // list it reads is current.
-            PestelLib.SharedLogicClient.CommandProcessor.Process<object, QuestEventsModule_UpdateEvent>(new QuestEventsModule_UpdateEvent());
+            LordaraLib.SharedLogicClient.CommandProcessor.Process<object, QuestEventsModule_UpdateEvent>(new QuestEventsModule_UpdateEvent());
             Rebuild();
         }
 

@@ -3,18 +3,18 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Text;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.Localization;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.Localization;
 using S;
-using PestelLib.SharedLogic.Common;
+using LordaraLib.SharedLogic.Common;
 using TMPro;
 using UnityDI;
-using PestelLib.ServerClientUtils;
-using PestelLib.UI;
-using PestelLib.Chests;
-using PestelLib.Purchasing.Screens;
-using PestelLib.SharedLogicClient;
-using PestelLib.SharedModules;
+using LordaraLib.ServerClientUtils;
+using LordaraLib.UI;
+using LordaraLib.Chests;
+using LordaraLib.Purchasing.Screens;
+using LordaraLib.SharedLogicClient;
+using LordaraLib.SharedModules;
 using UnityEngine.Events;
 
 namespace DesertWars

@@ -1,9 +1,9 @@
 using System;
 using System.Globalization;
-using PestelLib.Chests;
-using PestelLib.Localization;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.UI;
+using LordaraLib.Chests;
+using LordaraLib.Localization;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.UI;
 using TMPro;
 using UnityDI;
 using UnityEngine;

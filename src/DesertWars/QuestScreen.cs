@@ -1,11 +1,11 @@
 using System.Text;
 using DarkTonic.MasterAudio;
 using I2.Loc;
-using PestelLib;
-using PestelLib.Localization;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.SharedLogicClient;
-using PestelLib.UI;
+using LordaraLib;
+using LordaraLib.Localization;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.SharedLogicClient;
+using LordaraLib.UI;
 using TMPro;
 using UnityDI;
 using UnityEngine;

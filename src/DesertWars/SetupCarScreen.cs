@@ -1,7 +1,7 @@
-using PestelLib.Localization;
-using PestelLib.UI;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.SharedLogicClient.SharedLogicCommand;
+using LordaraLib.Localization;
+using LordaraLib.UI;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.SharedLogicClient.SharedLogicCommand;
 using TMPro;
 using UnityDI;
 using UnityEngine;
@@ -41,7 +41,7 @@ namespace DesertWars
 		private WeaponsModule _weaponsModule;
 		
 		[Dependency]
-		private PestelLib.SharedLogic.Modules.DesertWarsOffersModule _offersModule;
+		private LordaraLib.SharedLogic.Modules.DesertWarsOffersModule _offersModule;
 		
 		[Dependency]
 		private LocalizationData _localizationData;
@@ -126,7 +126,7 @@ namespace DesertWars
 			{
 				// New offers are pulled in through the shared-logic command before the first
 				// UpdateOffers draws the banner.
-				PestelLib.SharedLogicClient.SharedLogicCommand.DesertWarsOffersModule.UpdateOffers();
+				LordaraLib.SharedLogicClient.SharedLogicCommand.DesertWarsOffersModule.UpdateOffers();
 			}
 			
 			// This subscription is never removed in OnDestroy.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using EVP;
-using PestelLib.SharedLogic.Modules;
-using PestelLib.UI;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.UI;
 using UnityDI;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,9 +1,9 @@
-using PestelLib.TaskQueueLib;
-using PestelLib.Utils;
+using LordaraLib.TaskQueueLib;
+using LordaraLib.Utils;
 using UnityEngine;
 using UnityDI;
-using PestelLib.UI;
-using PestelLib.SharedLogic.LogicSubsystem;
+using LordaraLib.UI;
+using LordaraLib.SharedLogic.LogicSubsystem;
 using UnityEngine.SceneManagement;
 
 namespace DesertWars

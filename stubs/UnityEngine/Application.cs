@@ -20,6 +20,7 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 
 		public static bool isEditor { get { return false; } }
+		public static string version { get { return "1.0"; } }
 		public static RuntimePlatform platform { get { return Engine.Platform; } }
 		public static SystemLanguage systemLanguage { get { return Engine.SystemLanguage; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }

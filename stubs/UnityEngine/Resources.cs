@@ -31,7 +31,7 @@ namespace UnityEngine
 				prefab = Cached("prefab|" + path, () => BuildPrefab(path, s_Registered[path])) as GameObject;
 			else if (!wantsObject || typeof(ScriptableObject).IsAssignableFrom(type))
 			{
-				if (File.Exists(Serialization.JsonPath(path)) && typeof(ScriptableObject).IsAssignableFrom(type))
+				if (File.Exists(Internal.Serialization.JsonPath(path)) && typeof(ScriptableObject).IsAssignableFrom(type))
 					return LoadAsset(path, type);
 				return type.IsAbstract ? null : Cached("art|" + path + "|" + type.FullName, () => Authoring.Placeholder(type, last));
 			}

@@ -15,7 +15,12 @@ namespace UnityEngine.Internal
 	{
 		const int MaxDepth = 6;
 
-		static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>();
+		static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>
+		{
+			{ typeof(UI.Graphic), typeof(UI.Image) },
+			{ typeof(UI.MaskableGraphic), typeof(UI.Image) },
+			{ typeof(UI.Selectable), typeof(UI.Button) },
+		};
 
 		/// A default concrete type for a field declared with an abstract engine type (e.g. Graphic, Renderer).
 		internal static void RegisterConcrete(Type declared, Type concrete) { s_Concrete[declared] = concrete; }
@@ -87,7 +92,8 @@ namespace UnityEngine.Internal
 			{
 				if (typeof(Component).IsAssignableFrom(t))
 				{
-					var existing = chain.LastOrDefault(c => t.IsInstanceOfType(c));
+					var existing = owner != null ? owner.GetComponent(t) : null;
+					if (existing == null) existing = chain.LastOrDefault(c => t.IsInstanceOfType(c));
 					if (existing != null) return existing;
 				}
 				if (depth >= MaxDepth || owner == null) return null;

@@ -1,0 +1,9 @@
+public enum CrosshairType
+{
+	Cross,
+	Cube,
+	Melee,
+	Sniper,
+	Beam,
+	Lock
+}

@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace DesertWars
+{
+	[MessagePackObject(true)]
+	public class PushNotificationData
+	{
+	}
+}

@@ -1,0 +1,20 @@
+public enum EffectType
+{
+	Magnet,
+	FriendRegen,
+	Invincibility,
+	Barrier,
+	Image1,
+	Image2,
+	BoomBox,
+	Armor,
+	Fire,
+	Repair,
+	ExtraDamage,
+	Invisible,
+	Slow,
+	Focus,
+	Rage,
+	FastStart,
+	NapalmDOT
+}

@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace EloRating
+{
+	[MessagePackObject(true)]
+	public class EloPlayer
+	{
+	}
+}

@@ -1,0 +1,10 @@
+public enum GameMode
+{
+	None,
+	GrabPoints,
+	TeamDeathmatch,
+	DebugScene,
+	Offline,
+	TutorialDeathmatch,
+	TutorialMission = TutorialDeathmatch
+}

@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace LordaraLib.ConcreteSharedLogic.Modules.LockerModule
+{
+	[MessagePackObject(true)]
+	public class LockerModuleState
+	{
+	}
+}

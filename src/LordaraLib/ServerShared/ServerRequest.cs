@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace LordaraLib.ServerShared
+{
+	[MessagePackObject(true)]
+	public class ServerRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace LordaraLib.SharedLogic.Modules
+{
+	[MessagePackObject(true)]
+	public class MoneyModuleState
+	{
+	}
+}

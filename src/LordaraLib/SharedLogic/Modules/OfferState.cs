@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace LordaraLib.SharedLogic.Modules
+{
+	[MessagePackObject(true)]
+	public class OfferState
+	{
+		public string OfferId;
+	}
+}

@@ -1,0 +1,7 @@
+namespace LordaraLib.SharedLogic.Modules
+{
+	public enum OfferType
+	{
+		PackageOffer
+	}
+}

@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace LordaraLib.SharedLogicBase
+{
+	[MessagePackObject(true)]
+	public class CommandBatch
+	{
+	}
+}

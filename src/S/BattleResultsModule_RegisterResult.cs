@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class BattleResultsModule_RegisterResult
+	{
+		public BattleResult result;
+		public bool subscribed;
+	}
+}

@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class CareerStepState
+	{
+		public string Id;
+		public bool Claimed;
+	}
+}

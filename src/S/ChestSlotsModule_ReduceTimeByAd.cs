@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class ChestSlotsModule_ReduceTimeByAd
+	{
+		public int slotId;
+	}
+}

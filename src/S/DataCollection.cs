@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class DataCollection
+	{
+		/// <summary>The serialized answer.</summary>
+		public byte[] Data;
+	}
+}

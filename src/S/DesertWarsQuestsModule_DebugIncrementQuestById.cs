@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class DesertWarsQuestsModule_DebugIncrementQuestById
+	{
+		public string questId;
+		public int amount;
+	}
+}

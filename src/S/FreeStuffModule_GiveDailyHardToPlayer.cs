@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class FreeStuffModule_GiveDailyHardToPlayer
+	{
+		public string id;
+	}
+}

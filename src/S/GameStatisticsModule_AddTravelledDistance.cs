@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class GameStatisticsModule_AddTravelledDistance
+	{
+		public int distance;
+	}
+}

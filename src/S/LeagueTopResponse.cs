@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class LeagueTopResponse
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace S
+{
+	public enum NetworkType
+	{
+	}
+}

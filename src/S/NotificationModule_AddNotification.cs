@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class NotificationModule_AddNotification
+	{
+		public NotificationContainer notification;
+	}
+}

@@ -1,0 +1,10 @@
+namespace S
+{
+	public enum PromoCodeResponseCode
+	{
+		Activated,
+		AlreadyActivated,
+		LimitReached,
+		NotFounded
+	}
+}

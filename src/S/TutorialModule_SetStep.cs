@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class TutorialModule_SetStep
+	{
+		public TutorialStep step;
+	}
+}

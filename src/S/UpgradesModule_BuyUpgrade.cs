@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(true)]
+	public class UpgradesModule_BuyUpgrade
+	{
+		public string upgradeDefId;
+	}
+}

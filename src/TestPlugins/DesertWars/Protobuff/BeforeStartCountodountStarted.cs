@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace TestPlugins.DesertWars.Protobuff
+{
+	[MessagePackObject(true)]
+	public class BeforeStartCountodountStarted
+	{
+		/// <summary>Milliseconds.</summary>
+		public int BeforeStartDelay;
+	}
+}

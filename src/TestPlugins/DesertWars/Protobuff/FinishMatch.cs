@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace TestPlugins.DesertWars.Protobuff
+{
+	[MessagePackObject(true)]
+	public class FinishMatch
+	{
+		public Team Winner;
+	}
+}

@@ -1,0 +1,6 @@
+namespace TestPlugins.DesertWars.Protobuff
+{
+	public class GameState
+	{
+	}
+}

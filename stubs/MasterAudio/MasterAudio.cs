@@ -1,0 +1,15 @@
+// Stand-in for DarkTonic.MasterAudio.MasterAudio (MasterAudio): the sound manager. It takes the sound calls and
+// plays nothing; the master volume is kept.
+using UnityEngine;
+
+namespace DarkTonic.MasterAudio
+{
+	public class MasterAudio : MonoBehaviour
+	{
+		public static float MasterVolumeLevel { get; set; } = 1f;
+
+		public static void PlaySound(string sType) { }
+
+		public static void PlaySound3DAtVector3(string sType, Vector3 sourcePosition) { }
+	}
+}

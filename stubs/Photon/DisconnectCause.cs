@@ -1,0 +1,5 @@
+// Stand-in for DisconnectCause (Photon PUN classic).
+public enum DisconnectCause
+{
+	DisconnectByServerLogic = 1043,
+}

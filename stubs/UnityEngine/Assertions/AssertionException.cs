@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Assertions.AssertionException (Unity engine): the exception a failed assertion throws.
+using System;
+
+namespace UnityEngine.Assertions
+{
+	public class AssertionException : Exception
+	{
+		public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
+	}
+}

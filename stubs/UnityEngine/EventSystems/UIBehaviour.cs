@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity engine UI): the base of the UI components.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void OnEnable() { }
+		protected virtual void OnDisable() { }
+
+		public virtual bool IsActive() { return isActiveAndEnabled; }
+	}
+}

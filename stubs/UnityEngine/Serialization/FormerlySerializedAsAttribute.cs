@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.Serialization.FormerlySerializedAsAttribute (Unity engine): the old name of a serialized field.
+using System;
+
+namespace UnityEngine.Serialization
+{
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
+	public class FormerlySerializedAsAttribute : Attribute
+	{
+		readonly string m_OldName;
+
+		public FormerlySerializedAsAttribute(string oldName) { m_OldName = oldName; }
+
+		public string oldName { get { return m_OldName; } }
+	}
+}

@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.SocialPlatforms.UserScope (Unity engine): whose scores a leaderboard shows.
+namespace UnityEngine.SocialPlatforms
+{
+	public enum UserScope { Global, FriendsOnly }
+}

@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.UI.LayoutGroup (Unity engine UI): the layout settings are kept; children are not moved.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class LayoutGroup : UIBehaviour
+	{
+		RectOffset m_Padding = new RectOffset();
+
+		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
+
+		public virtual void CalculateLayoutInputVertical() { }
+	}
+}

@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.UI.Slider (Unity engine UI): a value kept within [minValue, maxValue]; a change raises
+// onValueChanged.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Slider : Selectable
+	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float> { }
+
+		float m_MinValue;
+		float m_MaxValue = 1f;
+		float m_Value;
+		SliderEvent m_OnValueChanged = new SliderEvent();
+
+		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
+		public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
+		public virtual float value { get { return m_Value; } set { Set(value); } }
+
+		public float normalizedValue
+		{
+			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
+			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
+		}
+
+		void Set(float input)
+		{
+			float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+			if (m_Value == newValue) return;
+			m_Value = newValue;
+			m_OnValueChanged.Invoke(newValue);
+		}
+	}
+}
