@@ -2,7 +2,7 @@ using DarkTonic.MasterAudio;
 using MessagePack;
 using LordaraLib.Localization;
 using LordaraLib.ServerClientUtils;
-using LordaraLib.SharedLogicClient.SharedLogicCommand;
+using static LordaraLib.SharedLogicClient.SharedLogicCommand;
 using LordaraLib.UI;
 using S;
 using TMPro;

@@ -1,4 +1,4 @@
-using LordaraLib;
+using SharedLogicClient = LordaraLib.SharedLogicClient;
 using LordaraLib.SharedLogic;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.UI;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using DesertWars;
+using LordaraLib.SharedLogicClient;
 using JetBrains.Annotations;
 using LordaraLib.Localization;
 using LordaraLib.PremiumShop;

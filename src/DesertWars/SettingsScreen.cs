@@ -6,7 +6,7 @@ using LordaraLib.Localization;
 using LordaraLib.QualitySwitcher;
 using LordaraLib.ServerClientUtils;
 using LordaraLib.SharedLogic.Modules;
-using LordaraLib.SharedLogicClient.SharedLogicCommand;
+using PromoModule = LordaraLib.SharedLogicClient.SharedLogicCommand.PromoModule;
 using LordaraLib.UI;
 using S;
 using TMPro;

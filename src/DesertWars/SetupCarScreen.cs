@@ -1,7 +1,7 @@
 using LordaraLib.Localization;
 using LordaraLib.UI;
 using LordaraLib.SharedLogic.Modules;
-using LordaraLib.SharedLogicClient.SharedLogicCommand;
+using LordaraLib.SharedLogicClient;
 using TMPro;
 using UnityDI;
 using UnityEngine;

@@ -163,6 +163,7 @@ namespace DesertWars
 			container.RegisterCustom<RateGameModule>(() => container.Resolve<SharedLogicCore>().GetModule<RateGameModule>());
 			container.RegisterCustom<TokenShopModule>(() => container.Resolve<SharedLogicCore>().GetModule<TokenShopModule>());
 			container.RegisterCustom<ChipModule>(() => container.Resolve<SharedLogicCore>().GetModule<ChipModule>());
+			container.RegisterCustom<PropertyModule>(() => container.Resolve<SharedLogicCore>().GetModule<PropertyModule>());
 
 
 			container.RegisterUnitySingleton<IChestsConcreteGameInterface, ChestsDesertWarsAdapter>();

@@ -6,7 +6,7 @@ using LordaraLib.SharedLogicClient;
 using LordaraLib.TaskQueueLib;
 using LordaraLib.UI;
 using LordaraLib.Utils;
-using static LordaraLib.SharedLogicClient.SharedLogicCommand;
+using static LordaraLib.SharedLogicClient.SharedLogicCommand.BattleResultsModule;
 using static LordaraLib.SharedLogicClient.FormulaCalculator;
 using ExitGames.Client.Photon;
 using UnityDI;

@@ -5,5 +5,6 @@ namespace S
 	[MessagePackObject(true)]
 	public class DesertWarsLeaderboardModule_DebugSetHonorPoints
 	{
+		public int honorPoints;
 	}
 }

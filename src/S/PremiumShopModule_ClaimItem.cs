@@ -5,5 +5,6 @@ namespace S
 	[MessagePackObject(true)]
 	public class PremiumShopModule_ClaimItem
 	{
+		public string productId;
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MessagePack;
 
 namespace S
@@ -5,5 +6,6 @@ namespace S
 	[MessagePackObject(true)]
 	public class PromoModuleState
 	{
+		public List<string> UsedCodes = new List<string>();
 	}
 }

@@ -29,6 +29,7 @@ namespace LordaraLib.SharedLogic
 		public List<BattleRevenueDef> BattleRevenueDefs = new List<BattleRevenueDef>();
 		public List<RevenueDef> RevenueDefs = new List<RevenueDef>();
 		public List<LeaderboardLeague> LeaderboardLeagues = new List<LeaderboardLeague>();
+		public StartStateDef StartState = new StartStateDef();
 
 		[NonSerialized] public Dictionary<string, CarDef> CarDefDict;
 		[NonSerialized] public Dictionary<string, WeaponDef> WeaponDefDict;

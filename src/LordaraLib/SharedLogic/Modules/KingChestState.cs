@@ -1,3 +1,4 @@
+using System;
 using MessagePack;
 
 namespace LordaraLib.SharedLogic.Modules
@@ -5,5 +6,7 @@ namespace LordaraLib.SharedLogic.Modules
 	[MessagePackObject(true)]
 	public class KingChestState
 	{
+		public int Stars;
+		public DateTime CooldownEnd;
 	}
 }

@@ -5,5 +5,6 @@ namespace LordaraLib.SharedLogic.Modules
 	[MessagePackObject(true)]
 	public class LeaderboardLeagueState
 	{
+		public int HonorPoints;
 	}
 }

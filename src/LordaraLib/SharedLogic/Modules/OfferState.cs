@@ -6,5 +6,8 @@ namespace LordaraLib.SharedLogic.Modules
 	public class OfferState
 	{
 		public string OfferId;
+		/// <summary>Ticks: when the offer was started.</summary>
+		public long StartTime;
+		public bool Bought;
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MessagePack;
 
 namespace LordaraLib.SharedLogic.Modules
@@ -5,5 +6,7 @@ namespace LordaraLib.SharedLogic.Modules
 	[MessagePackObject(true)]
 	public class OffersModuleState
 	{
+		/// <summary>Every offer started, in order; the last one is the current one.</summary>
+		public List<OfferState> Offers = new List<OfferState>();
 	}
 }

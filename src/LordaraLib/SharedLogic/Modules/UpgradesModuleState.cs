@@ -1,3 +1,4 @@
+using System;
 using MessagePack;
 
 namespace LordaraLib.SharedLogic.Modules
@@ -5,5 +6,8 @@ namespace LordaraLib.SharedLogic.Modules
 	[MessagePackObject(true)]
 	public class UpgradesModuleState
 	{
+		/// <summary>The running upgrade's def id; empty when none runs.</summary>
+		public string UpgradeId;
+		public DateTime FinishTime;
 	}
 }

@@ -5,5 +5,7 @@ namespace LordaraLib.SharedLogic.Modules
 	[MessagePackObject(true)]
 	public class WeaponState
 	{
+		public string WeaponId;
+		public string UpgradeId;
 	}
 }

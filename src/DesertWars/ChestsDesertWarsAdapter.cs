@@ -1,0 +1,9 @@
+using LordaraLib.Chests;
+using UnityEngine;
+
+namespace DesertWars
+{
+	public class ChestsDesertWarsAdapter : MonoBehaviour, IChestsConcreteGameInterface
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DesertWars
+{
+	/// <summary>
+	/// The leaderboard screen (opened from the stats bar, hidden before a battle); nothing in the game sets it up.
+	/// </summary>
+	public class DesertWarsLeaderboard : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using LordaraLib.Leaderboard;
+
+namespace DesertWars
+{
+	public class DesertWarsLeaderboardToSocialNetworkMediator : LeaderboardToSocialNetworkMediator
+	{
+	}
+}

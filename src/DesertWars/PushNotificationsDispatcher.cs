@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DesertWars
+{
+	public class PushNotificationsDispatcher : MonoBehaviour
+	{
+	}
+}

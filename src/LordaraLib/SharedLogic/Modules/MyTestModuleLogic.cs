@@ -1,0 +1,8 @@
+using LordaraLib.SharedLogicBase;
+
+namespace LordaraLib.SharedLogic.Modules
+{
+	public class MyTestModuleLogic : SharedLogicModule<MyTestModuleState>
+	{
+	}
+}
