@@ -939,19 +939,19 @@ public class CarScript : Photon.PunBehaviour {
                 aura.SetAuraEnabled(false);
             }
             _hud.HealthVisible = false;
-            var respawnScreen = _gui.Show<DesertWars.RespawnScreen>(GuiScreenType.Modal, show: false);
+            var respawnScreen = _gui.Show<DesertWars.RespawnScreen>(GuiScreenType.Modal, withFade: false);
             respawnScreen.Setup(
-                headerText: _localizationData.Get("Respawning"),
-                text: _localizationData.Get("Getready"),
-                time: 10f,
-                callback: () => {
+                processMessage: _localizationData.Get("Respawning"),
+                lastSecondMessage: _localizationData.Get("Getready"),
+                duration: 10f,
+                onComplete: () => {
                     _gui.Hide(respawnScreen.gameObject);
                     GameModePicker.instance.GameModeObject.OnPlayerRespawn();
                 },
-                reversedProgress: false, 
-                free: true
+                showStatisticsScreen: false, 
+                showPogressBar: true
             );
-            respawnScreen.MoveRespawnStatusBar(right: true);
+            respawnScreen.MoveRespawnStatusBar(onRespawn: true);
             CarSmoke.gameObject.SetActive(false);
         } else {
             _healthbar.MoveNumbersToPool();

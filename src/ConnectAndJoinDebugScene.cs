@@ -39,7 +39,7 @@ public class ConnectAndJoinDebugScene : Photon.PunBehaviour {
     public bool started = false;
 
     private void Awake() {
-        Container.BuildUp(this);
+        ContainerHolder.Container.BuildUp(this);
     }
 
     /// <summary>
@@ -110,7 +110,7 @@ public class ConnectAndJoinDebugScene : Photon.PunBehaviour {
             messageBoxDef.Description = string.Format(_localizationData.Get("CheckConnection"), string.Empty);
             messageBoxDef.ButtonALabel = _localizationData.Get("common_ok");
             messageBoxDef.ButtonAAction = () => {
-                var level = Container.Resolve<LevelInitializer>();
+                var level = ContainerHolder.Container.Resolve<LevelInitializer>();
                 level.ReloadLevel("Desert_Cosmodrome");
             };
             GenericMessageBoxScreen.Show(messageBoxDef);
@@ -140,7 +140,7 @@ public class ConnectAndJoinDebugScene : Photon.PunBehaviour {
         messageBoxDef.Description = string.Format(_localizationData.Get("CheckConnection"), cause);
         messageBoxDef.ButtonALabel = _localizationData.Get("common_ok");
         messageBoxDef.ButtonAAction = () => {
-            var level = Container.Resolve<LevelInitializer>();
+            var level = ContainerHolder.Container.Resolve<LevelInitializer>();
             level.ReloadLevel("Desert_Cosmodrome");
         };
         GenericMessageBoxScreen.Show(messageBoxDef);

@@ -96,7 +96,7 @@ public class ConnectAndJoinToGrabPoints : Photon.PunBehaviour
 
     public virtual void Start()
     {
-        Container.BuildUp(this);
+        ContainerHolder.Container.BuildUp(this);
 
         PhotonNetwork.autoJoinLobby = false;
         UnityEngine.Random.seed = Time.frameCount;
@@ -343,7 +343,7 @@ public class ConnectAndJoinToGrabPoints : Photon.PunBehaviour
             }
             else
             {
-                var menu = Container.Resolve<MenuInitializer>();
+                var menu = ContainerHolder.Container.Resolve<MenuInitializer>();
                 menu.GotoMainMenu(false);
             }
         };
@@ -357,12 +357,12 @@ public class ConnectAndJoinToGrabPoints : Photon.PunBehaviour
         // The first tutorial step reloads its level; any other state goes back to the main menu.
         if (!_config.DisableTutorial && _tutorialModule.CurrentStep == TutorialStep.Step0)
         {
-            var level = Container.Resolve<LevelInitializer>();
+            var level = ContainerHolder.Container.Resolve<LevelInitializer>();
             level.ReloadLevel("Desert_Cosmodrome");
         }
         else
         {
-            var menu = Container.Resolve<MenuInitializer>();
+            var menu = ContainerHolder.Container.Resolve<MenuInitializer>();
             menu.GotoMainMenu(false);
         }
     }

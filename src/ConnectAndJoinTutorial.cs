@@ -40,7 +40,7 @@ public class ConnectAndJoinTutorial : Photon.PunBehaviour {
     public bool started = false;
 
     private void Awake() {
-        Container.BuildUp(this);
+        ContainerHolder.Container.BuildUp(this);
     }
 
     /// <summary>
@@ -114,7 +114,7 @@ public class ConnectAndJoinTutorial : Photon.PunBehaviour {
             messageBoxDef.Description = string.Format(_localizationData.Get("CheckConnection"), string.Empty);
             messageBoxDef.ButtonALabel = _localizationData.Get("common_ok");
             messageBoxDef.ButtonAAction = () => {
-                var level = Container.Resolve<LevelInitializer>();
+                var level = ContainerHolder.Container.Resolve<LevelInitializer>();
                 level.ReloadLevel("Desert_Cosmodrome");
             };
             GenericMessageBoxScreen.Show(messageBoxDef);
@@ -143,7 +143,7 @@ public class ConnectAndJoinTutorial : Photon.PunBehaviour {
         messageBoxDef.Description = string.Format(_localizationData.Get("CheckConnection"), cause);
         messageBoxDef.ButtonALabel = _localizationData.Get("common_ok");
         messageBoxDef.ButtonAAction = () => {
-            var level = Container.Resolve<LevelInitializer>();
+            var level = ContainerHolder.Container.Resolve<LevelInitializer>();
             level.ReloadLevel("Desert_Cosmodrome");
         };
         GenericMessageBoxScreen.Show(messageBoxDef);

@@ -454,13 +454,13 @@ namespace DesertWars
 
             if (_carsModule.IsCarUnlocked(_selectedItemView.ItemId))
             {
-                _equippedButton.SetActive(isActiveCar);
-                _equipButton.SetActive(!isActiveCar);
+                _equippedButton.gameObject.SetActive(isActiveCar);
+                _equipButton.gameObject.SetActive(!isActiveCar);
 
                 _upgradeButtonText.text = _localizationData.Get("toUpgrade");
 
                 _upgradeButton.interactable = true;
-                _buyNowButton.SetActive(false);
+                _buyNowButton.gameObject.SetActive(false);
             }
             else
             {
@@ -468,12 +468,12 @@ namespace DesertWars
                 // only with enough cards.
                 _upgradeButtonText.text = _localizationData.Get(!enoughTokens ? "NotEnoughCards" : "unlock");
 
-                _buyNowButton.SetActive(true);
+                _buyNowButton.gameObject.SetActive(true);
                 _upgradeButton.interactable = enoughTokens;
             }
 
             // Hidden once the last upgrade is installed, whatever the lock state set above.
-            _upgradeButton.SetActive(!_carsModule.IsLastUpgradeInstalled(_selectedItemView.ItemId));
+            _upgradeButton.gameObject.SetActive(!_carsModule.IsLastUpgradeInstalled(_selectedItemView.ItemId));
 
             _rarity.ColorElements(def.Rarity, _rarityImages);
             _rarity.ColorElements(def.Rarity, _rarityTexts);

@@ -689,7 +689,7 @@
                       messageBox.ButtonAAction = () =>
                       {
                           var menu = ContainerHolder.Container.Resolve<MenuInitializer>();
-                          menu.GotoMainMenu();
+                          menu.GotoMainMenu(false);
                       };
                       GenericMessageBoxScreen.Show(messageBox);
                   }

@@ -9,7 +9,6 @@ using LordaraLib.UI;
 using TMPro;
 using UnityDI;
 using UnityEngine;
-using S = DesertWars.Shared;
 
 namespace DesertWars
 {

@@ -61,7 +61,7 @@ namespace DesertWars {
 				_gui.Hide(gameObject, false);
 				// The skirmish button respawns at once and passes the remaining opponents time to
 				// the HUD.
-				var hud = _gui.Show<HUD>(GuiScreenType.hud, immediately: false);
+				var hud = _gui.Show<HUD>(GuiScreenType.hud, withFade: true);
 				hud.StartWarmingTimer(waitingForOpponentsTimer);
 				GameModePicker.instance.GameModeObject.OnPlayerRespawn();
 			});

@@ -134,7 +134,7 @@ namespace DesertWars
 		float _delay, _premDelay;
 		float _starsDelay;
 
-		BattleResult result;
+		S.BattleResult result;
 		int expAmount;
 		string expString;
 

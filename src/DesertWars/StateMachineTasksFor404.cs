@@ -474,7 +474,7 @@ namespace DesertWars
 
         private GuiScreenType _guiScreenType;
 
-        public TaskShowScreen(GuiScreenType guiScreenType)
+        public TaskShowScreen(GuiScreenType guiScreenType = GuiScreenType.Screen)
         {
             _guiScreenType = guiScreenType;
         }

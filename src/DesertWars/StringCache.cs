@@ -35,7 +35,7 @@ namespace DesertWars
 		/// <summary>
 		/// The builder is shared and static, so the next call overwrites this result.
 		/// </summary>
-		public static StringBuilder FormatTime(TimeSpan remainTime, LocalizationData loc)
+		public static StringBuilder FormatTime(this TimeSpan remainTime, LocalizationData loc)
 		{
 			builder.Length = 0;
 			return ConcatTime(remainTime, loc);

@@ -42,7 +42,7 @@ namespace DesertWars
 
 		public override void Run()
 		{
-			Container container = new Container();
+			UnityDI.Container container = new UnityDI.Container();
 			// This must be assigned before any resolve happens. Many factory lambdas below look
 			// the container up through ContainerHolder.Container rather than the local variable.
 			ContainerHolder.Container = container;

@@ -32,7 +32,7 @@ namespace DesertWars
 		[Dependency] private Rarity _rarity;
 		[Dependency] private TutorialModule _tutorialModule;
 		[Dependency] private UpgradesModule _upgradesModule;
-		[Dependency] private SharedLogic.Definitions _definitions;
+		[Dependency] private LordaraLib.SharedLogic.Definitions _definitions;
 		[Dependency] private DialogUtils _dialogUtils;
 
 		[SerializeField] private TextMeshProUGUI _damage;

@@ -5,5 +5,6 @@ namespace S
 	[MessagePackObject(true)]
 	public class MoneyModule_ConvertHardToSoft
 	{
+		public int softAmount;
 	}
 }

@@ -25,13 +25,17 @@ namespace UnityDI
 		}
 
 		/// <summary>The T on the active object tagged <paramref name="tag"/>, looked up on each resolve.</summary>
+		/// <summary>The component on the object with that tag; by type, and by the name (the tag when none is given).</summary>
 		public void RegisterUnityTag<T>(string tag, string name = null) where T : Component
 		{
-			Register<T>(name, () =>
+			Func<T> find = () =>
 			{
 				var tagged = GameObject.FindWithTag(tag);
 				return tagged != null ? tagged.GetComponent<T>() : null;
-			});
+			};
+			Register<T>(name, find);
+			if (name == null)
+				Register<T>(tag, find);
 		}
 
 		public void RegisterUnitySingleton<T>(bool dontDestroyOnLoad = true) where T : MonoBehaviour

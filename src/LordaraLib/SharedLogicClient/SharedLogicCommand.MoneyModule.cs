@@ -10,6 +10,11 @@ namespace LordaraLib.SharedLogicClient
 			{
 				return CommandProcessor.Process<bool, S.MoneyModule_TryToSpend>(new S.MoneyModule_TryToSpend { moneyType = moneyType, amount = amount });
 			}
+
+			public static bool ConvertHardToSoft(int softAmount)
+			{
+				return CommandProcessor.Process<bool, S.MoneyModule_ConvertHardToSoft>(new S.MoneyModule_ConvertHardToSoft { softAmount = softAmount });
+			}
 		}
 	}
 }

@@ -9,6 +9,9 @@ namespace LordaraLib.SharedLogic.Modules
 	/// </summary>
 	public class MoneyModule : SharedLogicModule<MoneyModuleState>
 	{
+		/// <summary>Soft money one hard money buys.</summary>
+		public const int SoftPerHard = 10;
+
 		public readonly ModuleEvent OnIngameChanged = new ModuleEvent();
 		public readonly ModuleEvent OnRealChanged = new ModuleEvent();
 		public readonly ModuleEvent OnChestCoinsChanged = new ModuleEvent();
@@ -19,6 +22,7 @@ namespace LordaraLib.SharedLogic.Modules
 		public MoneyModule()
 		{
 			RegisterCommand<S.MoneyModule_TryToSpend, bool>(c => TrySpend(null, c.moneyType, c.amount));
+			RegisterCommand<S.MoneyModule_ConvertHardToSoft, bool>(c => ConvertHardToSoft(c.softAmount));
 		}
 
 		public int Ingame
@@ -105,6 +109,15 @@ namespace LordaraLib.SharedLogic.Modules
 				AddReal(-amount);
 			else
 				AddIngame(-amount);
+			return true;
+		}
+
+		/// <summary>Buys softAmount soft money with hard money, rounded up to whole hard money.</summary>
+		private bool ConvertHardToSoft(int softAmount)
+		{
+			if (!TrySpend(null, MoneyType.Hard, (softAmount + SoftPerHard - 1) / SoftPerHard))
+				return false;
+			AddIngame(softAmount);
 			return true;
 		}
 
