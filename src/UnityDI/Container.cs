@@ -44,7 +44,7 @@ namespace UnityDI
 		}
 
 		/// <summary>
-		/// One TImpl: the loaded scenes' instance, else one made from its Resources prefab (named after the
+		/// One TImpl, built up: the loaded scenes' instance, else one made from its Resources prefab (named after the
 		/// class). With dontDestroyOnLoad it is kept across scene loads; without, it lives and dies with its
 		/// scene and the next resolve finds or makes another.
 		/// </summary>
@@ -69,6 +69,7 @@ namespace UnityDI
 					}
 					if (dontDestroyOnLoad)
 						Object.DontDestroyOnLoad(instance.gameObject);
+					BuildUp(instance);
 				}
 				return instance;
 			});

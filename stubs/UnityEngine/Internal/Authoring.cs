@@ -1,8 +1,9 @@
 // Part of the Unity engine stand-in: fills the serialized fields of objects the editor would have authored (a loaded
 // prefab, a registered scene's objects, a data asset): first the values saved for that asset
 // (src/Resources/<name>.json), then a blank default for every reference left empty, as an asset's fields would point
-// at something: a child object carrying the component (an asset object if the field holds a prefab), placeholder
-// art, a new instance of a [Serializable] class, an empty array or list. Then ISerializationCallbackReceiver.
+// at something: the component of that type on the object or its parents, else the one part of that type the
+// authored object holds, else a child object carrying the component (the game keeps its item templates as inactive
+// children too), placeholder art, a new instance of a [Serializable] class, an empty array or list. Then ISerializationCallbackReceiver.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,10 +26,15 @@ namespace UnityEngine.Internal
 		/// A default concrete type for a field declared with an abstract engine type (e.g. Graphic, Renderer).
 		internal static void RegisterConcrete(Type declared, Type concrete) { s_Concrete[declared] = concrete; }
 
+		static Component[] s_Placed = new Component[0];
+
 		internal static void FillHierarchy(GameObject root)
 		{
 			var received = new List<ISerializationCallbackReceiver>();
-			FillTree(root, 0, new List<Component>(), received);
+			var placed = s_Placed;
+			s_Placed = root.GetComponentsInChildren<Component>(true);
+			try { FillTree(root, 0, new List<Component>(), received); }
+			finally { s_Placed = placed; }
 			foreach (var r in received) r.OnAfterDeserialize();
 		}
 
@@ -92,7 +98,14 @@ namespace UnityEngine.Internal
 			{
 				if (typeof(Component).IsAssignableFrom(t))
 				{
-					var existing = owner != null ? owner.GetComponent(t) : null;
+					Component existing = null;
+					for (var o = owner != null ? owner.m_Transform : null; o != null && existing == null; o = o.m_Parent)
+						existing = o.m_GameObject.GetComponent(t);
+					if (existing == null)
+					{
+						var placed = s_Placed.Where(c => t.IsInstanceOfType(c)).ToArray();
+						if (placed.Length == 1) existing = placed[0];
+					}
 					if (existing == null) existing = chain.LastOrDefault(c => t.IsInstanceOfType(c));
 					if (existing != null) return existing;
 				}
@@ -119,18 +132,11 @@ namespace UnityEngine.Internal
 			return null;
 		}
 
-		/// A prefab held in a field is an asset, not part of the scene; any other reference is a child object.
 		static GameObject NewChild(string name, GameObject owner, bool rect)
 		{
-			bool asset = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
-			if (asset) Lifecycle.s_AssetDepth++;
-			try
-			{
-				var child = new GameObject(name.TrimStart('_'), rect, true);
-				if (!asset) Lifecycle.Reparent(child.m_Transform, owner.m_Transform);
-				return child;
-			}
-			finally { if (asset) Lifecycle.s_AssetDepth--; }
+			var child = new GameObject(name.TrimStart('_'), rect, true);
+			Lifecycle.Reparent(child.m_Transform, owner.m_Transform);
+			return child;
 		}
 
 		static Type Concrete(Type t)
