@@ -1,0 +1,18 @@
+using System;
+using DesertWars;
+using UnityEngine;
+
+namespace Example
+{
+	public static partial class Host
+	{
+		static void RegisterBattleScenes()
+		{
+			Engine.RegisterScene("Desert_Cosmodrome", () => { });
+		}
+
+		static void RegisterMatchPrefabs()
+		{
+		}
+	}
+}

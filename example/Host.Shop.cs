@@ -1,0 +1,13 @@
+using System;
+using DesertWars;
+using UnityEngine;
+
+namespace Example
+{
+	public static partial class Host
+	{
+		static void RegisterShopPrefabs()
+		{
+		}
+	}
+}
