@@ -133,6 +133,8 @@ public class CarScript : Photon.PunBehaviour {
     CarType _carType;
 
     float extraDamageTime = 0;
+    // The weapon's damage factor from the upgrade, with the bots' noob scaling; boosts are added to it.
+    float _baseDamageKoeff = 1;
     float invincibilityTime = 0;
     bool _isInvisible = false;
     bool wasShadowCasterEnabled = false;
@@ -157,6 +159,7 @@ public class CarScript : Photon.PunBehaviour {
     int _lastMaxHealth = int.MinValue;
 
     public List<Effect> currentEffects = new List<Effect>();
+    List<Effect> _abilityEffects = new List<Effect>();
 
     /// <summary>
     /// The instantiation data is fixed in order: serialized car state, team, spawn index, bot flag.
@@ -276,10 +279,11 @@ public class CarScript : Photon.PunBehaviour {
                 WeaponController.DamageKoeff /= 1.5f;
             }
         }
-        damageable.ApplyUpgrade(_upgradeDef);
-		_vehicleController.ApplyCarState(carDef, _upgradeDef);
+        _baseDamageKoeff = WeaponController.DamageKoeff;
         // The car id string must name a CarType member exactly, or Enum.Parse throws.
         _carType = (CarType)Enum.Parse(this.CarType.GetType(), carState.CarId);
+        damageable.ApplyUpgrade(_upgradeDef);
+		_vehicleController.ApplyCarState(carDef, _upgradeDef);
         if (IsMainPlayer) {
 			CameraSpeedEffects.maxSpeedForward = _upgradeDef.MaxSpeedForward;
 		}
@@ -351,6 +355,7 @@ public class CarScript : Photon.PunBehaviour {
                 }
             }
             StartCoroutine(CheckForBoomboxNear());
+            _abilityEffects.AddRange(currentEffects);
         }
 
         // Invisibility check runs on every client, not only the owner.
@@ -447,7 +452,7 @@ public class CarScript : Photon.PunBehaviour {
                     extraDamageTime = _abilitiesSettings.ExtraDamageTime;
                 }
             } else if (type == PickableType.Heal) {
-                damageable.RemoteAddBarrier(ViewId, Mathf.RoundToInt(damageable.maxHitpoints * TeamDeathmatchGameMode.PickableHeal));
+                damageable.RemoteAddBarrier(ViewId, Mathf.RoundToInt(damageable.maxHitpoints * TeamDeathmatchGameMode.PickableBarrier));
             } else if (type == PickableType.Repair) {
                 damageable.RemoteHeal(ViewId, ViewId, Mathf.RoundToInt(damageable.maxHitpoints * TeamDeathmatchGameMode.PickableHeal));
             }
@@ -459,8 +464,8 @@ public class CarScript : Photon.PunBehaviour {
     IEnumerator ExtraDamage() {
         var effect = new Effect(EffectType.ExtraDamage);
 
-        // Bonus is added to the upgrade base, not multiplied.
-        WeaponController.DamageKoeff = (_abilitiesSettings.ExtraDamageFactor + _upgradeDef.DamageKoeff);
+        // Bonus is added to the base factor, not multiplied.
+        WeaponController.DamageKoeff = (_abilitiesSettings.ExtraDamageFactor + _baseDamageKoeff);
         currentEffects.Add(effect);
 		if (IsMainPlayer) {
 			_hud.AddEffect(effect);
@@ -477,7 +482,7 @@ public class CarScript : Photon.PunBehaviour {
 		if (IsMainPlayer) {
 			_hud.RemoveEffect(effect);
 		}
-        WeaponController.DamageKoeff = _upgradeDef.DamageKoeff;
+        WeaponController.DamageKoeff = _baseDamageKoeff;
     }
 
     IEnumerator Invincibility() {
@@ -609,7 +614,7 @@ public class CarScript : Photon.PunBehaviour {
                 var carScript = PlayersList[i];
                 if (carScript != null &&
                     carScript.Team != Team &&
-                    carScript.CarType == CarType.Golf &&
+                    carScript.CarType == CarType.Boombox &&
                     carScript.damageable.isAlive &&
                     Vector3.Distance(transform.position, carScript.transform.position) < _abilitiesSettings.BoomBoxRadius) {
                     isBoomobxClose = true;
@@ -858,10 +863,9 @@ public class CarScript : Photon.PunBehaviour {
         isOnFire = false;
         isHealed = false;
         // Removes through RemoveEffect one at a time so HUD entries and the fire and heal flags
-        // stay in step; removing from index 0 until empty avoids changing the list under an
-        // enumerator.
-        while (currentEffects.Count > 0) {
-            RemoveEffect(currentEffects[0]);
+        // stay in step; the ability effects added once at spawn stay.
+        foreach (var effect in currentEffects.Except(_abilityEffects).ToList()) {
+            RemoveEffect(effect);
         }
 
         WeaponController.ResetAfterDeath();
@@ -1001,7 +1005,7 @@ public class CarScript : Photon.PunBehaviour {
             var focus = damageable.hitpoints >= _upgradeDef.HitPoints;
             // This and the other ability coroutines overwrite DamageKoeff each frame, so a bonus
             // set elsewhere does not last on these cars.
-            WeaponController.DamageKoeff = focus ? (_abilitiesSettings.FocusDamageFactor + _upgradeDef.DamageKoeff) : _upgradeDef.DamageKoeff;
+            WeaponController.DamageKoeff = focus ? (_abilitiesSettings.FocusDamageFactor + _baseDamageKoeff) : _baseDamageKoeff;
             if (focus && !currentEffects.Contains(focusEffect)) {
                 AddEffect(focusEffect);
             }
@@ -1021,7 +1025,7 @@ public class CarScript : Photon.PunBehaviour {
         while (true) {
             var hpPercent = damageable.hitpoints / _upgradeDef.HitPoints;
             var rage = hpPercent < 1;
-            WeaponController.DamageKoeff = ((1 - hpPercent) * _abilitiesSettings.RadeDamageFactor) + _upgradeDef.DamageKoeff;
+            WeaponController.DamageKoeff = ((1 - hpPercent) * _abilitiesSettings.RadeDamageFactor) + _baseDamageKoeff;
             if (rage && !currentEffects.Contains(rageEffect)) {
                 AddEffect(rageEffect);
             }
@@ -1140,11 +1144,9 @@ public class CarScript : Photon.PunBehaviour {
             if (WeaponController.WeaponUpgradeDef.Ammo < ResetAfterDeathTime) {
                 TargetArea.instance.AmmoPercent = WeaponController.ammo * 1.0f / WeaponController.WeaponUpgradeDef.Ammo;
             } else {
-                // Coarse display for ten or more rounds: scales ammo to a 0..10 step, adds one,
-                // divides by 10. Example: 30 max and 15 left gives (15*10/30+1)/10 = 0.6. The step
-                // uses integer division and the +1 means the bar never reads zero; when ammo
-                // equals max it reads 1.1.
-                TargetArea.instance.AmmoPercent = ((WeaponController.ammo * ResetAfterDeathTime / WeaponController.WeaponUpgradeDef.Ammo + 1) * 1f) / 10f;
+                // Coarse display for ten or more rounds, in tenths rounded up: 30 max and 15 left
+                // gives 0.5, 14 left 0.5, none 0.
+                TargetArea.instance.AmmoPercent = Mathf.CeilToInt(WeaponController.ammo * 10f / WeaponController.WeaponUpgradeDef.Ammo) / 10f;
             }
             TargetArea.instance.ReloadPercent = WeaponController.reloadTimer / WeaponController.WeaponUpgradeDef.ReloadTime;
         }

@@ -177,7 +177,7 @@ public class GarageCameraController : MonoBehaviour
         }
 
         // Multi-touch gestures and drags that start over UI do not orbit.
-        if (Input.touchCount < 2 && !EventSystem.current.IsPointerOverGameObject())
+        if (Input.touchCount < 2 && (EventSystem.current == null || !EventSystem.current.IsPointerOverGameObject()))
         {
             if (Input.GetMouseButtonUp(0))
             {

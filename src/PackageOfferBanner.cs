@@ -58,6 +58,7 @@ public class PackageOfferBanner : MonoBehaviour
         // Injects dependencies here too, because this can be called before this object's Awake has
         // run.
         ContainerHolder.Container.BuildUp(this);
+        gameObject.SetActive(true);
         _offer = offer;
         _offerDef = _defs.OfferDefDict[offer.OfferId];
         

@@ -59,7 +59,7 @@ public class PlanarShadowRenderer : MonoBehaviour
 		// matrices.
 		Shader.SetGlobalTexture("_PlanarShadowTexture", Texture2D.whiteTexture);
 		Shader.SetGlobalTexture("_PlanarShadowNoise", Texture2D.whiteTexture);
-		Shader.SetGlobalMatrix("_PlanarShadowVPMatrix", Matrix4x4.Scale(Vector3.zero));
+		Shader.SetGlobalMatrix("_PlanarShadowMatrix_VP", Matrix4x4.Scale(Vector3.zero));
 		Shader.EnableKeyword("ENABLE_PLANAR_SHADOWS");
 		Camera.onPreRender += OnCameraPreRender;
 		 
@@ -75,7 +75,7 @@ public class PlanarShadowRenderer : MonoBehaviour
  		DestroyImmediate(_shadowTexture);
 		Shader.SetGlobalTexture("_PlanarShadowTexture", Texture2D.whiteTexture);
 		Shader.SetGlobalTexture("_PlanarShadowNoise", Texture2D.whiteTexture);
-		Shader.SetGlobalMatrix("_PlanarShadowVPMatrix", Matrix4x4.Scale(Vector3.zero));
+		Shader.SetGlobalMatrix("_PlanarShadowMatrix_VP", Matrix4x4.Scale(Vector3.zero));
 		Shader.DisableKeyword("ENABLE_PLANAR_SHADOWS");
 
 		Camera.onPreRender -= OnCameraPreRender;

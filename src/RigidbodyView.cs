@@ -22,6 +22,7 @@ public class RigidbodyView : Photon.MonoBehaviour
 	private float lastSync;
 
 	private bool springing;
+	private const float SpringMinSpeed = 10f;
 
 	private void Awake()
 	{
@@ -89,7 +90,7 @@ public class RigidbodyView : Photon.MonoBehaviour
 					_rigidbody.rotation = networkRotation;
 				}
 
-				networkRotation.eulerAngles += _rigidbody.angularVelocity*lag;
+				networkRotation.eulerAngles += _rigidbody.angularVelocity*lag*Mathf.Rad2Deg;
 			}
 		}
 	}
@@ -102,9 +103,8 @@ public class RigidbodyView : Photon.MonoBehaviour
 		_owner.damageable.hitBox.enabled = false;
 
 		while ((_rigidbody.position - networkPosition).magnitude > 0.5f) {
-			// Step size follows the current speed, so a car with zero velocity makes no progress
-			// here.
-			_rigidbody.position = Vector3.MoveTowards(_rigidbody.position, networkPosition, Time.deltaTime*_rigidbody.velocity.magnitude);
+			// Step size follows the current speed, at least SpringMinSpeed.
+			_rigidbody.position = Vector3.MoveTowards(_rigidbody.position, networkPosition, Time.deltaTime*Mathf.Max(_rigidbody.velocity.magnitude, SpringMinSpeed));
 			_rigidbody.rotation = Quaternion.Lerp(_rigidbody.rotation, networkRotation, Time.deltaTime);
 			yield return null;
 		}

@@ -32,6 +32,8 @@ namespace DesertWars
 
         private float _dontStoreAfterResetDelay = 7;
 
+        private Vector3 _lastSample;
+
         void Start ()
         {
             _vehicleController =GetComponent<VehicleController>();
@@ -39,17 +41,20 @@ namespace DesertWars
             StartCoroutine(StorePositionsRoutine());
             _owner = GetComponent<CarScript>();
             _isOwnerPlayer = _owner.IsMainPlayer;
+            _lastSample = transform.position;
         }
 
         /// <summary>
-        /// Once a second, measures distance from the last stored spot for the distance totals and
-        /// stores a new safe spot after more than 10 units of travel.
+        /// Once a second, adds the way since the last sample to the distance totals and stores a
+        /// new safe spot more than 10 units from the last stored one.
         /// </summary>
         private IEnumerator StorePositionsRoutine()
         {
             while (true)
             {
                 yield return new WaitForSeconds(1f);
+                float travelled = Vector3.Distance(transform.position, _lastSample);
+                _lastSample = transform.position;
                 // For 7 seconds after a reset nothing is stored or counted, so the spot the car
                 // was just reset to is not recorded again.
                 if (StoreHistoryProhibited)
@@ -57,19 +62,19 @@ namespace DesertWars
                     continue;
                 }
                 bool travelledEnoughDist = false;
-                // Distance is measured from the last stored position, not the last sample, so
-                // totals add up small moves until a new position is stored.
+                // The totals add the way since the last sample; a new spot is stored once the car
+                // is far enough from the last stored one.
                 if (_positionsHistory.Count > 0)
                 {
                     float distance = Vector3.Distance(transform.position, _positionsHistory[_positionsHistory.Count - 1].Item1);
                     if (!_isOwnerPlayer)
                     {
-                        TotalDistance += distance;
+                        TotalDistance += travelled;
                     }
                     else
                     {
                         // A single static total is shared by the main player's car.
-                        TotalDistancePlayer += distance;
+                        TotalDistancePlayer += travelled;
                     }
 
                     travelledEnoughDist = distance > _minDistanceToStorePosition;

@@ -306,7 +306,7 @@ namespace DesertWars
             // opened, redrawing it with the new token count.
             if (from != null && from.GetType() == typeof(TokenPacksScreen))
             {
-                OnSelect(_selectedBeforeBuyTokens);
+                OnSelect(_selectedBeforeBuyTokens ?? _selectedItemView);
             }
         }
 
@@ -638,8 +638,7 @@ namespace DesertWars
 
             if (moneyType == MoneyType.HardMoney)
             {
-                // After converting currency the upgrade purchase is retried for the current
-                // upgrade.
+                // After converting currency the upgrade purchase is retried.
                 _dialogUtils.ConvertHardToSoft(shortage, StartUpgrade);
             }
             else if (moneyType == MoneyType.RealMoney)
@@ -651,8 +650,7 @@ namespace DesertWars
 
         public void StartUpgrade()
         {
-            // Buys using the current upgrade def id, not the next one.
-            SharedLogicCommand.UpgradesModule.BuyUpgrade(_currUpgradeDef.Id);
+            SharedLogicCommand.UpgradesModule.BuyUpgrade(_nextUpgrade.Id);
         }
     }
 }

@@ -42,8 +42,8 @@ namespace DesertWars
 		{
 			// Speed change per fixed step. For example, 0.2 over 0.02 s gives 10, and with the 0.5
 			// coefficient that clamps to 1.
-			_acceleration = Mathf.Abs(_currentSpeed - _rigidbody.velocity.z) / Time.deltaTime;
-			_currentSpeed = _rigidbody.velocity.z;
+			_acceleration = Mathf.Abs(_currentSpeed - _vehicleController.speed) / Time.deltaTime;
+			_currentSpeed = _vehicleController.speed;
 		}
 		
 		void Update()

@@ -80,13 +80,10 @@ namespace DesertWars
                     {
                         Destroy(_stepItems[i].gameObject);
                         _stepItems.RemoveAt(i);
+                        continue;
                     }
                 }
 
-                // Once the last item is removed, index i would be out of range, so the update is
-                // skipped.
-                if (_stepItems.Count == 0) continue;
-                
                 _stepItems[i].UpdateItem();
             }
             
@@ -130,9 +127,8 @@ namespace DesertWars
 
         private void OnTransitionFinished()
         {
-            // Index 1 is the step after the claimed first one; this needs at least two items in
-            // the list.
-            _stepItems[1].OnTransitionFinished();
+            // Index 1 is the step after the claimed first one; the last step has none after it.
+            if (_stepItems.Count > 1) _stepItems[1].OnTransitionFinished();
         }
 
         public void SetActive(bool isActive)

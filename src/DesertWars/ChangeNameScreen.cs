@@ -48,6 +48,8 @@ namespace DesertWars
                 _statusLine.text = "You can't use this name. Pick another one.";
                 return;
             }
+            LordaraLib.SharedLogicClient.SharedLogicCommand.PlayerIdentity.SetPlayerName(_inputField.text);
+            Close();
         }
 
         public void Close()

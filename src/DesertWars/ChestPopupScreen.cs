@@ -192,7 +192,7 @@ namespace DesertWars
                     _purchaser.IsAnySubscriptionActive());
             if (rewards != null)
             {
-                ShowRewards(_slotInfo.ChestTag, rewards);
+                ShowRewards(chestDef, rewards);
             }
             else
             {
@@ -248,7 +248,7 @@ namespace DesertWars
             {
                 var rewards = SharedLogicCommand.ChestSlotsModule.TryOpenChest(_slotId,
                         _purchaser.IsAnySubscriptionActive());
-                ShowRewards(_slotInfo.ChestTag, rewards);
+                ShowRewards(chestDef, rewards);
             }
             else
             {
@@ -301,9 +301,13 @@ namespace DesertWars
                 if (_premiumTimeLeft.Ticks > 0)
                 {
                     _stringBuilder.Length = 0;
-                    // This choice looks only at Hours, so a wait of one day or more is shown
-                    // without its days part.
-                    if (_premiumTimeLeft.Hours > 0)
+                    if (_premiumTimeLeft.Days > 0)
+                    {
+                        _stringBuilder.Append(_localizationData.Get("buy_premium_name")).Append('\n');
+                        _stringBuilder.ConcatFormat(timeFormatNoTextDays, _premiumTimeLeft.Days, _premiumTimeLeft.Hours,
+                                _premiumTimeLeft.Minutes, _premiumTimeLeft.Seconds);
+                    }
+                    else if (_premiumTimeLeft.Hours > 0)
                     {
                         _stringBuilder.ConcatFormat(timeFormatHoursNewline,
                                 _localizationData.Get("buy_premium_name"), _premiumTimeLeft.Hours,

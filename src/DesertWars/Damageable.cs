@@ -249,6 +249,8 @@ namespace DesertWars
                     if (barierPoints > damageAmount)
                     {
                         barierPoints -= damageAmount;
+                        // Reported as the part that reached the hitpoints, as when the barrier breaks.
+                        damageAmount = 0;
                     }
                     else
                     {
@@ -398,7 +400,8 @@ namespace DesertWars
         {
             ShowDeathEffect();
             yield return new WaitForSeconds(DestoryEffectTime);
-            StopCoroutine(StopRotation());
+            if (_stopRotation != null)
+                StopCoroutine(_stopRotation);
             if (!isAlive)
             {
                 _rigidbody.velocity = Vector3.zero;
@@ -418,9 +421,11 @@ namespace DesertWars
             MasterAudio.PlaySound3DAtVector3("CarExplosion", transform.position);
             _rigidbody.useGravity = true;
             _rigidbody.velocity += Vector3.up * 9;
-            StartCoroutine(StopRotation());
+            _stopRotation = StartCoroutine(StopRotation());
             _deathEffect.Play();
         }
+
+        private Coroutine _stopRotation;
 
         private IEnumerator StopRotation()
         {
@@ -461,7 +466,7 @@ namespace DesertWars
                 var lastHp = hitpoints;
                 hitpoints = maxHP;
 
-                OnHeal(healerViewId, lastHp - maxHP);
+                OnHeal(healerViewId, maxHP - lastHp);
             }
         }
 

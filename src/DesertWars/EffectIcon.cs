@@ -29,6 +29,11 @@ namespace DesertWars
 		public void SetEffect(Effect e)
 		{
 			effect = e;
+			// A new icon hides itself as it wakes; its effect shows it again.
+			gameObject.SetActive(true);
+			// An icon first shown while the HUD is hidden has not woken yet.
+			if (_spritesDatabase == null)
+				ContainerHolder.Container.BuildUp(this);
 			_icon.sprite = _spritesDatabase.GetSprite("effect_" + e.type.ToString().ToLower());
 			Update();
 		}

@@ -104,7 +104,7 @@
           /// </summary>
           public void SetSpawnAvailability(int id, bool flag)
           {
-              if (_cubeSpawnPoints.Length < id)
+              if (_cubeSpawnPoints.Length <= id)
                   throw new Exception("ID is out of range (" + id + " out of " + _cubeSpawnPoints.Length + ")");
               _spawnPointAvailability[_cubeSpawnPoints[id]] = flag;
           }
@@ -539,8 +539,6 @@
                   pickupType = UnityEngine.Random.Range(2, 4) == 2 ? PickableType.Damage : PickableType.GodMode;
               }
   
-              // GodMode has no case here and falls through to default, which throws
-              // NotSupportedException.
               switch (pickupType)
               {
                   case PickableType.Barrel:
@@ -551,6 +549,8 @@
                       return _pickableDamagePrefabName;
                   case PickableType.Barrier:
                       return _pickableBarrierPrefabName;
+                  case PickableType.GodMode:
+                      return _pickableGodmodePrefabName;
                   default:
                       throw new NotSupportedException(pickupType.ToString());
               }

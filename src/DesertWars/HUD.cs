@@ -403,7 +403,7 @@ namespace DesertWars
         /// </summary>
         public void OnKill(int damagerViewId, int targetViewId)
         {
-            if (GameModePicker.GameMode == GameMode.None || GameModePicker.GameMode == GameMode.DebugScene)
+            if (GameModePicker.GameMode == GameMode.None || GameModePicker.GameMode == GameMode.DebugScene || GameModePicker.GameMode == GameMode.TutorialMission)
             {
                 return;
             }
@@ -679,7 +679,7 @@ namespace DesertWars
 
         public void SetStatusText(string text)
         {
-			ChangeWithTween(_statusLineTween, _statusLine, text);
+			ChangeWithTween(ref _statusLineTween, _statusLine, text);
         }
 
         /// <summary>
@@ -690,7 +690,7 @@ namespace DesertWars
         {
 	        _bigTextBG.enabled = !string.IsNullOrEmpty(text);
 
-			ChangeWithTween(_bigTextTween, _bigText, text);
+			ChangeWithTween(ref _bigTextTween, _bigText, text);
         }
 
         public void ShowAFKWarning()
@@ -711,14 +711,14 @@ namespace DesertWars
 
 		public void SetCountdownTick(string text)
 		{
-			ChangeWithTween(_countdownTextTween, _countdownText, text);
+			ChangeWithTween(ref _countdownTextTween, _countdownText, text);
 		}
 
 
 		public void SetCountdownTick(string text, bool isMyTeam)
         {
             _countdownText.fontSharedMaterial = isMyTeam ? _myTeamMaterial : _enemyTeamMaterial;
-			ChangeWithTween(_countdownTextTween, _countdownText, text);
+			ChangeWithTween(ref _countdownTextTween, _countdownText, text);
 
 		}
 
@@ -777,7 +777,7 @@ namespace DesertWars
 		/// repeated identical calls do not restart it. The label scales to 1.5 in 0.05 s, then back
 		/// to 1 in 0.2 s.
 		/// </summary>
-		private void ChangeWithTween(Sequence sequence, TextMeshProUGUI label, string text, float delay = 0.0f)
+		private void ChangeWithTween(ref Sequence sequence, TextMeshProUGUI label, string text, float delay = 0.0f)
         {
             if (label.text != text)
             {

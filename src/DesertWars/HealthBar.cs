@@ -151,8 +151,7 @@ namespace DesertWars
         {
             set
             {
-                // A zero or negative value clears the text without storing the amount, so the same
-                // value later is still drawn.
+                // A zero or negative value clears the text.
                 if(value == _scoresAmount)
                     return;
 
@@ -166,6 +165,7 @@ namespace DesertWars
                 else
                 {
                     _scores.SetText(string.Empty);
+                    _scoresAmount = value;
                 }
             }
         }

@@ -31,6 +31,9 @@ namespace DesertWars
 		{
 			_taskQueue = new TaskQueue();
 			_taskQueue.AddTask(new TaskInitDependencyInjection());
+			string[] args = System.Environment.GetCommandLineArgs();
+			if (args.Length >= 5 && int.TryParse(args[3], out _) && int.TryParse(args[4], out _))
+				_taskQueue.AddTask(new TaskDebugUpdateDefs());
 			_taskQueue.AddTask(new TaskLoadSharedLogic());
 			_taskQueue.AddTask(new TaskShowScreen<LoadingScreen>(GuiScreenType.Overlay));
 			_taskQueue.AddTask(new TaskPickLevel());
@@ -44,6 +47,7 @@ namespace DesertWars
 		/// </summary>
 		private void OnLevelPicked()
 		{
+			ContainerHolder.Container.Resolve<QuestNotificationsManager>();
 			_taskQueue = new TaskQueue();
 			if (SceneManager.GetActiveScene().name == "Main")
 			{
@@ -82,6 +86,8 @@ namespace DesertWars
 				Destroy(old.gameObject);
 			var body = Instantiate(Resources.Load<GameObject>("Car"), slot, false).GetComponent<BodyChanger>();
 			body.ApplyCarState(carState);
+			// A showpiece on its slot: it does not fall or drive.
+			body.GetComponent<Rigidbody>().isKinematic = true;
 			return body;
 		}
 	}

@@ -163,8 +163,8 @@ namespace DesertWars
             // Stops at the shorter list, so a team with extra rows leaves those rows untouched.
             for(var i = 0; i < _redTeam.Members.Count && i < _greenTeam.Members.Count; i++)
             {
-                _redTeam.Members[i].Waiting(true);
-                _greenTeam.Members[i].Waiting(false);
+                _redTeam.Members[i].Waiting(false);
+                _greenTeam.Members[i].Waiting(true);
             }
         }
 

@@ -54,6 +54,7 @@ namespace DesertWars
             _taskQueue.AddTask(new TaskWaitForSeconds(0.70000005f));
             _taskQueue.AddTask(new TaskHideScreen<HUD>());
             _taskQueue.AddTask(new TaskHideScreen<MatchStatisticScreen>());
+            _taskQueue.AddTask(new TaskHideScreen<RespawnScreen>());
             // Disconnects before the game scene is unloaded, so networked objects go away while
             // the screen is still covered.
             _taskQueue.AddTask(new TaskDisconnectPhoton());

@@ -90,8 +90,8 @@ namespace DesertWars
                 return;
             }
 
-            // UpdatePrice may run more than once, for example on every products-loaded event. Each
-            // run adds one more click listener below.
+            // UpdatePrice may run more than once, for example on every products-loaded event, so the
+            // click listener is replaced, not added again.
             _btn = GetComponent<Button>();
 
             string[] splitedID = _def.Id.Split('_');
@@ -119,6 +119,7 @@ namespace DesertWars
             // priceSplit[1] throws.
             var priceSplit = _purchaser.GetPriceString(_def.Id, 1).Split(' ');
             Price.text = string.Format("<color=#74E3E8FF>{0}</color> {1}", priceSplit[0], priceSplit[1]);
+            _btn.onClick.RemoveListener(OnClickBuy);
             _btn.onClick.AddListener(OnClickBuy);
             _blocker.SetActiveFast(false);
         }
@@ -129,6 +130,7 @@ namespace DesertWars
 
             ContainerHolder.Container.BuildUp(this);
             CheckCooldowns();
+            _btn.onClick.RemoveListener(OnClickFree);
             _btn.onClick.AddListener(OnClickFree);
         }
 

@@ -22,8 +22,7 @@ namespace DesertWars
 
         private void SceneManagerOnActiveSceneChanged(Scene arg0, Scene scene)
         {
-            // Kills any running fade so it cannot finish and disable a source after the scene
-            // changes.
+            // Kills the running fade-in; a pending fade-out still turns its old track off.
             KillTweener();
             // Menu music starts only in "Main" and only if it is not already enabled, so a repeat
             // call does not restart it.
@@ -56,11 +55,11 @@ namespace DesertWars
         public void StopMusic()
         {
             // The source is captured locally so the completion callback disables the old track
-            // even after currentMusic is reassigned.
+            // even after currentMusic is reassigned, unless it was picked again meanwhile.
             AudioSource music = currentMusic;
             _tweener = music
                 .DOFade(0f, 1f)
-                .OnComplete(() => { music.enabled = false; });
+                .OnComplete(() => { if (music != currentMusic) music.enabled = false; });
         }
         
         private void KillTweener()

@@ -211,13 +211,14 @@ namespace DesertWars
 
         private void InstantOpenChest(int slotId)
         {
+            var chestTag = _chestSlotsModule.GetSlotInfo(slotId).ChestTag;
             var result =
                 SharedLogicCommand.ChestSlotsModule.TryInstantOpenAndGiveRewardsFromChest(slotId, _purchaser.IsAnySubscriptionActive());
             // A null result is treated as not enough premium currency, and the user is sent to the
             // bank prompt.
             if (result != null)
             {
-                ShowRewards(_chestSlotsModule.GetSlotInfo(slotId).ChestTag, result);
+                ShowRewards(chestTag, result);
             }
             else
             {

@@ -121,8 +121,7 @@ namespace DesertWars
 
             _experienceModule.OnLevelUp.Subscribe(LevelUp);
 
-            // _calculaceCoolness is never assigned in this class, so this subscribes a null
-            // delegate and CalculateCarCoolness is not reached through it.
+            _calculaceCoolness = carId => CalculateCarCoolness();
             _carsModule.OnCarChanged.Subscribe(_calculaceCoolness);
 
             _gui.OnChangeScreen += ShowBackButton;

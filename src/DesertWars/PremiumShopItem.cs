@@ -33,11 +33,6 @@ namespace DesertWars
 
         private PremiumPackDef _def;
 
-        private void Awake()
-        {
-            ContainerHolder.Container.BuildUp(this);
-        }
-
         public PremiumPackDef Def
         {
             set

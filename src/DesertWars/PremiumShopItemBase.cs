@@ -58,10 +58,6 @@ namespace DesertWars
 
         public bool IsFree;
 
-        /// <summary>
-        /// Private, so a subclass that declares its own Awake hides this one and these
-        /// subscriptions never happen for it.
-        /// </summary>
         private void Awake()
         {
             ContainerHolder.Container.BuildUp(this);

@@ -38,7 +38,7 @@ namespace DesertWars
             var def = new GenericMessageBoxDef();
             def.Icon = "message_box_assert";
             def.Caption = _localizationData.Get("Purshasefailed");
-            def.Description = _localizationData.Get("NotEnoughMoney");
+            def.Description = string.Format(_localizationData.Get("NotEnoughMoney"), _localizationData.Get("bank_real_genetiv"));
             def.ButtonALabel = _localizationData.Get("Cancel");
             // Cancel performs nothing beyond the message box's own handling.
             def.ButtonAAction = () => { };

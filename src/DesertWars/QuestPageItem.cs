@@ -174,8 +174,8 @@ namespace DesertWars
             if (_rerollButton != null)
             {
                 _rerollButton.onClick.AddListener(Reroll);
-                // Reroll is offered only for quests whose class is exactly "Regular".
-                _rerollButton.gameObject.SetActive(QuestDef.QuestClass == "Regular");
+                // Reroll is offered only for unfinished quests whose class is exactly "Regular".
+                _rerollButton.gameObject.SetActive(QuestDef.QuestClass == "Regular" && !RevenueReady);
             }
         }
 

@@ -79,12 +79,11 @@ namespace DesertWars
 
         private void OnDisable()
         {
-            // RemoveAllListeners also drops any listeners set in the inspector on these four
-            // buttons.
-            _closeOnTapAnywhere.onClick.RemoveAllListeners();
-            _closeButton.onClick.RemoveAllListeners();
-            _button.onClick.RemoveAllListeners();
-            _doubleButton.onClick.RemoveAllListeners();
+            // Only the actions added in OnEnable go; the click sounds added in Awake stay.
+            _closeOnTapAnywhere.onClick.RemoveListener(CloseOnTapAnywhere);
+            _closeButton.onClick.RemoveListener(CloseOnTapAnywhere);
+            _button.onClick.RemoveListener(CloseOnTapAnywhere);
+            _doubleButton.onClick.RemoveListener(WatchAds);
         }
 
         /// <summary>

@@ -158,9 +158,9 @@ namespace DesertWars {
 
 			while (timeLeft >= 0) {
 				if (timeLeft > 0) {
-					ChangeWithTween(_bigTextTween, _bigText, StringCache.ToStringFast(timeLeft));
+					ChangeWithTween(ref _bigTextTween, _bigText, StringCache.ToStringFast(timeLeft));
 				} else {
-					ChangeWithTween(_bigTextTween, _bigText, "Go!");
+					ChangeWithTween(ref _bigTextTween, _bigText, "Go!");
 				}
 
 				timeLeft--;
@@ -194,7 +194,7 @@ namespace DesertWars {
 			}
 		}
 
-		private void ChangeWithTween(Sequence sequence, TextMeshProUGUI label, string text, float delay = 0f) {
+		private void ChangeWithTween(ref Sequence sequence, TextMeshProUGUI label, string text, float delay = 0f) {
 			// Re-tweens only when the text actually changes, so repeated values don't pulse the
 			// label.
 			if (label.text != text) {
@@ -290,7 +290,7 @@ namespace DesertWars {
 		private void KillCountdown() {
 			_bigText.text = string.Empty;
 			if (!(_countdownCoroutine is null)) {
-				StopCoroutine(_countdownCoroutine);
+				_updateProvider.StopCoroutine(_countdownCoroutine);
 			}
 		}
 	}

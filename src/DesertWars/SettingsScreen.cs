@@ -282,8 +282,8 @@ namespace DesertWars
 				
 				StringCache.builder.Length = 0;
 				StringCache.builder.Append(_googlePlayLoginIntegration.LoggedIn	
-					? _localization.Get("google_play_games_enable")
-					: _localization.Get("google_play_games_disable"));
+					? _localization.Get("google_play_games_disable")
+					: _localization.Get("google_play_games_enable"));
 				
 				_googlePlayButtonLabel.SetText(StringCache.builder);
 				_googlePlayIcon.enabled = true;

@@ -51,7 +51,7 @@ namespace DesertWars
 			}
 			if (remainTime.TotalHours >= 1.0)
 			{
-				return builder.ConcatFormat("{0:2}:{1:D2}:{2:D2}", remainTime.Hours, remainTime.Minutes, remainTime.Seconds);
+				return builder.ConcatFormat("{0:D2}:{1:D2}:{2:D2}", remainTime.Hours, remainTime.Minutes, remainTime.Seconds);
 			}
 			return builder.ConcatFormat("{0}:{1:D2}", remainTime.Minutes, remainTime.Seconds);
 		}

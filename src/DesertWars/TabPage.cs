@@ -2,8 +2,10 @@ using UnityEngine;
 
 namespace DesertWars
 {
-    public class TabPage : MonoBehaviour
+    public class TabPage : MonoBehaviour, ITabPage
     {
+        public void SetActive(bool isActive) { if (isActive) UpdatePage(); }
+
         /// <summary>
         /// Empty by default; subclasses override it to refresh their page contents.
         /// </summary>

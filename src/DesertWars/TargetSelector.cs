@@ -210,6 +210,7 @@ namespace DesertWars
                 return;
             
             targetableCars.Clear();
+            IsTargetCarInFrame = false;
             
             for (var i = 0; i < CarScript.PlayersList.Count; i++)
             {
@@ -234,9 +235,8 @@ namespace DesertWars
                     continue;
 
                 var isAttackable = IsCarInFrame(car);
-                // This is overwritten for each visible enemy, so it ends up holding the last one
-                // in PlayersList, not necessarily targetCar.
-                IsTargetCarInFrame = isAttackable;
+                if (car == targetCar)
+                    IsTargetCarInFrame = isAttackable;
 
                 if (Owner == CarScript.Player && TargetMarker.TargetMarkers.ContainsKey(car))
                     TargetMarker.TargetMarkers[car].SetLocked(isAttackable);
@@ -301,6 +301,7 @@ namespace DesertWars
                     // Switching to a new target restarts the lock from zero.
                     targetCar = targetableCars[0];
                     lockValue = 0.0f;
+                    IsTargetCarInFrame = true;
                 }
             }
         }

@@ -98,6 +98,12 @@ namespace DesertWars
 			_countdownStarted = true;
 		}
 
+		protected override void StateCountdownCancel(CountdownCancel countdownCancel)
+		{
+			base.StateCountdownCancel(countdownCancel);
+			_countdownStarted = false;
+		}
+
 		protected override void StateCountdownTick(CountdownTick countdownTick)
 		{
 			if (_timerRoutine != null) {

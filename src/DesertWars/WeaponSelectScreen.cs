@@ -312,7 +312,7 @@ namespace DesertWars
 				return;
 			}
 
-			if (moneyType == MoneyType.Hard)
+			if (moneyType == MoneyType.Soft)
 			{
 				// After converting currency, the callback retries buying _nextUpgradeDef.
 				_dialogUtils.ConvertHardToSoft(shortage, StartUpgrade);

@@ -1,6 +1,6 @@
 // The vehicle-physics product's controller as the game ships it: the game added Brake, the speed limits of
 // VehicleSpeed and ApplyCarState. It keeps the inputs, the wheels and the speed and leaves the motion to the
-// Rigidbody: a plain drive (throttle pushes the body along its forward up to the speed limit, brake slows it,
+// Rigidbody: a plain drive on its grounded wheels (throttle pushes the body along its forward up to the speed limit, brake slows it,
 // steer turns it).
 using LordaraLib.SharedLogic.Modules;
 using UnityEngine;
@@ -90,8 +90,9 @@ namespace EVP
 		void FixedUpdate()
 		{
 			var data = wheelData;
+			bool grounded = false;
 			for (int i = 0; i < data.Length; i++)
-				data[i].grounded = wheels[i].wheelCollider != null && wheels[i].wheelCollider.isGrounded;
+				grounded |= data[i].grounded = wheels[i].wheelCollider != null && wheels[i].wheelCollider.isGrounded;
 
 			var body = Body;
 			if (body == null || body.isKinematic)
@@ -100,6 +101,13 @@ namespace EVP
 			float dt = Time.deltaTime;
 			Vector3 forward = transform.forward;
 			Vector3 velocity = body.velocity;
+			// Grounded wheels carry the car: it does not sink below them.
+			if (grounded && velocity.y <= 0f)
+			{
+				velocity.y = 0f;
+				if (body.useGravity)
+					body.AddForce(-Physics.gravity, ForceMode.Acceleration);
+			}
 			float current = Vector3.Dot(velocity, forward);
 			float sideways = Vector3.Dot(velocity, transform.right);
 

@@ -5,5 +5,6 @@ namespace S
 	[MessagePackObject(true)]
 	public class PlayerIdentity_SetPlayerName
 	{
+		public string playerName;
 	}
 }

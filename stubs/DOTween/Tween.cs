@@ -55,7 +55,9 @@ namespace DG.Tweening
 				deltaTime = elapsedDelay - delay;
 			}
 			float to = Math.Min(position + deltaTime, FullDuration);
-			Goto(to);
+			// Safe mode: a tween whose getter or setter fails (a null target) is killed with a warning.
+			try { Goto(to); }
+			catch (NullReferenceException) { Debug.LogWarning("DOTween: a tween's target is missing; the tween is killed"); Kill(); return; }
 			if (active && to >= FullDuration)
 			{
 				active = false;

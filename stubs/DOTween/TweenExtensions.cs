@@ -8,5 +8,8 @@ namespace DG.Tweening
 
 		/// Stops the tween where it is: it does not complete and its OnComplete does not fire.
 		public static void Kill(this Tween t) { if (t.active) t.Kill(); }
+
+		/// Whether the tween still plays (neither complete nor killed).
+		public static bool IsActive(this Tween t) { return t.active; }
 	}
 }

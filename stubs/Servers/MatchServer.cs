@@ -1,8 +1,8 @@
-// Stand-in for the game's match server: the team-deathmatch plug-in of a Photon room ("TeamDeathmatchPlugin:<version>"
-// in the room options ConnectAndJoinToGrabPoints makes), attached through PhotonNetwork.RegisterRoomPlugin. It takes the
-// room through one match as GameModeBase, TeamDeathmatchGameMode, SpawnPoints and ScoreboardStateHolder expect, on
-// timers from the room's properties (SkirmishDuration, MatchDuration in seconds; TargetScore frags), with the
-// messages PhotonServerInterface reads.
+// Stand-in for the game's match server: the team-deathmatch and grab-points plug-ins of a Photon room
+// ("TeamDeathmatchPlugin:<version>", "GrabPointsPlugin:<version>" in the room options ConnectAndJoinToGrabPoints makes),
+// attached through PhotonNetwork.RegisterRoomPlugin. It takes the room through one match as GameModeBase, its modes,
+// SpawnPoints and ScoreboardStateHolder expect, on timers from the room's properties (SkirmishDuration, MatchDuration in
+// seconds; TargetScore: frags, or crates carried in grab points), with the messages PhotonServerInterface reads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,6 @@ namespace Servers
 {
 	public sealed class MatchServer : PhotonRoomPlugin
 	{
-		private const string PluginName = "TeamDeathmatchPlugin";
 		/// The room events of PhotonServerInterface: client messages come as 101, server messages go as 102.
 		private const byte ClientMessageCode = 101;
 		private const byte ServerMessageCode = 102;
@@ -37,6 +36,7 @@ namespace Servers
 			public PickableType Type;
 		}
 
+		private readonly bool _grabPoints;
 		private readonly ScoreboardState _scoreboard = new ScoreboardState();
 		private readonly List<PendingPickup> _pendingPickups = new List<PendingPickup>();
 		private Phase _phase;
@@ -53,7 +53,13 @@ namespace Servers
 		/// Registers the plug-in with the Photon stand-in, so that rooms created with it get a match server.
 		public static void Register()
 		{
-			PhotonNetwork.RegisterRoomPlugin(PluginName, () => new MatchServer());
+			PhotonNetwork.RegisterRoomPlugin("TeamDeathmatchPlugin", () => new MatchServer(false));
+			PhotonNetwork.RegisterRoomPlugin("GrabPointsPlugin", () => new MatchServer(true));
+		}
+
+		private MatchServer(bool grabPoints)
+		{
+			_grabPoints = grabPoints;
 		}
 
 		public override void OnCreateGame()
@@ -74,7 +80,7 @@ namespace Servers
 			if (_phase == Phase.Over)
 				return;
 			Send(new DesertWarsServerMessage { InitPlayer = new InitPlayer() });
-			Send(new DesertWarsServerMessage
+			Send(_grabPoints ? new DesertWarsServerMessage { GrabPointsInitialize = new GrabPointsInitialize() } : new DesertWarsServerMessage
 			{
 				TeamDeathmatchInitialize = new TeamDeathmatchInitialize { MatchDuration = _matchSeconds * 1000, MatchFragLimit = _fragLimit }
 			});
@@ -145,7 +151,7 @@ namespace Servers
 					_phase = Phase.Match;
 					_clock = _matchSeconds;
 					Send(new DesertWarsServerMessage { StartMatch = new StartMatch() });
-					foreach (var type in Pickups)
+					foreach (var type in _grabPoints ? new[] { PickableType.Barrel } : Pickups)
 						Send(new DesertWarsServerMessage { SpawnPickable = new SpawnPickable { PickupSpawnpointId = -1, Type = type } });
 					SendScoreboard();
 					break;
@@ -226,6 +232,7 @@ namespace Servers
 				}
 				var view = car.GetComponent<PhotonView>();
 				view.viewID = PhotonNetwork.MAX_VIEW_IDS - 1 - i;
+				car.name = "BOT_" + view.viewID;
 				unit.UnitId = view.viewID;
 				SendSpawn(unit);
 			}
@@ -249,9 +256,9 @@ namespace Servers
 			if (killer != null && victim != null && killer != victim && killer.Team != victim.Team)
 				killer.Kills++;
 			SendScoreboard();
-			if (killer == null || victim == null || killer.Team == victim.Team)
+			if (_grabPoints || killer == null || victim == null || killer.Team == victim.Team)
 				return;
-			int frags = TeamFrags(killer.Team);
+			int frags = TeamScore(killer.Team);
 			if (frags >= _fragLimit)
 				Finish(killer.Team);
 			else if (frags >= _fragLimit - 1 && (!_countdown || _countdownTeam != killer.Team))
@@ -281,6 +288,8 @@ namespace Servers
 			if (_phase == Phase.Match && pickup.PickupSpawnpointId >= 0)
 				_pendingPickups.Add(new PendingPickup { Left = PickupRespawnSeconds, PointId = pickup.PickupSpawnpointId, Type = pickup.PickableType });
 			SendScoreboard();
+			if (_grabPoints && unit != null && _phase == Phase.Match && TeamScore(unit.Team) >= _fragLimit)
+				Finish(unit.Team);
 		}
 
 		private void Drop(PickupItemEvent drop)
@@ -302,15 +311,15 @@ namespace Servers
 			}
 		}
 
-		private int TeamFrags(Team team)
+		private int TeamScore(Team team)
 		{
-			return _scoreboard.Players.Where(p => p.Team == team).Sum(p => p.Kills);
+			return _scoreboard.Players.Where(p => p.Team == team).Sum(p => _grabPoints ? p.Items.Count : p.Kills);
 		}
 
 		private Team Leader()
 		{
-			int alpha = TeamFrags(Team.Alpha);
-			int beta = TeamFrags(Team.Beta);
+			int alpha = TeamScore(Team.Alpha);
+			int beta = TeamScore(Team.Beta);
 			return alpha > beta ? Team.Alpha : beta > alpha ? Team.Beta : Team.None;
 		}
 
@@ -325,8 +334,8 @@ namespace Servers
 
 		private void SendScoreboard()
 		{
-			_scoreboard.AlphaScore = TeamFrags(Team.Alpha);
-			_scoreboard.BetaScore = TeamFrags(Team.Beta);
+			_scoreboard.AlphaScore = TeamScore(Team.Alpha);
+			_scoreboard.BetaScore = TeamScore(Team.Beta);
 			Send(new DesertWarsServerMessage { ScoreboardState = _scoreboard });
 		}
 

@@ -19,14 +19,20 @@ namespace UnityEngine
 		Color m_BackgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 		List<KeyValuePair<CameraEvent, CommandBuffer>> m_CommandBuffers = new List<KeyValuePair<CameraEvent, CommandBuffer>>();
 
-		/// The first enabled camera tagged "MainCamera" in the loaded scenes.
+		/// The first enabled camera tagged "MainCamera" in the loaded scenes, the active scene's first (Unity leaves the
+		/// order among several open; a battle scene loaded beside the first scene has its own).
 		public static Camera main
 		{
 			get
 			{
+				Camera first = null;
 				foreach (Camera c in FindObjectsOfType(typeof(Camera)))
-					if (c.enabled && c.CompareTag("MainCamera")) return c;
-				return null;
+					if (c.enabled && c.CompareTag("MainCamera"))
+					{
+						if (Internal.Lifecycle.RootOf(c.gameObject).m_Scene == Internal.Scenes.Active) return c;
+						if (first == null) first = c;
+					}
+				return first;
 			}
 		}
 
@@ -79,10 +85,31 @@ namespace UnityEngine
 		public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { m_CommandBuffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer)); }
 		public void RemoveAllCommandBuffers() { m_CommandBuffers.Clear(); }
 
-		/// Renders the camera once: onPreRender is raised for it; nothing is drawn.
+		/// Renders the camera once: onPreRender is raised for it, then its scripts' image effects (OnRenderImage, each
+		/// handing its result to the next, the last into the target texture or the screen); nothing is drawn.
 		public void Render()
 		{
-			if (onPreRender != null) onPreRender(this);
+			try { if (onPreRender != null) onPreRender(this); }
+			catch (System.Exception e) { Debug.LogException(e); }
+			var effects = new List<MonoBehaviour>();
+			foreach (var b in GetComponents<MonoBehaviour>())
+				if (b.isActiveAndEnabled && Internal.Lifecycle.FindMethod(b.GetType(), "OnRenderImage", 2) != null) effects.Add(b);
+			var src = RenderTexture.GetTemporary(PixelWidth, PixelHeight, 24);
+			for (int i = 0; i < effects.Count; i++)
+			{
+				var dest = i == effects.Count - 1 ? m_TargetTexture : RenderTexture.GetTemporary(PixelWidth, PixelHeight, 24);
+				Internal.Lifecycle.InvokeMessage(effects[i], "OnRenderImage", src, dest);
+				RenderTexture.ReleaseTemporary(src);
+				src = dest;
+			}
+			if (effects.Count == 0) RenderTexture.ReleaseTemporary(src);
+		}
+
+		/// The end of a frame: every enabled camera of the loaded scenes renders.
+		internal static void RenderAll()
+		{
+			foreach (Camera c in FindObjectsOfType(typeof(Camera)))
+				if (c.isActiveAndEnabled) c.Render();
 		}
 	}
 }

@@ -28,10 +28,12 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool held) { if (held) Input.s_Held.Add(key); else Input.s_Held.Remove(key); }
 		public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
 		public static void SetTouchCount(int count) { Input.s_TouchCount = count; }
+		/// Clicks the immediate-mode GUI button of that label: the next OnGUI pass that draws it sees the click.
+		public static void ClickGui(string label) { GUILayout.s_Clicked = label; }
 		public static void SetScreen(int width, int height, float dpi) { Screen.s_Width = width; Screen.s_Height = height; Screen.s_Dpi = dpi; }
 
 		/// One frame: pending scene loads, Start, fixed steps with physics, Update, coroutines and Invoke, LateUpdate,
-		/// then the destruction of what was destroyed during the frame.
+		/// the cameras' rendering, OnGUI, then the destruction of what was destroyed during the frame.
 		public static void Step(float deltaTime = 1f / 30f)
 		{
 			RunInitializersOnce();
@@ -59,6 +61,8 @@ namespace UnityEngine
 			Lifecycle.Dispatch("Update");
 			Coroutines.Tick();
 			Lifecycle.Dispatch("LateUpdate");
+			Camera.RenderAll();
+			Lifecycle.Dispatch("OnGUI");
 			Lifecycle.ProcessDestroyQueue();
 		}
 
@@ -98,6 +102,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.ClearEvents();
 			Time.Reset();
 			Input.Reset();
+			SetScreen(1920, 1080, 320f);
 			PlayerPrefs.Unload();
 			QuitRequested = false;
 		}

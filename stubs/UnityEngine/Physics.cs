@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics (Unity engine): steps the rigidbodies in the fixed step; detects no contacts, so
-// the host raises OnCollision*/OnTrigger* itself and raycasts hit nothing.
+// the host raises OnCollision*/OnTrigger* itself; raycasts hit the box colliders (Unity's unit boxes).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -42,10 +42,46 @@ namespace UnityEngine
 			return a.GetInstanceID() < b.GetInstanceID() ? new KeyValuePair<Collider, Collider>(a, b) : new KeyValuePair<Collider, Collider>(b, a);
 		}
 
+		/// The enabled box colliders of the loaded scenes' active objects that the ray meets within maxDistance (triggers
+		/// too unless ignored), nearest first, as many as results holds; layers are not kept here.
 		public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity,
 			int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return 0;
+			var hits = new List<RaycastHit>();
+			var dir = direction.normalized;
+			foreach (BoxCollider box in Object.FindObjectsOfType(typeof(BoxCollider)))
+			{
+				float distance;
+				if (box.enabled && !(box.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
+					&& RayMeetsBox(origin, dir, box, out distance) && distance <= maxDistance)
+					hits.Add(new RaycastHit { m_Collider = box, m_Distance = distance });
+			}
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			int count = System.Math.Min(hits.Count, results.Length);
+			hits.CopyTo(0, results, 0, count);
+			return count;
+		}
+
+		/// Slabs of the unit box around the collider's centre, in its transform's space; the ray's parameter stays the
+		/// world distance, as the direction is a unit vector.
+		static bool RayMeetsBox(Vector3 origin, Vector3 dir, BoxCollider box, out float distance)
+		{
+			var toLocal = box.transform.worldToLocalMatrix;
+			Vector3 o = toLocal.MultiplyPoint3x4(origin) - box.center, d = toLocal.MultiplyVector(dir);
+			float near = 0f, far = float.MaxValue;
+			for (int axis = 0; axis < 3 && near <= far; axis++)
+			{
+				if (Mathf.Abs(d[axis]) < 1e-8f)
+				{
+					if (Mathf.Abs(o[axis]) > 0.5f) far = -1f;
+					continue;
+				}
+				float t1 = (-0.5f - o[axis]) / d[axis], t2 = (0.5f - o[axis]) / d[axis];
+				near = Mathf.Max(near, Mathf.Min(t1, t2));
+				far = Mathf.Min(far, Mathf.Max(t1, t2));
+			}
+			distance = near;
+			return near <= far;
 		}
 	}
 }

@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.RaycastHit (Unity engine): raycasts hit nothing here, so no hit is ever filled.
+// Stand-in for UnityEngine.RaycastHit (Unity engine): the collider a raycast met and how far along the ray.
 namespace UnityEngine
 {
 	public struct RaycastHit
 	{
-		Collider m_Collider;
-		float m_Distance;
+		internal Collider m_Collider;
+		internal float m_Distance;
 
 		public Collider collider { get { return m_Collider; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }

@@ -37,7 +37,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				var script = FindScript(last, type);
+				var script = FindScript(last, typeof(Component).IsAssignableFrom(type) ? type : typeof(MonoBehaviour));
 				if (script != null) prefab = Cached("class|" + script.FullName, () => BuildPrefab(last, () => NewPrefab(last, script))) as GameObject;
 			}
 			if (prefab == null) return null;

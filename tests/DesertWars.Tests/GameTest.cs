@@ -1,13 +1,16 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using DesertWars;
 using Example;
+using LordaraLib.ServerClientUtils;
 using LordaraLib.UI;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace DesertWars.Tests
 {
@@ -26,10 +29,12 @@ namespace DesertWars.Tests
 
 		protected GameTest()
 		{
-			if (s_Servers == null)
-				s_Servers = Host.StartServers(Path.Combine(s_Root, "server"));
 			Engine.LogToConsole = false;
 			Engine.Reset();
+			Engine.SystemLanguage = SystemLanguage.English;
+			PointConfigAtTestServers();
+			if (s_Servers == null)
+				s_Servers = Host.StartServers(Path.Combine(s_Root, "server"));
 			DataPath = Path.Combine(s_Root, Guid.NewGuid().ToString("N"));
 			Engine.PersistentDataPath = DataPath;
 			ResetStatics();
@@ -51,6 +56,24 @@ namespace DesertWars.Tests
 				Errors.Add(type + ": " + condition);
 		}
 
+		static readonly int s_ServerPort = FreePort(), s_ChatPort = FreePort();
+
+		/// <summary>This run's servers listen on free ports of this machine, so that test runs side by side do not clash.</summary>
+		static void PointConfigAtTestServers()
+		{
+			Config.ServerUrl = "http://127.0.0.1:" + s_ServerPort + "/";
+			Config.ChatPort = s_ChatPort;
+		}
+
+		static int FreePort()
+		{
+			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
 		/// <summary>The program's own statics that a fresh process would start without.</summary>
 		static void ResetStatics()
 		{
@@ -59,6 +82,12 @@ namespace DesertWars.Tests
 			ContainerHolder.Container = null;
 			Initializer.Instance = null;
 			GameModePicker.GameMode = GameMode.TeamDeathmatch;
+			// Its static constructor follows the active scene through an event that Engine.Reset clears: run it again.
+			var rerun = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, typeof(SceneManagerExtensions).Module, true);
+			var il = rerun.GetILGenerator();
+			il.Emit(System.Reflection.Emit.OpCodes.Call, typeof(SceneManagerExtensions).TypeInitializer);
+			il.Emit(System.Reflection.Emit.OpCodes.Ret);
+			rerun.Invoke(null, null);
 		}
 
 		/// <summary>The shipped config as this test wants it (set before the start).</summary>
@@ -67,8 +96,9 @@ namespace DesertWars.Tests
 		/// <summary>Starts the game ("Main" with the Initializer) and runs it until its start is done.</summary>
 		protected void Start()
 		{
+			int errors = Errors.Count;
 			SceneManager.LoadScene("Main");
-			Run(() => Log.Contains("Initializer: done") || Errors.Count > 0, 20f);
+			Run(() => Log.Contains("Initializer: done") || Errors.Count > errors, 20f);
 		}
 
 		/// <summary>A player who has played the tutorial: the start goes to the main menu, the state kept on this machine.</summary>
@@ -76,6 +106,28 @@ namespace DesertWars.Tests
 		{
 			Config.DisableTutorial = true;
 			Config.UseLocalState = true;
+			Start();
+		}
+
+		/// <summary>
+		/// Quits once what the game queued for the profile server (or this machine) is saved, and starts it again as
+		/// Start() does, on the same machine (its prefs and saved state) with the same config.
+		/// </summary>
+		protected void Restart()
+		{
+			var queue = Resolve<RequestQueue>();
+			Func<string, object> field = name => typeof(RequestQueue).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(queue);
+			Assert.True(Run(() => ((ICollection)field("_queue")).Count == 0 && field("_sending") == null && field("_localStateCore") == null));
+			bool disableTutorial = Config.DisableTutorial, useLocalState = Config.UseLocalState;
+			PhotonNetwork.Disconnect();
+			Engine.Reset();
+			PointConfigAtTestServers();
+			Config.DisableTutorial = disableTutorial;
+			Config.UseLocalState = useLocalState;
+			ResetStatics();
+			Host.RegisterScenes();
+			Host.RegisterPrefabs();
+			Log.Clear();
 			Start();
 		}
 

@@ -1,9 +1,8 @@
 // Part of the Unity engine stand-in: fills the serialized fields of objects the editor would have authored (a loaded
 // prefab, a registered scene's objects, a data asset): first the values saved for that asset
 // (src/Resources/<name>.json), then a blank default for every reference left empty, as an asset's fields would point
-// at something: the component of that type on the object or its parents, else the one part of that type the
-// authored object holds, else a child object carrying the component (the game keeps its item templates as inactive
-// children too), placeholder art, a new instance of a [Serializable] class, an empty array or list. Then ISerializationCallbackReceiver.
+// at something: the component of that type on the object or its parents (a Transform field: a child), else a child
+// object carrying the component (the game keeps its item templates as inactive children too), placeholder art, a new instance of a [Serializable] class, an empty array or list. Then ISerializationCallbackReceiver.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,15 +25,10 @@ namespace UnityEngine.Internal
 		/// A default concrete type for a field declared with an abstract engine type (e.g. Graphic, Renderer).
 		internal static void RegisterConcrete(Type declared, Type concrete) { s_Concrete[declared] = concrete; }
 
-		static Component[] s_Placed = new Component[0];
-
 		internal static void FillHierarchy(GameObject root)
 		{
 			var received = new List<ISerializationCallbackReceiver>();
-			var placed = s_Placed;
-			s_Placed = root.GetComponentsInChildren<Component>(true);
-			try { FillTree(root, 0, new List<Component>(), received); }
-			finally { s_Placed = placed; }
+			FillTree(root, 0, new List<Component>(), received);
 			foreach (var r in received) r.OnAfterDeserialize();
 		}
 
@@ -96,16 +90,11 @@ namespace UnityEngine.Internal
 			if (Serialization.IsList(t)) return Activator.CreateInstance(t);
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
-				if (typeof(Component).IsAssignableFrom(t))
+				if (typeof(Component).IsAssignableFrom(t) && !typeof(Transform).IsAssignableFrom(t))
 				{
 					Component existing = null;
 					for (var o = owner != null ? owner.m_Transform : null; o != null && existing == null; o = o.m_Parent)
 						existing = o.m_GameObject.GetComponent(t);
-					if (existing == null)
-					{
-						var placed = s_Placed.Where(c => t.IsInstanceOfType(c)).ToArray();
-						if (placed.Length == 1) existing = placed[0];
-					}
 					if (existing == null) existing = chain.LastOrDefault(c => t.IsInstanceOfType(c));
 					if (existing != null) return existing;
 				}

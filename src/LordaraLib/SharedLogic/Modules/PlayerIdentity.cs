@@ -8,6 +8,11 @@ namespace LordaraLib.SharedLogic.Modules
 	{
 		public readonly ModuleEvent<string> OnPlayerNameChanged = new ModuleEvent<string>();
 
+		public PlayerIdentity()
+		{
+			RegisterCommand<S.PlayerIdentity_SetPlayerName>(c => SetPlayerName(c.playerName));
+		}
+
 		public string PlayerName
 		{
 			get { return State.PlayerName; }
@@ -21,6 +26,12 @@ namespace LordaraLib.SharedLogic.Modules
 				var now = DateTime.UtcNow;
 				return (now.Date.AddDays(1) - now).Ticks;
 			}
+		}
+
+		private void SetPlayerName(string playerName)
+		{
+			State.PlayerName = playerName;
+			OnPlayerNameChanged.Invoke(playerName);
 		}
 
 		protected override void MakeDefaultState()

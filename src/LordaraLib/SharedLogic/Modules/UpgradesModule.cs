@@ -70,9 +70,10 @@ namespace LordaraLib.SharedLogic.Modules
 			if (!money.TrySpend(def.ItemId, MoneyType.Soft, def.IngamePrice))
 				return;
 
-			money.AddTokens(def.ItemId, -def.TokenPrice);
+			// Running before the cards go, so that the redraw on the token change shows it running.
 			State.UpgradeId = def.Id;
 			State.FinishTime = CommandTime.AddSeconds(def.Duration);
+			money.AddTokens(def.ItemId, -def.TokenPrice);
 			OnUpgradeStarted.Invoke(new UpgradeInfo(def));
 		}
 

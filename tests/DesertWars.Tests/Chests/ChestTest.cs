@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using LordaraLib.Localization;
+using LordaraLib.ServerClientUtils;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DesertWars.Tests.Chests
+{
+	/// <summary>A played player in the main menu, on a clock the test sets; the screens' parts read as the inspector shows them.</summary>
+	public abstract class ChestTest : GameTest
+	{
+		protected static readonly DateTime T0 = new DateTime(2030, 1, 1, 10, 0, 0, DateTimeKind.Utc);
+
+		protected ChestTest()
+		{
+			StartInMenu();
+			At(0);
+		}
+
+		/// <summary>Sets the shared clock to T0 plus seconds; it runs on with the real time from there.</summary>
+		protected static void At(double seconds)
+		{
+			Resolve<SharedTime>().SetServerTime(T0.AddSeconds(seconds));
+		}
+
+		protected static ChestSlotsModule Slots { get { return Resolve<ChestSlotsModule>(); } }
+
+		protected static MainMenuScreen Menu { get { return UnityEngine.Object.FindObjectOfType<MainMenuScreen>(); } }
+
+		protected static ChestSlot Slot(int id)
+		{
+			return UnityEngine.Object.FindObjectsOfType<ChestSlot>().Single(s => Part<int>(s, "slotId") == id);
+		}
+
+		protected static T Screen<T>() where T : MonoBehaviour
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		protected static string Loc(string key) { return Resolve<LocalizationData>().Get(key); }
+
+		/// <summary>A serialized part (or state) of a component, as the inspector shows it.</summary>
+		protected static T Part<T>(object owner, string name)
+		{
+			for (var t = owner.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return (T)f.GetValue(owner);
+			}
+			throw new MissingFieldException(owner.GetType().Name, name);
+		}
+
+		protected static string Text(object owner, string name) { return Part<TMPro.TextMeshProUGUI>(owner, name).text; }
+
+		protected static bool Shown(object owner, string name)
+		{
+			var part = Part<object>(owner, name);
+			var go = part as GameObject ?? ((Component)part).gameObject;
+			return go.activeSelf;
+		}
+
+		protected void Press(object owner, string button)
+		{
+			Part<Button>(owner, button).onClick.Invoke();
+			Frames(2);
+		}
+
+		/// <summary>Taps the slot and runs until the screen it opens is up.</summary>
+		protected void Tap(int slot)
+		{
+			Press(Slot(slot), "SlotButton");
+		}
+
+		/// <summary>The state the animator plays.</summary>
+		protected static string Playing(Animator animator)
+		{
+			return (string)typeof(Animator).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animator);
+		}
+
+		/// <summary>The message box's description, when one is up.</summary>
+		protected static string MessageBox()
+		{
+			var box = Gui.TopDialog as GenericMessageBoxScreen;
+			return box == null ? null : Part<Text>(box, "_description").text;
+		}
+	}
+}

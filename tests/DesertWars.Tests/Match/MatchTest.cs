@@ -1,0 +1,90 @@
+using System.Linq;
+using System.Reflection;
+using LordaraLib.UI;
+using MessagePack;
+using TestPlugins.DesertWars.Protobuff;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace DesertWars.Tests.Match
+{
+	/// <summary>A match as the player plays it: the main menu's Play, the battle scene, the Photon and match server stand-ins.</summary>
+	public abstract class MatchTest : GameTest
+	{
+		/// <summary>
+		/// From the main menu's Play into a started match of that mode (Play picks grab points; the mode is set before the
+		/// scene loads, as the tutorial's end sets team deathmatch).
+		/// </summary>
+		protected void StartMatch(GameMode mode = GameMode.TeamDeathmatch)
+		{
+			StartInMenu();
+			Gui.Get<MainMenuScreen>().Play();
+			GameModePicker.GameMode = mode;
+			Assert.True(Run(() => GameModePicker.instance != null && Mode.MatchStarted && CarScript.Player != null, 60f));
+			Frames(2);
+		}
+
+		protected static GameModeBase Mode { get { return GameModePicker.instance.GameModeObject; } }
+
+		protected static HUD Hud { get { return Gui.Get<HUD>(); } }
+
+		protected static CarScript Me { get { return CarScript.Player; } }
+
+		/// <summary>A message from the match server, as the room's event reaches this client.</summary>
+		protected static void Server(DesertWarsServerMessage message)
+		{
+			PhotonNetwork.OnEventCall(102, MessagePackSerializer.Serialize(message), 0);
+		}
+
+		/// <summary>The server's scoreboard with these players (unit id, team, kills), the rest of the room gone.</summary>
+		protected static ScoreboardState Scoreboard(params ScoreboardPlayerState[] players)
+		{
+			var state = new ScoreboardState { Players = players.ToList() };
+			Server(new DesertWarsServerMessage { ScoreboardState = state });
+			return state;
+		}
+
+		protected static ScoreboardPlayerState Unit(int id, Team team, int kills = 0, int deaths = 0)
+		{
+			return new ScoreboardPlayerState { UnitId = id, Team = team, Kills = kills, Deaths = deaths };
+		}
+
+		protected static T Part<T>(object owner, string field)
+		{
+			for (var t = owner.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return (T)f.GetValue(owner);
+			}
+			throw new System.MissingFieldException(owner.GetType().Name, field);
+		}
+
+		/// <summary>A module's state, as a saved profile would bring it.</summary>
+		protected static T State<T>(object module)
+		{
+			return (T)module.GetType().BaseType.GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(module);
+		}
+
+		protected static string Text(object owner, string field)
+		{
+			var text = Part<Component>(owner, field);
+			return text is TMP_Text ? ((TMP_Text)text).text : ((Text)text).text;
+		}
+
+		/// <summary>The shown message box's text.</summary>
+		protected static string Box { get { return Gui.TopDialog is GenericMessageBoxScreen ? Text(Gui.TopDialog, "_description") : null; } }
+
+		protected static void PressBoxButton()
+		{
+			Part<Button>(Gui.TopDialog, "_buttonA").onClick.Invoke();
+		}
+
+		protected static string L(string key) { return Resolve<LordaraLib.Localization.LocalizationData>().Get(key); }
+
+		protected void NoErrors() { Assert.True(Errors.Count == 0, string.Join("\n", Errors)); }
+
+		protected bool InMenu() { return Run(() => Gui.TopScreen is MainMenuScreen && !Gui.IsLoading, 30f); }
+	}
+}

@@ -1,0 +1,77 @@
+using System.Linq;
+using System.Reflection;
+using LordaraLib.SharedLogic;
+using LordaraLib.SharedLogic.Modules;
+using LordaraLib.SharedLogicClient;
+using TMPro;
+using UnityEngine;
+
+namespace DesertWars.Tests.Quests
+{
+	/// <summary>The quest window as the player reaches it: the main menu's quest button, then the window's own buttons.</summary>
+	public abstract class QuestTest : GameTest
+	{
+		protected static DesertWarsQuestsModule Quests { get { return Resolve<DesertWarsQuestsModule>(); } }
+		protected static MoneyModule Money { get { return Resolve<MoneyModule>(); } }
+
+		protected QuestScreen OpenQuests()
+		{
+			Object.FindObjectOfType<MainMenuScreen>().OpenQuests();
+			Frames(2);
+			return Gui.Get<QuestScreen>();
+		}
+
+		protected void CloseQuests()
+		{
+			Gui.GoBack();
+			Frames(1);
+		}
+
+		/// <summary>The daily quest rows shown, in their order.</summary>
+		protected static QuestPageItem[] Rows { get { return Gui.Get<QuestScreen>().GetComponentsInChildren<QuestPageItem>(); } }
+
+		protected static QuestPageItem Row(string questId) { return Rows.Single(r => r.QuestDef.Id == questId); }
+
+		/// <summary>Progresses the quest by the debug path's command.</summary>
+		protected void Progress(string questId, int amount)
+		{
+			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById(questId, amount);
+			Frames(1);
+		}
+
+		/// <summary>Adds daily quest definitions beside the shipped two (of the weapon kind, 5 kills, 45 min cooldown).</summary>
+		protected static void AddDailyQuests(int count)
+		{
+			var defs = Resolve<Definitions>();
+			for (int i = 0; i < count; i++)
+				defs.QuestDefs.Add(new QuestDef { Id = "quest_extra_" + i, Name = "quest_gun_name", Description = "quest_gun_description", QuestClass = "Regular", QuestType = "DependsOnGun", Amount = 5, CooldownTime = 2700, RevenueId = "r_soft_100", RevenueId2 = "" });
+			defs.OnAfterDeserialize();
+		}
+
+		/// <summary>Taps the button, then runs a frame (the old rows of a rebuilt list go at its end).</summary>
+		protected void Press(object screen, string button)
+		{
+			Part<UnityEngine.UI.Button>(screen, button).onClick.Invoke();
+			Frames(1);
+		}
+
+		protected static bool Shown(object screen, string part)
+		{
+			var o = Part<object>(screen, part);
+			return (o is GameObject ? (GameObject)o : ((Component)o).gameObject).activeSelf;
+		}
+
+		protected static string Text(object screen, string part) { return Part<TMP_Text>(screen, part).text; }
+
+		/// <summary>A serialized part of a screen, as the prefab wires it.</summary>
+		protected static T Part<T>(object screen, string field)
+		{
+			for (var t = screen.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return (T)f.GetValue(screen);
+			}
+			throw new System.MissingFieldException(screen.GetType().Name, field);
+		}
+	}
+}
