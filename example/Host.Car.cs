@@ -46,7 +46,8 @@ namespace Example
 			var car = new GameObject("Car", typeof(PhotonView), typeof(Rigidbody), typeof(VehicleController),
 				typeof(VehicleDamage), typeof(VehicleAudio), typeof(BodyChanger), typeof(RigidbodyView),
 				typeof(CarRestoreScript), typeof(CarGravityController), typeof(Damageable), typeof(PickupDropOnDestroy),
-				typeof(CarScript), typeof(CarCollisionScript), typeof(StuckDetector), typeof(PuppetWheelsController));
+				typeof(CarScript), typeof(CarCollisionScript), typeof(StuckDetector), typeof(PuppetWheelsController),
+				typeof(RigidbodyImpulse), typeof(VehicleNitro));
 			var script = car.GetComponent<CarScript>();
 			var damageable = car.GetComponent<Damageable>();
 			car.GetComponent<PhotonView>().ObservedComponents = new List<Component> { car.GetComponent<RigidbodyView>(), script, damageable };
@@ -106,7 +107,7 @@ namespace Example
 			Set(flares.GetComponent<CarFlaresScript>(), "_rearDriveLights", new[] { Light(flares, "Reverse") });
 			Child(car, "Shadow", typeof(MeshRenderer), typeof(PlanarShadowCaster));
 			script.ShadowProjector = Child(car, "ShadowProjector", typeof(Projector)).GetComponent<Projector>();
-			Child(car, "Aura", typeof(MagnetAuraEffect));
+			script.aura = Child(car, "Aura", typeof(MagnetAuraEffect)).GetComponent<MagnetAuraEffect>();
 			var invisibility = Child(car, "Invisibility", typeof(CarInvisibilityEffect));
 			Set(invisibility.GetComponent<CarInvisibilityEffect>(), "_effect", Light(invisibility, "Glow"));
 
@@ -114,6 +115,27 @@ namespace Example
 			Set(script, "_targetMarkerSpawner", Spawner(car, "TargetMarker", "TargetMarker"));
 			Set(script, "_targetOffscreenIndicatorSpawner", Spawner(car, "Offscreen", "OffscreenIndicator"));
 			return car;
+		}
+
+		/// <summary>
+		/// What the arena holds for the cars' physics: its ground materials, and at each team's force field a zone
+		/// that pushes the crates (on the default layer) out of the spawn.
+		/// </summary>
+		static void AddArenaPhysics(SpawnPoints spawnPoints)
+		{
+			new GameObject("GroundMaterials", typeof(GroundMaterialManager)).GetComponent<GroundMaterialManager>().groundMaterials = new[]
+			{
+				new GroundMaterial { physicMaterial = new PhysicMaterial { name = "Sand" }, surfaceType = GroundMaterial.SurfaceType.Soft, grip = 0.8f, drag = 0.4f },
+			};
+			foreach (var field in spawnPoints.ForceFields)
+			{
+				var zone = new GameObject("CratePusher " + field.Team, typeof(BoxCollider), typeof(PickablePusher));
+				zone.transform.position = field.ForceField.transform.position;
+				zone.transform.localScale = new Vector3(30f, 10f, 20f);
+				zone.GetComponent<BoxCollider>().isTrigger = true;
+				Set(zone.GetComponent<PickablePusher>(), "_affectLayers", (LayerMask)1);
+				Set(zone.GetComponent<PickablePusher>(), "_force", 3000);
+			}
 		}
 
 		static CollisionSensor Sensor(GameObject hitBox, string side)

@@ -55,7 +55,7 @@ namespace Example
 			AddTutorialMission(picker);
 		}
 
-		/// <summary>The debug scene: the player's spawn point and one preset of two bots at half health.</summary>
+		/// <summary>The debug scene: the player's spawn point, one preset of two bots at half health, the round banner.</summary>
 		static void BuildDebugScene()
 		{
 			BuildArena();
@@ -69,6 +69,17 @@ namespace Example
 				preset.spawnPoints.Add(new BotSpawnPreset.PositionAndHealth { point = point, health = 0.5f });
 			}
 			mode.botSpawnPresets = new[] { preset };
+
+			// The round banner and the keys (F5, F6) that try it.
+			var banner = new GameObject("RoundResults", typeof(RectTransform), typeof(Animator), typeof(RoundResultsAnimation.RoundResultsAnimation));
+			banner.SetActive(false);
+			Set(banner.GetComponent<RoundResultsAnimation.RoundResultsAnimation>(), "_presets", new[]
+			{
+				new RoundResultsAnimation.Preset { BackgroundColor = Color.green },
+				new RoundResultsAnimation.Preset { BackgroundColor = Color.red },
+			});
+			Set(new GameObject("RoundResultsTest", typeof(RoundResultsAnimation.RoundResultsTestScript)).GetComponent<RoundResultsAnimation.RoundResultsTestScript>(),
+				"_roundResultsAnimation", banner.GetComponent<RoundResultsAnimation.RoundResultsAnimation>());
 		}
 
 		/// <summary>
@@ -136,6 +147,7 @@ namespace Example
 			Set(area, "_ammoBars", bars);
 
 			Tagged("PickableSpawn").AddComponent<AnimatedPickableSpawn>();
+			AddArenaPhysics(spawnPoints);
 			return cubes;
 		}
 
@@ -169,6 +181,12 @@ namespace Example
 				Set(bar, "_lowDamageParent", Child(widget, "LowDamage", typeof(RectTransform)).transform);
 				Set(bar, "_highDamageCurve", new AnimationCurve(new Keyframe(0, 0.5f), new Keyframe(1, 0)));
 				return widget;
+			});
+			Engine.RegisterPrefab("RespawnScreen", () =>
+			{
+				var screen = Screen<RespawnScreen>();
+				Set(screen.GetComponent<RespawnScreen>(), "_paidRespawnButton", Child(screen, "PaidRespawn", typeof(Button)));
+				return screen;
 			});
 			Engine.RegisterPrefab("VictoryScreen", () =>
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DesertWars;
 using UnityEngine;
 
@@ -7,13 +8,13 @@ namespace Example
 	public static partial class Host
 	{
 		/// <summary>Rings of the tutorial mission's course, in driving order.</summary>
-		public static readonly Vector3[] TutorialRings =
+		static readonly Vector3[] TutorialRings =
 		{
 			new Vector3(0, 0, -20), new Vector3(-12, 0, 0), new Vector3(0, 0, 20), new Vector3(12, 0, 35),
 		};
 
 		/// <summary>The menu tutorial's steps that show a hint, each placed on the control it points at.</summary>
-		public static readonly TutorialStep[] MenuTutorialSteps = { TutorialStep.HardMoneyPopUp };
+		static readonly TutorialStep[] MenuTutorialSteps = { TutorialStep.HardMoneyPopUp };
 
 		static void RegisterTutorialPrefabs()
 		{
@@ -127,9 +128,9 @@ namespace Example
 		}
 
 		/// <summary>
-		/// A battle's looks: the rig's camera as the battle's main camera, shaken by hits; the sun's camera rendering the planar shadows (of the arena's lamps, the cars), turned from its
-		/// anchor toward the player; the lamps' flares drawn over the battle camera's image; each spawn force field in its
-		/// team's colour.
+		/// A battle's looks: the rig's camera as the battle's main camera, shaken by hits; the sun's camera rendering the
+		/// planar shadows (of the arena's lamps, the cars), turned from its anchor toward the player; the lamps' flares
+		/// drawn over the battle camera's image; each spawn force field in its team's colour.
 		/// </summary>
 		static void AddBattleRendering(GameObject camera)
 		{
@@ -143,9 +144,9 @@ namespace Example
 			Set(sun.GetComponent<ShadowRotator>(), "anchor", anchor.transform);
 
 			var quad = new Mesh();
-			quad.SetVertices(new System.Collections.Generic.List<Vector3> { new Vector3(-1, -1, 0), new Vector3(1, -1, 0), new Vector3(1, 1, 0), new Vector3(-1, 1, 0) });
-			quad.SetUVs(0, new System.Collections.Generic.List<Vector2> { Vector2.zero, Vector2.right, Vector2.one, Vector2.up });
-			quad.SetTriangles(new System.Collections.Generic.List<int> { 0, 1, 2, 0, 2, 3 }, 0);
+			quad.SetVertices(new List<Vector3> { new Vector3(-1, -1, 0), new Vector3(1, -1, 0), new Vector3(1, 1, 0), new Vector3(-1, 1, 0) });
+			quad.SetUVs(0, new List<Vector2> { Vector2.zero, Vector2.right, Vector2.one, Vector2.up });
+			quad.SetTriangles(new List<int> { 0, 1, 2, 0, 2, 3 }, 0);
 			Set(camera.AddComponent<FlaresRenderer>(), "_flareMesh", quad);
 			foreach (var x in new[] { -20, 20 })
 			{

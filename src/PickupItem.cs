@@ -386,8 +386,8 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
             float y = 0;
             if (randomizeDirection)
             {
-                x = sideImpulseForce * Mathf.Cos(randomAngle * Mathf.Deg2Rad);
-                y = sideImpulseForce * Mathf.Sin(randomAngle * Mathf.Deg2Rad);
+                x = sideImpulseForce * Mathf.Cos(randomAngle);
+                y = sideImpulseForce * Mathf.Sin(randomAngle);
             }
 
             var rnd = UnityEngine.Random.Range(.9f, 1.1f);

@@ -400,8 +400,7 @@ namespace DesertWars
         {
             ShowDeathEffect();
             yield return new WaitForSeconds(DestoryEffectTime);
-            if (_stopRotation != null)
-                StopCoroutine(_stopRotation);
+            StopCoroutine(StopRotation());
             if (!isAlive)
             {
                 _rigidbody.velocity = Vector3.zero;
@@ -421,11 +420,9 @@ namespace DesertWars
             MasterAudio.PlaySound3DAtVector3("CarExplosion", transform.position);
             _rigidbody.useGravity = true;
             _rigidbody.velocity += Vector3.up * 9;
-            _stopRotation = StartCoroutine(StopRotation());
+            StartCoroutine(StopRotation());
             _deathEffect.Play();
         }
-
-        private Coroutine _stopRotation;
 
         private IEnumerator StopRotation()
         {

@@ -55,9 +55,10 @@ namespace DG.Tweening
 				deltaTime = elapsedDelay - delay;
 			}
 			float to = Math.Min(position + deltaTime, FullDuration);
-			// Safe mode: a tween whose getter or setter fails (a null target) is killed with a warning.
+			// Safe mode: a tween whose getter or setter fails (a null target) is killed, silently as the default log
+			// behaviour (errors only) leaves it.
 			try { Goto(to); }
-			catch (NullReferenceException) { Debug.LogWarning("DOTween: a tween's target is missing; the tween is killed"); Kill(); return; }
+			catch (NullReferenceException) { Kill(); return; }
 			if (active && to >= FullDuration)
 			{
 				active = false;

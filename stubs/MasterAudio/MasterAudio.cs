@@ -12,6 +12,6 @@ namespace DarkTonic.MasterAudio
 
 		public static void PlaySound(string sType) { if (Played != null) Played(sType); }
 
-		public static void PlaySound3DAtVector3(string sType, Vector3 sourcePosition) { }
+		public static void PlaySound3DAtVector3(string sType, Vector3 sourcePosition) { PlaySound(sType); }
 	}
 }

@@ -82,6 +82,8 @@ namespace DesertWars.Tests
 			ContainerHolder.Container = null;
 			Initializer.Instance = null;
 			GameModePicker.GameMode = GameMode.TeamDeathmatch;
+			typeof(Tutorial).GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			typeof(DPISwitcher).GetField("_FixedDpiSet", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			// Its static constructor follows the active scene through an event that Engine.Reset clears: run it again.
 			var rerun = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, typeof(SceneManagerExtensions).Module, true);
 			var il = rerun.GetILGenerator();

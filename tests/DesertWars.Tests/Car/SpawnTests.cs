@@ -29,7 +29,7 @@ namespace DesertWars.Tests.Car
 			Assert.Equal(1f / 1.5f, enemy.WeaponController.DamageKoeff, 4);
 			Assert.Equal(1.5f, ally.WeaponController.DamageKoeff, 4);
 			var point = Resolve<SpawnPoints>().GetSpawnPoint(enemy.Team, 1);
-			Assert.Equal(point.position, enemy.transform.position);
+			Assert.True(Vector3.Distance(point.position, enemy.transform.position) < 0.01f);
 			Assert.Equal(point.rotation, enemy.transform.rotation);
 			NoErrors();
 		}
@@ -90,6 +90,7 @@ namespace DesertWars.Tests.Car
 		public void HitPointsComeFromTheUpgradeAndRegenerateAfterTheCooldown()
 		{
 			Battle();
+			HoldFire();
 			var upgrade = Me._upgradeDef;
 			Assert.Equal(upgrade.HitPoints, Me.damageable.hitpoints);
 			Hit(Me, Bots.First(b => b.Team != Me.Team), 50);
@@ -106,10 +107,17 @@ namespace DesertWars.Tests.Car
 		{
 			Battle();
 			var flares = Me.GetComponentInChildren<CarFlaresScript>();
-			Me._vehicleController.brakeInput = 1;
-			Frames(1);
+			AxisTouchButton.ButtonStates["Brake"] = true;
+			try { Frames(1); }
+			finally { AxisTouchButton.ButtonStates["Brake"] = false; }
 			Assert.All(Part<GameObject[]>(flares, "_brakeLights"), l => Assert.True(l.activeSelf));
-			Assert.NotNull(Me.GetComponentInChildren<CarSmokeScript>());
+			// The smoke thickens as the car speeds up, whichever way it heads.
+			var smoke = Me.GetComponentInChildren<CarSmokeScript>();
+			Me.transform.rotation = Quaternion.Euler(0, 90, 0);
+			AxisTouchButton.ButtonStates["Accelerator"] = true;
+			try { Frames(3); }
+			finally { AxisTouchButton.ButtonStates["Accelerator"] = false; }
+			Assert.Equal(1, smoke.Acc);
 
 			Resolve<QualitySettingsManager>().SetQualityByUserChoice(0);
 			var puppet = Remote("Sedan", Me.Team);

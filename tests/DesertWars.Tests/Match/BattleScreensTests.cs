@@ -12,8 +12,6 @@ namespace DesertWars.Tests.Match
 	/// <summary>The cars' health bars, the scoreboard screen and the respawn screen of a battle.</summary>
 	public class BattleScreensTests : MatchTest
 	{
-		CarScript Enemy { get { return CarScript.PlayersList.First(c => c.Team != Me.Team); } }
-
 		/// <summary>The server's current scoreboard again, the enemy carrying that many crates.</summary>
 		void EnemyCarries(CarScript enemy, int crates)
 		{
@@ -57,7 +55,10 @@ namespace DesertWars.Tests.Match
 			var bar = Part<HealthBar>(enemy, "_healthbar");
 
 			enemy.damageable.ApplyDamage(Me.ViewId, 40);
-			var number = bar.transform.parent.GetComponentsInChildren<TextMeshProUGUI>().Single(t => t.text == "40");
+			var pool = Part<System.Collections.Generic.List<TextMeshProUGUI>>(bar, "numbersPool");
+			Assert.True(Run(() => pool.Any(t => t.gameObject.activeSelf)));
+			var number = pool.Single(t => t.gameObject.activeSelf);
+			Assert.Equal("40", number.text);
 			Assert.Same(Part<Transform>(bar, "_highDamageParent"), number.transform.parent);
 			var start = number.transform.localPosition;
 			Frames(36);
@@ -103,7 +104,10 @@ namespace DesertWars.Tests.Match
 		[Fact]
 		public void DeathShowsTheRespawnBarUntilTheCarIsBack()
 		{
-			StartMatch();
+			StartInMenu();
+			// Past the first wins, which spare a new player.
+			State<ExperienceModuleState>(Resolve<ExperienceModule>()).MatchesWon = 6;
+			Play();
 			Me.damageable.ApplyDamage(Enemy.ViewId, 1e6f);
 			Assert.True(Run(() => Gui.TopDialog is RespawnScreen));
 			var screen = Gui.TopDialog;
@@ -112,7 +116,7 @@ namespace DesertWars.Tests.Match
 			Assert.Equal(0f, Part<CanvasGroup>(Hud, "_controlsGroup").alpha);
 			Frames(150);
 			Assert.Equal(0.5f, Part<Image>(screen, "_progressbar").fillAmount, 1);
-			Assert.True(Run(() => Text(screen, "_text") == L("Getready")));
+			Assert.True(Run(() => Text(screen, "_text") == L("Getready")), Text(screen, "_text") + screen.gameObject.activeSelf + Part<Image>(screen, "_progressbar").fillAmount);
 			Assert.True(Run(() => !screen.gameObject.activeSelf));
 			Assert.Equal(1f, Part<CanvasGroup>(Hud, "_controlsGroup").alpha);
 			Assert.True(Run(() => Me.damageable.isAlive));
@@ -125,7 +129,7 @@ namespace DesertWars.Tests.Match
 			int real = Resolve<MoneyModule>().Real;
 			var screen = Gui.Show<RespawnScreen>(GuiScreenType.Dialog, false);
 			int completed = 0;
-			screen.Setup(L("Respawning"), L("Getready"), 10f, () => completed++);
+			screen.Setup(L("Respawning"), L("Getready"), 10f, () => completed++, false, true);
 			Assert.True(Part<GameObject>(screen, "_paidRespawnButton").activeSelf);
 
 			screen.OnPaidRespawnClick();

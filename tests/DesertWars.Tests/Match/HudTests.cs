@@ -13,8 +13,6 @@ namespace DesertWars.Tests.Match
 	/// <summary>The battle HUD as the match and the player's car drive it.</summary>
 	public class HudTests : MatchTest
 	{
-		CarScript Enemy { get { return CarScript.PlayersList.First(c => c.Team != Me.Team); } }
-
 		void Kill(CarScript car)
 		{
 			car.damageable.ApplyDamage(Me.ViewId, 1e6f);

@@ -29,7 +29,7 @@ namespace DesertWars.Tests.Match
 		}
 
 		[Fact]
-		public void CreatedRoomHasTheTutorialOffSettingsAndFiveBots()
+		public void CreatedRoomHasTheTutorialOffSettings()
 		{
 			StartMatch();
 
@@ -38,6 +38,26 @@ namespace DesertWars.Tests.Match
 			Assert.Equal(new object[] { 10, 15, 150 }, new[] { room["TargetScore"], room["SkirmishDuration"], room["MatchDuration"] });
 			// The TeamDeathmatchPlugin answered with the room's frag limit.
 			Assert.Equal(10, Part<int>(Mode, "_fragsToWin"));
+		}
+
+		[Fact]
+		public void NoobWithTwoWinsCreatesItsOwnShortGrabPointsRoom()
+		{
+			StartInMenu();
+			Config.DisableTutorial = false;
+			State<ExperienceModuleState>(Resolve<ExperienceModule>()).MatchesWon = 2;
+			Play(GameMode.GrabPoints);
+
+			Assert.Equal(SceneNames.City01, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			Assert.DoesNotContain("Calling: PhotonNetwork.JoinRandomRoom();", Log);
+			var room = PhotonNetwork.room.CustomProperties;
+			Assert.Equal(new object[] { 7, 5, 150, 1 }, new[] { room["TargetScore"], room["SkirmishDuration"], room["MatchDuration"], room["Noob"] });
+		}
+
+		[Fact]
+		public void RoomCreatorSendsFiveBotsTheServerSpawns()
+		{
+			StartMatch();
 			var bots = CarScript.PlayersList.Where(c => c.IsBot).ToList();
 			Assert.Equal(5, bots.Count);
 			Assert.All(bots, b => Assert.Equal("BOT_" + b.ViewId, b.name));

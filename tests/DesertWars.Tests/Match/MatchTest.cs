@@ -20,6 +20,12 @@ namespace DesertWars.Tests.Match
 		protected void StartMatch(GameMode mode = GameMode.TeamDeathmatch)
 		{
 			StartInMenu();
+			Play(mode);
+		}
+
+		/// <summary>The main menu's Play, then the match of that mode until it has started.</summary>
+		protected void Play(GameMode mode = GameMode.TeamDeathmatch)
+		{
 			Gui.Get<MainMenuScreen>().Play();
 			GameModePicker.GameMode = mode;
 			Assert.True(Run(() => GameModePicker.instance != null && Mode.MatchStarted && CarScript.Player != null, 60f));
@@ -31,6 +37,16 @@ namespace DesertWars.Tests.Match
 		protected static HUD Hud { get { return Gui.Get<HUD>(); } }
 
 		protected static CarScript Me { get { return CarScript.Player; } }
+
+		/// <summary>An enemy car that takes damage plainly (no invincibility, armour or barrier ability).</summary>
+		protected static CarScript Enemy
+		{
+			get
+			{
+				return CarScript.PlayersList.First(c => c.Team != Me.Team && !c.currentEffects.Any(e =>
+					e.type == EffectType.Invincibility || e.type == EffectType.Armor || e.type == EffectType.Barrier));
+			}
+		}
 
 		/// <summary>A message from the match server, as the room's event reaches this client.</summary>
 		protected static void Server(DesertWarsServerMessage message)

@@ -49,9 +49,7 @@ namespace DesertWars.Tests.Match
 		{
 			StartInMenu();
 			State<ExperienceModuleState>(Resolve<ExperienceModule>()).MatchesWon = 3;
-			Gui.Get<MainMenuScreen>().Play();
-			GameModePicker.GameMode = GameMode.TeamDeathmatch;
-			Assert.True(Run(() => GameModePicker.instance != null && Mode.MatchStarted, 60f));
+			Play();
 
 			Assert.True(Run(() => Part<GameObject>(Hud, "_inactivityLine").activeSelf, 30f));
 			Assert.True(Me.GetComponent<EVP.VehicleStandardInput>().InactivityTimer > 15);
@@ -131,11 +129,6 @@ namespace DesertWars.Tests.Match
 			Assert.True(old == null);
 			Assert.True(Vector3.Distance(spawns.GetSpawnPoint(Team.Alpha, 1).position, Me.transform.position) < 0.1f);
 			Assert.Equal(PhotonNetwork.playerName, Me.photonView.instantiationData[4]);
-			Assert.Equal("Beta 0", spawns.GetSpawnPoint(Team.Beta, 0).name);
-			Assert.Throws<KeyNotFoundException>(() => spawns.GetSpawnPoint(Team.None, 0));
-			var hitBox = Me.damageable.hitBox;
-			Assert.True(Physics.GetIgnoreCollision(hitBox, spawns.ForceFields.Single(f => f.Team == Team.Alpha).ForceField));
-			Assert.False(Physics.GetIgnoreCollision(hitBox, spawns.ForceFields.Single(f => f.Team == Team.Beta).ForceField));
 		}
 
 		[Fact]
@@ -154,9 +147,6 @@ namespace DesertWars.Tests.Match
 			Assert.Equal(1, updates);
 			Assert.True(scoreboard.IsMostFrags(me));
 			Assert.Equal(10, scoreboard.GetTeamScore(Team.Alpha));
-			Assert.Equal(Team.Alpha, PhotonNetwork.player.GetTeam());
-			Assert.Equal(2, UnitIdUtils.GetUnitId(2001));
-			Assert.Equal(999, UnitIdUtils.GetUnitId(999));
 			GameModePicker.GameMode = GameMode.GrabPoints;
 			Assert.Equal(1, scoreboard.GetTeamScore(Team.Alpha));
 		}

@@ -28,8 +28,6 @@ namespace DesertWars.Tests.Misc
 		[InlineData(2, 320, 1920, 1080)]
 		public void ScreenIsScaledDownToTheQualitysDensity(int quality, float dpi, int width, int height)
 		{
-			// A fresh process: the resolution is fixed once.
-			typeof(DPISwitcher).GetField("_FixedDpiSet", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			PlayerPrefs.SetInt("QualityLevel", quality);
 			Engine.SetScreen(1920, 1080, dpi);
 			StartInMenu();
@@ -55,13 +53,17 @@ namespace DesertWars.Tests.Misc
 				WorkingDirectory = dir, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 			};
 			start.Environment["XDG_DATA_HOME"] = dir;
-			using (var example = Process.Start(start))
-			{
-				example.StandardOutput.ReadToEnd();
-				example.WaitForExit(60000);
-			}
+			var file = Path.Combine(dir, "results_preset_" + presetAndRuns[0] + ".txt");
+			// The example's servers take the shipped config's ports: another start running beside it is waited for.
+			for (int attempt = 0; attempt < 20 && !File.Exists(file); attempt++)
+				using (var example = Process.Start(start))
+				{
+					if (example.StandardOutput.ReadToEnd().Contains("in use"))
+						System.Threading.Thread.Sleep(3000);
+					example.WaitForExit(60000);
+				}
 
-			Assert.Equal(result, File.ReadAllText(Path.Combine(dir, "results_preset_" + presetAndRuns[0] + ".txt")));
+			Assert.Equal(result, File.ReadAllText(file));
 		}
 
 		[Fact]

@@ -18,7 +18,7 @@ namespace DesertWars.Tests.Tutorials
 		{
 			StartInMenu();
 			Config.DisableTutorial = false;
-			// Tutorial reads the saved step once a process; this is the start of one with the player at that step.
+			// Tutorial reads the saved step once a process: this is as the next start of a player at that step.
 			typeof(global::Tutorial).GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			SharedLogicCommand.TutorialModule.SetStep(step);
 			Object.FindObjectOfType<MainMenuScreen>().OpenGarage();
@@ -50,7 +50,7 @@ namespace DesertWars.Tests.Tutorials
 
 			Assert.Equal(TutorialStep.receive_reward_done, SavedStep);
 			Assert.False(Overlay.gameObject.activeSelf);
-			Assert.NotNull(ShotGun.transform.parent.GetComponent<WeaponSelectScreen>());
+			Assert.NotNull(ShotGun.GetComponentInParent<WeaponSelectScreen>());
 			Assert.Empty(Errors);
 		}
 

@@ -21,13 +21,13 @@ namespace DesertWars.Tests.Tutorials
 		{
 			// The arena's ground holds the cars up, which the stand-in's physics, detecting no contacts, cannot.
 			Physics.gravity = Vector3.zero;
-			foreach (var button in AxisTouchButton.ButtonStates.Keys.ToArray())
-				AxisTouchButton.ButtonStates[button] = false;
 		}
 
 		void IDisposable.Dispose()
 		{
 			Physics.gravity = _gravity;
+			foreach (var button in AxisTouchButton.ButtonStates.Keys.ToArray())
+				AxisTouchButton.ButtonStates[button] = false;
 			Dispose();
 		}
 
@@ -137,7 +137,7 @@ namespace DesertWars.Tests.Tutorials
 			Frames(1);
 
 			Assert.True(Vector3.Distance(Rings[0].transform.position, Me.transform.position) < 2f);
-			Assert.Equal(Rings[0].transform.rotation.eulerAngles.y, Me.transform.rotation.eulerAngles.y, 1);
+			Assert.True(Quaternion.Angle(Rings[0].transform.rotation, Me.transform.rotation) < 1f);
 		}
 
 		[Fact]
