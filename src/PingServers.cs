@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The Photon server the matches connect to (PhotonNetwork.ConnectToMaster). There is one server, the local one.
+/// The Photon server the matches connect to (PhotonNetwork.ConnectToMaster), as the settings name it.
 /// </summary>
 public class PingServers : MonoBehaviour
 {
@@ -13,5 +13,11 @@ public class PingServers : MonoBehaviour
 		public int Port;
 	}
 
-	public static ServerDescription PhotonServerDescription = new ServerDescription { Uri = "127.0.0.1", Port = 5055 };
+	[SerializeField] private ServerDescription _photonServer;
+
+	/// <summary>The Photon server of the shipped settings (src/Resources/PingServers.json).</summary>
+	public static ServerDescription PhotonServerDescription
+	{
+		get { return Resources.Load<PingServers>("PingServers")._photonServer; }
+	}
 }

@@ -48,6 +48,7 @@ namespace DesertWars
 			ContainerHolder.Container = container;
 
 			container.RegisterUnityType<SwitchCamerasWithAnim>();
+			container.RegisterUnityType<GrabPointsGameMode>();
 			container.RegisterUnityTag<Transform>("Garage");
 			container.RegisterUnityTag<Transform>("MenuBg");
 			container.RegisterUnityTag<Transform>("CarOfferSlot");

@@ -24,7 +24,6 @@ namespace UnityDI
 			Register<T>(null, () => Object.FindObjectOfType<T>());
 		}
 
-		/// <summary>The T on the active object tagged <paramref name="tag"/>, looked up on each resolve.</summary>
 		/// <summary>The component on the object with that tag; by type, and by the name (the tag when none is given).</summary>
 		public void RegisterUnityTag<T>(string tag, string name = null) where T : Component
 		{
