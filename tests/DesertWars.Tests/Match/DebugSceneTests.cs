@@ -142,11 +142,6 @@ namespace DesertWars.Tests.Match
 			Assert.Equal(0, PhotonNetwork.player.GetRoomIndex());
 			Frames(1);
 			NoErrors();
-
-			// A car without its instantiation data cannot spawn.
-			new GameObject("Player", typeof(global::Player));
-			Frames(1);
-			Assert.NotEmpty(Errors);
 		}
 	}
 }

@@ -29,6 +29,22 @@ namespace DesertWars.Tests.Match
 		}
 
 		[Fact]
+		public void PunPlayerSpawnsItsCarWithTheDataTheCarReads()
+		{
+			StartMatch();
+			var first = Me;
+
+			new GameObject("Player", typeof(global::Player));
+			Frames(2);
+
+			var car = CarScript.PlayersList.Last();
+			Assert.NotSame(first, car);
+			Assert.Equal(first.Team, car.Team);
+			Assert.Equal(Resolve<CarsModule>().ActiveCarId, car.CarType.ToString());
+			NoErrors();
+		}
+
+		[Fact]
 		public void CreatedRoomHasTheTutorialOffSettings()
 		{
 			StartMatch();
