@@ -154,6 +154,31 @@ namespace DesertWars.Tests
 
 		protected static Gui Gui { get { return UnityEngine.Object.FindObjectOfType<Gui>(); } }
 
+		/// <summary>A serialized part (or state) of an object, as the inspector shows it.</summary>
+		protected static T Part<T>(object owner, string field)
+		{
+			for (var t = owner.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return (T)f.GetValue(owner);
+			}
+			throw new MissingFieldException(owner.GetType().Name, field);
+		}
+
+		/// <summary>The text of a label part (TextMeshPro or UI Text).</summary>
+		protected static string Text(object owner, string field)
+		{
+			var text = Part<Component>(owner, field);
+			return text is TMPro.TMP_Text ? ((TMPro.TMP_Text)text).text : ((UnityEngine.UI.Text)text).text;
+		}
+
+		/// <summary>Whether a part (an object or a component's object) is switched on itself.</summary>
+		protected static bool Shown(object owner, string field)
+		{
+			var part = Part<object>(owner, field);
+			return (part as GameObject ?? ((Component)part).gameObject).activeSelf;
+		}
+
 		protected static T Resolve<T>() { return ContainerHolder.Container.Resolve<T>(); }
 	}
 }

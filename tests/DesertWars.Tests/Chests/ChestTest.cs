@@ -43,26 +43,6 @@ namespace DesertWars.Tests.Chests
 
 		protected static string Loc(string key) { return Resolve<LocalizationData>().Get(key); }
 
-		/// <summary>A serialized part (or state) of a component, as the inspector shows it.</summary>
-		protected static T Part<T>(object owner, string name)
-		{
-			for (var t = owner.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(owner);
-			}
-			throw new MissingFieldException(owner.GetType().Name, name);
-		}
-
-		protected static string Text(object owner, string name) { return Part<TMPro.TextMeshProUGUI>(owner, name).text; }
-
-		protected static bool Shown(object owner, string name)
-		{
-			var part = Part<object>(owner, name);
-			var go = part as GameObject ?? ((Component)part).gameObject;
-			return go.activeSelf;
-		}
-
 		protected void Press(object owner, string button)
 		{
 			Part<Button>(owner, button).onClick.Invoke();

@@ -51,25 +51,6 @@ namespace DesertWars.Tests.Garage
 			Frames(1);
 		}
 
-		/// <summary>A serialized part of a screen, as the prefab wires it.</summary>
-		protected static T Part<T>(object screen, string field)
-		{
-			for (var t = screen.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(screen);
-			}
-			return default(T);
-		}
-
-		protected static string Text(object screen, string field) { return Part<TMP_Text>(screen, field).text; }
-
-		protected static bool Shown(object screen, string field)
-		{
-			var part = Part<Object>(screen, field);
-			return (part as GameObject ?? ((Component)part).gameObject).activeSelf;
-		}
-
 		/// <summary>The open message box's text.</summary>
 		protected string MessageBox()
 		{

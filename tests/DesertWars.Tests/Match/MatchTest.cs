@@ -67,26 +67,10 @@ namespace DesertWars.Tests.Match
 			return new ScoreboardPlayerState { UnitId = id, Team = team, Kills = kills, Deaths = deaths };
 		}
 
-		protected static T Part<T>(object owner, string field)
-		{
-			for (var t = owner.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(owner);
-			}
-			throw new System.MissingFieldException(owner.GetType().Name, field);
-		}
-
 		/// <summary>A module's state, as a saved profile would bring it.</summary>
 		protected static T State<T>(object module)
 		{
 			return (T)module.GetType().BaseType.GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(module);
-		}
-
-		protected static string Text(object owner, string field)
-		{
-			var text = Part<Component>(owner, field);
-			return text is TMP_Text ? ((TMP_Text)text).text : ((Text)text).text;
 		}
 
 		/// <summary>The shown message box's text.</summary>

@@ -16,25 +16,9 @@ namespace DesertWars.Tests.Menu
 			Frames(1);
 		}
 
-		protected static T Part<T>(object screen, string field)
-		{
-			for (var t = screen.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(screen);
-			}
-			throw new System.MissingFieldException(screen.GetType().Name, field);
-		}
-
 		protected static void Press(object screen, string button)
 		{
 			Part<Button>(screen, button).onClick.Invoke();
-		}
-
-		protected static string Text(object screen, string field)
-		{
-			var text = Part<Component>(screen, field);
-			return text is TMP_Text ? ((TMP_Text)text).text : ((Text)text).text;
 		}
 
 		protected static Component Dialog { get { return Gui.TopDialog; } }

@@ -10,11 +10,6 @@ namespace DesertWars.Tests.Misc
 	/// <summary>The main menu's looks and sound: the garage camera's blur, the car's projected shadow, the music, the volumes.</summary>
 	public class MenuLooksTests : GameTest
 	{
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
 		static AudioSource[] Tracks { get { return Object.FindObjectOfType<MusicController>().GetComponentsInChildren<AudioSource>(true); } }
 
 		[Fact]
@@ -41,7 +36,7 @@ namespace DesertWars.Tests.Misc
 
 			Assert.Equal(new[] { 1024, 1024 }, new[] { texture.width, texture.height });
 			Assert.Same(texture, material.GetTexture("_ShadowTex"));
-			Assert.Null(Field<Material>(shadow, "_materialPrefab").GetTexture("_ShadowTex"));
+			Assert.Null(Part<Material>(shadow, "_materialPrefab").GetTexture("_ShadowTex"));
 		}
 
 		[Fact]
@@ -95,7 +90,7 @@ namespace DesertWars.Tests.Misc
 			StartInMenu();
 			Frames(1);
 
-			var mixer = Field<AudioMixer>(Resolve<AudioMixerSettingsLoader>(), "_audioMixer");
+			var mixer = Part<AudioMixer>(Resolve<AudioMixerSettingsLoader>(), "_audioMixer");
 			float sounds, music;
 			Assert.True(mixer.GetFloat("Sounds", out sounds));
 			Assert.True(mixer.GetFloat("Music", out music));

@@ -12,11 +12,6 @@ namespace DesertWars.Tests.Misc
 	/// <summary>The start's resolution cap and balance presets, the sliders, per-scene parts and the small inert parts.</summary>
 	public class PartsTests : GameTest
 	{
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
 		static void SetField(object owner, string name, object value)
 		{
 			owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
@@ -71,13 +66,13 @@ namespace DesertWars.Tests.Misc
 		{
 			StartInMenu();
 			Frames(1);
-			var slider = Field<DesertWars.DiagonalCutSlider>(UnityEngine.Object.FindObjectOfType<DesertWars.PlayerStatsOverlay>(), "_leagueSlider");
+			var slider = Part<DesertWars.DiagonalCutSlider>(UnityEngine.Object.FindObjectOfType<DesertWars.PlayerStatsOverlay>(), "_leagueSlider");
 			var leaderboard = Resolve<LordaraLib.SharedLogic.Modules.DesertWarsLeaderboardModule>();
 
-			Assert.Equal(leaderboard.HonorPoints + " " + leaderboard.GetMaxHonorPointForLeague(leaderboard.League), Field<TMPro.TextMeshProUGUI>(slider, "_points").text);
+			Assert.Equal(leaderboard.HonorPoints + " " + leaderboard.GetMaxHonorPointForLeague(leaderboard.League), Part<TMPro.TextMeshProUGUI>(slider, "_points").text);
 			// No points yet: the bar is empty, its diagonal corner too.
-			Assert.Equal(0f, Field<UnityEngine.UI.Image>(slider, "_corner").fillAmount);
-			Assert.Equal(0f, Field<RectTransform>(slider, "_fill").rect.width);
+			Assert.Equal(0f, Part<UnityEngine.UI.Image>(slider, "_corner").fillAmount);
+			Assert.Equal(0f, Part<RectTransform>(slider, "_fill").rect.width);
 		}
 
 		[Fact]
@@ -95,7 +90,7 @@ namespace DesertWars.Tests.Misc
 			slider.CreateSlider(0.5f);
 			slider.CreateSlider(0.5f);
 
-			var segments = Field<Transform>(slider, "_segmentsContainer").GetComponentsInChildren<UnityEngine.UI.Image>(true);
+			var segments = Part<Transform>(slider, "_segmentsContainer").GetComponentsInChildren<UnityEngine.UI.Image>(true);
 			Assert.Equal(12, segments.Length);
 			Assert.Equal(6, segments.Count(s => s.color == Color.white));
 			Assert.Equal(30f, segments[1].rectTransform.localRotation.eulerAngles.z, 3);

@@ -55,23 +55,5 @@ namespace DesertWars.Tests.Quests
 			Frames(1);
 		}
 
-		protected static bool Shown(object screen, string part)
-		{
-			var o = Part<object>(screen, part);
-			return (o is GameObject ? (GameObject)o : ((Component)o).gameObject).activeSelf;
-		}
-
-		protected static string Text(object screen, string part) { return Part<TMP_Text>(screen, part).text; }
-
-		/// <summary>A serialized part of a screen, as the prefab wires it.</summary>
-		protected static T Part<T>(object screen, string field)
-		{
-			for (var t = screen.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(screen);
-			}
-			throw new System.MissingFieldException(screen.GetType().Name, field);
-		}
 	}
 }
