@@ -85,13 +85,20 @@ namespace UnityEngine
 			return go;
 		}
 
+		static readonly Dictionary<KeyValuePair<string, Type>, Type> s_Scripts = new Dictionary<KeyValuePair<string, Type>, Type>();
+
 		static Type FindScript(string name, Type wanted)
 		{
-			return AppDomain.CurrentDomain.GetAssemblies()
+			var key = new KeyValuePair<string, Type>(name, wanted);
+			Type script;
+			if (s_Scripts.TryGetValue(key, out script)) return script;
+			script = AppDomain.CurrentDomain.GetAssemblies()
 				.SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
 				.Where(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && wanted.IsAssignableFrom(t))
 				.OrderBy(t => t.Namespace == null ? 0 : 1)
 				.FirstOrDefault();
+			if (script != null) s_Scripts[key] = script;
+			return script;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace UnityEngine.Internal
 	{
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static int s_Suspended;
 		internal static int s_AssetDepth;
 		internal static SceneData s_CreationScene;
@@ -293,7 +293,7 @@ namespace UnityEngine.Internal
 
 		internal static MethodInfo FindMethod(Type type, string name, int parameters)
 		{
-			string key = type.FullName + "|" + name + "|" + parameters;
+			var key = (type, name, parameters);
 			MethodInfo m;
 			if (s_Methods.TryGetValue(key, out m)) return m;
 			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
