@@ -165,8 +165,9 @@ namespace DesertWars.Tests.Car
 		public void RammingAnEnemyDamagesItAndThrowsSparks()
 		{
 			Battle();
+			// Not a Hummer: its Invincibility effect keeps it from taking damage.
+			var foe = Swap("MiniCooper", Other(Me.Team));
 			HoldFire();
-			var foe = Foe;
 			foe.transform.position = Me.transform.position + Me.transform.forward * 4;
 			Me.GetComponent<Rigidbody>().velocity = Me.transform.forward * 20;
 			Frames(1);
