@@ -180,5 +180,13 @@ namespace DesertWars.Tests
 		}
 
 		protected static T Resolve<T>() { return ContainerHolder.Container.Resolve<T>(); }
+
+		protected static string Loc(string key) { return Resolve<LordaraLib.Localization.LocalizationData>().Get(key); }
+
+		/// <summary>The message box's description, when one is up.</summary>
+		protected static string MessageBox()
+		{
+			return Gui.TopDialog is GenericMessageBoxScreen ? Text(Gui.TopDialog, "_description") : null;
+		}
 	}
 }

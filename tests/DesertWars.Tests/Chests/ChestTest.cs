@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using LordaraLib.Localization;
 using LordaraLib.ServerClientUtils;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.UI;
@@ -41,8 +40,6 @@ namespace DesertWars.Tests.Chests
 			return UnityEngine.Object.FindObjectOfType<T>();
 		}
 
-		protected static string Loc(string key) { return Resolve<LocalizationData>().Get(key); }
-
 		protected void Press(object owner, string button)
 		{
 			Part<Button>(owner, button).onClick.Invoke();
@@ -59,13 +56,6 @@ namespace DesertWars.Tests.Chests
 		protected static string Playing(Animator animator)
 		{
 			return (string)typeof(Animator).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animator);
-		}
-
-		/// <summary>The message box's description, when one is up.</summary>
-		protected static string MessageBox()
-		{
-			var box = Gui.TopDialog as GenericMessageBoxScreen;
-			return box == null ? null : Part<Text>(box, "_description").text;
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Reflection;
-using LordaraLib.Localization;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.UI;
 using TMPro;
@@ -51,19 +50,10 @@ namespace DesertWars.Tests.Garage
 			Frames(1);
 		}
 
-		/// <summary>The open message box's text.</summary>
-		protected string MessageBox()
-		{
-			var box = Gui.TopDialog as GenericMessageBoxScreen;
-			return box == null ? null : Part<UnityEngine.UI.Text>(box, "_description").text;
-		}
-
 		protected static void PressMessageBox(string button)
 		{
 			Part<UnityEngine.UI.Button>(Object.FindObjectOfType<GenericMessageBoxScreen>(), button).onClick.Invoke();
 		}
-
-		protected static string Loc(string key) { return Resolve<LocalizationData>().Get(key); }
 
 		protected static CarsModule Cars { get { return Resolve<CarsModule>(); } }
 		protected static WeaponsModule Weapons { get { return Resolve<WeaponsModule>(); } }

@@ -98,7 +98,7 @@ namespace DesertWars.Tests.Match
 			Gui.Show<MatchStatisticScreen>(GuiScreenType.MatchStatistic);
 			Assert.Equal(Color.red, Part<Image>(red[1], "_teamBand").color);
 			Part<Button>(screen, "_menuButton").onClick.Invoke();
-			Assert.Equal(L("exit_battle_confirm"), Box);
+			Assert.Equal(Loc("exit_battle_confirm"), MessageBox());
 		}
 
 		[Fact]
@@ -112,11 +112,11 @@ namespace DesertWars.Tests.Match
 			Assert.True(Run(() => Gui.TopDialog is RespawnScreen));
 			var screen = Gui.TopDialog;
 
-			Assert.Equal(L("Respawning"), Text(screen, "_text"));
+			Assert.Equal(Loc("Respawning"), Text(screen, "_text"));
 			Assert.Equal(0f, Part<CanvasGroup>(Hud, "_controlsGroup").alpha);
 			Frames(150);
 			Assert.Equal(0.5f, Part<Image>(screen, "_progressbar").fillAmount, 1);
-			Assert.True(Run(() => Text(screen, "_text") == L("Getready")), Text(screen, "_text") + screen.gameObject.activeSelf + Part<Image>(screen, "_progressbar").fillAmount);
+			Assert.True(Run(() => Text(screen, "_text") == Loc("Getready")), Text(screen, "_text") + screen.gameObject.activeSelf + Part<Image>(screen, "_progressbar").fillAmount);
 			Assert.True(Run(() => !screen.gameObject.activeSelf));
 			Assert.Equal(1f, Part<CanvasGroup>(Hud, "_controlsGroup").alpha);
 			Assert.True(Run(() => Me.damageable.isAlive));
@@ -129,7 +129,7 @@ namespace DesertWars.Tests.Match
 			int real = Resolve<MoneyModule>().Real;
 			var screen = Gui.Show<RespawnScreen>(GuiScreenType.Dialog, false);
 			int completed = 0;
-			screen.Setup(L("Respawning"), L("Getready"), 10f, () => completed++, false, true);
+			screen.Setup(Loc("Respawning"), Loc("Getready"), 10f, () => completed++, false, true);
 			Assert.True(Part<GameObject>(screen, "_paidRespawnButton").activeSelf);
 
 			screen.OnPaidRespawnClick();
@@ -144,9 +144,9 @@ namespace DesertWars.Tests.Match
 		{
 			StartMatch();
 			var screen = Gui.Show<RespawnScreen>(GuiScreenType.Dialog, false);
-			screen.Setup(L("WaitingForPlayers"), L("Getready"), 15f, () => { }, true);
+			screen.Setup(Loc("WaitingForPlayers"), Loc("Getready"), 15f, () => { }, true);
 			screen.StartWaitingForOpponents(12);
-			Assert.Equal(L("TimeUntilMatch") + L(": ") + "0:12", Text(screen, "_bigText"));
+			Assert.Equal(Loc("TimeUntilMatch") + Loc(": ") + "0:12", Text(screen, "_bigText"));
 			var skirmish = Part<Button>(screen, "_skirmishButton");
 			Assert.True(skirmish.gameObject.activeSelf);
 

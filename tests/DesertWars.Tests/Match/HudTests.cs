@@ -55,7 +55,7 @@ namespace DesertWars.Tests.Match
 
 			Hud.SetSkirmishPlayers(2, 6);
 			Assert.True(Part<GameObject>(Hud, "_skirmishPanel").activeSelf);
-			Assert.Equal(L("WaitingForPlayers"), Text(Hud, "_skirmishDescription"));
+			Assert.Equal(Loc("WaitingForPlayers"), Text(Hud, "_skirmishDescription"));
 		}
 
 		[Fact]
@@ -85,7 +85,7 @@ namespace DesertWars.Tests.Match
 			StartMatch();
 			Hud.StartWarmingTimer(10);
 			Assert.Equal("0:10", Text(Hud, "_timer"));
-			Assert.Equal(L("TimeUntilMatch") + L(" ") + "0:10", Text(Hud, "_bigText"));
+			Assert.Equal(Loc("TimeUntilMatch") + Loc(" ") + "0:10", Text(Hud, "_bigText"));
 			Frames(31);
 			Assert.Equal("0:09", Text(Hud, "_timer"));
 
@@ -148,7 +148,7 @@ namespace DesertWars.Tests.Match
 			Gui.Close<MatchStatisticScreen>();
 
 			Hud.GotoMainMenu();
-			Assert.Equal(L("exit_battle_confirm"), Box);
+			Assert.Equal(Loc("exit_battle_confirm"), MessageBox());
 			Gui.Hide(Gui.TopDialog.gameObject, false);
 
 			var spot = Me.transform.position;

@@ -89,7 +89,7 @@ namespace DesertWars.Tests.Match
 			Gui.Get<MainMenuScreen>().Play();
 			GameModePicker.GameMode = GameMode.TeamDeathmatch;
 
-			Assert.True(Run(() => Gui.TopDialog is RespawnScreen && Text(Gui.TopDialog, "_bigText").StartsWith(L("TimeUntilMatch") + ": 0:1"), 30f));
+			Assert.True(Run(() => Gui.TopDialog is RespawnScreen && Text(Gui.TopDialog, "_bigText").StartsWith(Loc("TimeUntilMatch") + ": 0:1"), 30f));
 			Assert.True(Run(() => PhotonNetwork.room != null && !PhotonNetwork.room.IsOpen));
 			Assert.True(Mode.PreparingToStart);
 			Assert.Equal("3", Text(Gui.TopDialog, "_bigText"));
@@ -142,7 +142,7 @@ namespace DesertWars.Tests.Match
 			Frames(1);
 			Engine.SetKey(KeyCode.F10, false);
 
-			Assert.Equal(string.Format(L("CheckConnection"), DisconnectCause.DisconnectByServerLogic), Box);
+			Assert.Equal(string.Format(Loc("CheckConnection"), DisconnectCause.DisconnectByServerLogic), MessageBox());
 			Assert.Contains(Analytics.Sent, e => e.Key == "battle_abandoned" && (string)e.Value["type"] == "Disconnect");
 			PressBoxButton();
 			Assert.True(InMenu());

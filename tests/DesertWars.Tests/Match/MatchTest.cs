@@ -73,15 +73,10 @@ namespace DesertWars.Tests.Match
 			return (T)module.GetType().BaseType.GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(module);
 		}
 
-		/// <summary>The shown message box's text.</summary>
-		protected static string Box { get { return Gui.TopDialog is GenericMessageBoxScreen ? Text(Gui.TopDialog, "_description") : null; } }
-
 		protected static void PressBoxButton()
 		{
 			Part<Button>(Gui.TopDialog, "_buttonA").onClick.Invoke();
 		}
-
-		protected static string L(string key) { return Resolve<LordaraLib.Localization.LocalizationData>().Get(key); }
 
 		protected void NoErrors() { Assert.True(Errors.Count == 0, string.Join("\n", Errors)); }
 

@@ -53,7 +53,7 @@ namespace DesertWars.Tests.Match
 
 			Assert.True(Run(() => Part<GameObject>(Hud, "_inactivityLine").activeSelf, 30f));
 			Assert.True(Me.GetComponent<EVP.VehicleStandardInput>().InactivityTimer > 15);
-			Assert.True(Run(() => Box == L("afk_disconnect"), 30f));
+			Assert.True(Run(() => MessageBox() == Loc("afk_disconnect"), 30f));
 			PressBoxButton();
 			Assert.True(InMenu());
 		}
@@ -62,15 +62,15 @@ namespace DesertWars.Tests.Match
 		public void TeamDeathmatchTellsTheFragsTheCountdownAndSuddenDeath()
 		{
 			StartMatch();
-			Assert.Equal(string.Format(L("TDM_frags_to_win"), 10), Text(Hud, "_bigText"));
+			Assert.Equal(string.Format(Loc("TDM_frags_to_win"), 10), Text(Hud, "_bigText"));
 			Assert.Equal(Text(Hud, "_bigText"), Text(Hud, "_statusLine"));
 			Assert.StartsWith("2:", Text(Hud, "_timer"));
 
 			Scoreboard(Unit(PhotonNetwork.player.ID, Me.Team, 7));
-			Assert.Equal(string.Format(L("FragsCounter"), 3), Text(Hud, "_bigText"));
+			Assert.Equal(string.Format(Loc("FragsCounter"), 3), Text(Hud, "_bigText"));
 
 			Server(new DesertWarsServerMessage { CountdownStart = new CountdownStart() });
-			Assert.Equal(L("HurryUp"), Text(Hud, "_bigText"));
+			Assert.Equal(Loc("HurryUp"), Text(Hud, "_bigText"));
 			Server(new DesertWarsServerMessage { CountdownTick = new CountdownTick { Time = 5, Team = Me.Team } });
 			Assert.Equal("4", Text(Hud, "_countdownText"));
 			Assert.Same(Part<Material>(Hud, "_myTeamMaterial"), Part<TMPro.TextMeshProUGUI>(Hud, "_countdownText").fontSharedMaterial);
@@ -78,10 +78,10 @@ namespace DesertWars.Tests.Match
 			// A cancelled countdown gives the frag notices back.
 			Server(new DesertWarsServerMessage { CountdownCancel = new CountdownCancel() });
 			Scoreboard(Unit(PhotonNetwork.player.ID, Me.Team, 8));
-			Assert.Equal(string.Format(L("FragsCounter"), 2), Text(Hud, "_bigText"));
+			Assert.Equal(string.Format(Loc("FragsCounter"), 2), Text(Hud, "_bigText"));
 
 			Server(new DesertWarsServerMessage { SuddenDeath = new SuddenDeath() });
-			Assert.Equal(L("SuddenDeath"), Text(Hud, "_statusLine"));
+			Assert.Equal(Loc("SuddenDeath"), Text(Hud, "_statusLine"));
 		}
 
 		[Fact]

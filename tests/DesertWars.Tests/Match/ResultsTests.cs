@@ -30,10 +30,10 @@ namespace DesertWars.Tests.Match
 			var car = Resolve<CarsModule>().ActiveCarClone;
 			var carDef = Resolve<DefinitionsContainer>().Defs.CarDefDict[car.CarId];
 
-			Assert.Equal(L(carDef.Name), Text(results, "_carName"));
+			Assert.Equal(Loc(carDef.Name), Text(results, "_carName"));
 			Assert.Equal("1", Text(results, "_upgrade"));
 			Assert.Equal(new[] { "4", "2" }, new[] { Text(results, "_kills"), Text(results, "_deaths") });
-			Assert.Equal(L("Victory") + " " + Resolve<BattleResultsModule>().PremiumChestStars + "/3", Text(results, "_victoryCount"));
+			Assert.Equal(Loc("Victory") + " " + Resolve<BattleResultsModule>().PremiumChestStars + "/3", Text(results, "_victoryCount"));
 			Assert.True(Part<GameObject>(results, "_mvp").activeSelf);
 			Frames(2);
 			Assert.True(Part<Image>(results, "_victoryStar").gameObject.activeSelf);

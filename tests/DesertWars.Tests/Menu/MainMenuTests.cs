@@ -91,7 +91,7 @@ namespace DesertWars.Tests.Menu
 			foreach (var tag in new[] { "chest_golden", "chest_mega", "battle_crate", "chest_golden" })
 				slots.AddChest(tag);
 			play.onClick.Invoke();
-			Assert.StartsWith(Resolve<LordaraLib.Localization.LocalizationData>().Get("NoFreeSlots"), Box);
+			Assert.StartsWith(Loc("NoFreeSlots"), Box);
 			Press(Dialog, "_buttonA");
 
 			Assert.True(slots.IsOpeningChest(2, Resolve<LordaraLib.ServerClientUtils.SharedTime>().Now));
@@ -122,7 +122,7 @@ namespace DesertWars.Tests.Menu
 			SharedLogicCommand.ChestSlotsModule.StartOpeningChest(1);
 			time.SetServerTime(time.Now.AddMinutes(20));
 			play.onClick.Invoke();
-			Assert.Equal(Resolve<LordaraLib.Localization.LocalizationData>().Get("CrateIsReadyToOpen"), Box);
+			Assert.Equal(Loc("CrateIsReadyToOpen"), Box);
 			Press(Dialog, "_buttonA");
 			Assert.False(slots.GetSlotInfo(1).HasChest);
 			Assert.Empty(Errors);

@@ -21,8 +21,6 @@ namespace DesertWars.Tests.Menu
 			return (SettingsScreen)Gui.TopOverlay;
 		}
 
-		static string L(string key) { return Resolve<LocalizationData>().Get(key); }
-
 		[Fact]
 		public void SoundAtTheBottomMutesQualityAndInputAreKept()
 		{
@@ -72,16 +70,16 @@ namespace DesertWars.Tests.Menu
 			var settings = OpenSettings();
 			var label = Part<TMPro.TextMeshProUGUI>(settings, "_googlePlayButtonLabel");
 			if (Resolve<GooglePlayLoginIntegration>().LoggedIn) settings.OnClickGooglePlay();
-			Assert.Equal(L("google_play_games_enable"), label.text);
+			Assert.Equal(Loc("google_play_games_enable"), label.text);
 
 			settings.OnClickGooglePlay();
 			Assert.True(Resolve<GooglePlayLoginIntegration>().LoggedIn);
-			Assert.Equal(L("google_play_games_disable"), label.text);
-			Assert.Equal(L("google_play_games_enabled"), Text(settings, "_googlePlayStatus"));
+			Assert.Equal(Loc("google_play_games_disable"), label.text);
+			Assert.Equal(Loc("google_play_games_enabled"), Text(settings, "_googlePlayStatus"));
 
 			settings.OnClickGooglePlay();
 			Assert.False(Resolve<GooglePlayLoginIntegration>().LoggedIn);
-			Assert.Equal(L("google_play_games_enable"), label.text);
+			Assert.Equal(Loc("google_play_games_enable"), label.text);
 
 			settings.ToUClick();
 			settings.PPClick();
@@ -122,13 +120,13 @@ namespace DesertWars.Tests.Menu
 			int soft = money.Ingame;
 
 			EnterPromo("SPRING", "ingame", "700");
-			Assert.Equal(L("promocode_activated"), Box);
+			Assert.Equal(Loc("promocode_activated"), Box);
 			Assert.Equal(soft + 700, money.Ingame);
 
 			EnterPromo("SPRING", null, null);
-			Assert.Equal(L("promocode_already_activated"), Box);
+			Assert.Equal(Loc("promocode_already_activated"), Box);
 			EnterPromo("NOSUCHCODE", null, null);
-			Assert.Equal(L("promocode_bad_code"), Box);
+			Assert.Equal(Loc("promocode_bad_code"), Box);
 			Assert.Equal(soft + 700, money.Ingame);
 
 			EnterPromo("", null, null);
@@ -158,7 +156,7 @@ namespace DesertWars.Tests.Menu
 			Press(Gui.TopOverlay, "_confirmButton");
 			Run(() => Dialog is GenericMessageBoxScreen);
 
-			Assert.Equal(L("please_restart"), Box);
+			Assert.Equal(Loc("please_restart"), Box);
 			Assert.False(PlayerPrefs.HasKey("Input"));
 			Assert.Empty(Errors);
 		}

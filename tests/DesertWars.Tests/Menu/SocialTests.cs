@@ -1,6 +1,5 @@
 using System.Linq;
 using LordaraLib.ChatClient;
-using LordaraLib.Localization;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.UI;
 using UnityEngine;
@@ -134,7 +133,7 @@ namespace DesertWars.Tests.Menu
 
 			screen.Send();
 
-			Assert.Equal(Resolve<LocalizationData>().Get("ThanksForFeedback"), Box);
+			Assert.Equal(Loc("ThanksForFeedback"), Box);
 			Assert.False(Gui.TopScreen is SendFeedbackScreen);
 			Assert.False(Resolve<RateGameModule>().IsOfferToRateGame());
 			Assert.True(Run(() => Part<System.Collections.ICollection>(Resolve<LordaraLib.ServerClientUtils.RequestQueue>(), "_queue").Count == 0));

@@ -1,4 +1,3 @@
-using LordaraLib.Localization;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.SharedLogicClient;
 using LordaraLib.UI;
@@ -69,7 +68,7 @@ namespace DesertWars.Tests.Menu
 			Assert.IsType<ChatScreen>(Gui.TopOverlay);
 
 			Press(Bar, "_profileButton");
-			Assert.Equal(Resolve<LocalizationData>().Get("levelup_hint"), Box);
+			Assert.Equal(Loc("levelup_hint"), Box);
 
 			Press(Bar, "_ratingButton");
 			Assert.IsType<MessageBoxScreen>(Dialog);
@@ -97,7 +96,7 @@ namespace DesertWars.Tests.Menu
 				Assert.Null(Resolve<BattleResultsModule>().Results);
 
 				Escape();
-				Assert.Equal(Resolve<LocalizationData>().Get("ExitFromGameConfirm"), Box);
+				Assert.Equal(Loc("ExitFromGameConfirm"), Box);
 				Press(Dialog, "_buttonA");
 				Assert.True(Engine.QuitRequested);
 			}

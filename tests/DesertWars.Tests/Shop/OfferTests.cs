@@ -27,7 +27,7 @@ namespace DesertWars.Tests.Shop
 			StartShopping();
 
 			Assert.True(Banner.transform.Find("offer_starter").gameObject.activeSelf);
-			Assert.Equal(Resolve<LocalizationData>().Get("offer_starter_banner"), Text(Banner, "Name"));
+			Assert.Equal(Loc("offer_starter_banner"), Text(Banner, "Name"));
 			Assert.StartsWith("Ends in 01:59:", Text(Banner, "Timer"));
 			OpenOffer();
 			Assert.Empty(Errors);

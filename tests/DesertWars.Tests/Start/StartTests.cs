@@ -53,7 +53,7 @@ namespace DesertWars.Tests.Start
 			Assert.Same(definitions.Defs, Resolve<Definitions>());
 			Assert.Same(definitions.Defs.CarDefs.First(c => c.Id == "Sedan"), definitions.Defs.CarDefDict["Sedan"]);
 			Assert.Same(definitions.LocalizationDefContainer.LocalizationDef, Resolve<List<LocalizationDef>>());
-			Assert.Equal("{0}d {1}h", Resolve<LocalizationData>().Get("offers_time_long"));
+			Assert.Equal("{0}d {1}h", Loc("offers_time_long"));
 			Assert.Empty(Errors);
 		}
 
