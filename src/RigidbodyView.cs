@@ -31,6 +31,12 @@ public class RigidbodyView : Photon.MonoBehaviour
 		_owner = GetComponent<CarScript>();
 	}
 
+	/// <summary>The car's name comes as its instantiation data [4] (SpawnPoints, the match server's bots).</summary>
+	public void OnPhotonInstantiate(PhotonMessageInfo info)
+	{
+		_namesHolder.RegisterUnit(UnitIdUtils.GetUnitId(photonView.viewID), (string)photonView.instantiationData[4]);
+	}
+
 	public void Teleport()
 	{
 		teleport = true;

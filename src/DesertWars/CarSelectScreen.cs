@@ -636,7 +636,7 @@ namespace DesertWars
                 return;
             }
 
-            if (moneyType == MoneyType.HardMoney)
+            if (moneyType == MoneyType.Soft)
             {
                 // After converting currency the upgrade purchase is retried.
                 _dialogUtils.ConvertHardToSoft(shortage, StartUpgrade);

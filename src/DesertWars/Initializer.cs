@@ -55,9 +55,20 @@ namespace DesertWars
 				_taskQueue.AddTask(new TaskShowScreen<MainMenuScreen>());
 				_taskQueue.AddTask(new TaskShowScreen<PlayerStatsOverlay>(GuiScreenType.Overlay));
 			}
+			else
+				SceneManager.sceneLoaded += OnMenuLoaded;
 			_taskQueue.AddTask(new TaskHideScreen<LoadingScreen>());
 			_taskQueue.OnQueueComplete = () => Debug.Log("Initializer: done");
 			_taskQueue.RunQueue();
+		}
+
+		/// <summary>A player who starts in a battle meets the garage when the menu background first loads.</summary>
+		private void OnMenuLoaded(Scene scene, LoadSceneMode mode)
+		{
+			if (scene.name != "main_menu_bg_new")
+				return;
+			SceneManager.sceneLoaded -= OnMenuLoaded;
+			LoadMenuCarsAndStuff();
 		}
 
 		/// <summary>

@@ -316,7 +316,7 @@ public static class PhotonNetwork
 		return Spawn(prefabName, position, rotation, data, 0);
 	}
 
-	static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, object[] data, int ownerId)
+	internal static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, object[] data, int ownerId, int viewId = 0)
 	{
 		var prefab = Resources.Load<GameObject>(prefabName);
 		if (prefab == null) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder (and not in a subfolder)"); return null; }
@@ -332,7 +332,7 @@ public static class PhotonNetwork
 		{
 			view.instantiationData = data;
 			view.m_RuntimeInstantiated = true;
-			view.viewID = AllocateViewID(ownerId);
+			view.viewID = viewId != 0 && view.gameObject == go ? viewId : AllocateViewID(ownerId);
 			s_Allocated.Add(view.viewID);
 		}
 		var info = new PhotonMessageInfo(s_Player, ServerTimestamp, null);

@@ -24,7 +24,7 @@ namespace Servers
 		private const float ShowStatsAfterSeconds = 3f;
 		private const float CleanupAfterSeconds = 5f;
 		private const float PickupRespawnSeconds = 15f;
-		/// The pickups of a team deathmatch; RemainingHealth may resolve to GodMode, which has no prefab (GameModeBase).
+		/// The pickups of a team deathmatch, one of each at the start of the match, each spawned again a while after it is taken.
 		private static readonly PickableType[] Pickups = { PickableType.Health, PickableType.Damage, PickableType.Barrier };
 
 		private enum Phase { Empty, Warmup, BeforeStart, Match, Finished, Stats, Over }
@@ -43,6 +43,8 @@ namespace Servers
 		private float _clock;
 		private bool _clockRunning;
 		private bool _botsReceived;
+		private CarState[] _bots;
+		private bool _playersSeen;
 		private int _fragLimit;
 		private int _warmupSeconds;
 		private int _matchSeconds;
@@ -126,6 +128,7 @@ namespace Servers
 
 		public override void OnFrame(float deltaTime)
 		{
+			SpawnBots();
 			if (!_clockRunning)
 			{
 				_clockRunning = _phase != Phase.Empty;
@@ -207,12 +210,31 @@ namespace Servers
 
 		/// Bots are room objects, as the room's server makes them: a bot's unit id is its car's view id (UnitIdUtils), so
 		/// the server gives them view ids from the top of the room objects' range, apart from the players' actor numbers.
-		/// The car is built through the master client of this process, which runs the room objects.
+		/// They come in after the room's players (SpawnBots), as a bot's damage depends on the player's team
+		/// (CarScript.ApplyCarState).
 		private void AddBots(CarState[] bots)
 		{
 			if (_botsReceived || _phase == Phase.Empty || _phase > Phase.BeforeStart)
 				return;
 			_botsReceived = true;
+			_bots = bots;
+		}
+
+		/// Spawns the bots once each player's car is in and has started (seen on an earlier frame). The cars are built
+		/// through the master client of this process, which runs the room objects.
+		private void SpawnBots()
+		{
+			if (_bots == null)
+				return;
+			var views = UnityEngine.Object.FindObjectsOfType<PhotonView>();
+			bool playersIn = _scoreboard.Players.All(p => views.Any(v => v.ownerId == p.UnitId));
+			if (!playersIn || !_playersSeen)
+			{
+				_playersSeen = playersIn;
+				return;
+			}
+			var bots = _bots;
+			_bots = null;
 			if (PhotonNetwork.room != Room || !PhotonNetwork.isMasterClient)
 			{
 				Debug.LogWarning("Match server: no master client of this room in the process; the bots are not spawned.");
@@ -220,8 +242,8 @@ namespace Servers
 			}
 			for (int i = 0; i < bots.Length; i++)
 			{
-				var unit = AddUnit(0);
-				var car = PhotonNetwork.InstantiateSceneObject("Car", Vector3.zero, Quaternion.identity, 0, new object[]
+				var unit = AddUnit(PhotonNetwork.MAX_VIEW_IDS - 1 - i);
+				var car = InstantiateRoomObject("Car", unit.UnitId, new object[]
 				{
 					MessagePackSerializer.Serialize(bots[i]), (byte)unit.Team, SpawnPointIndex(unit), true, "Bot " + (i + 1)
 				});
@@ -230,10 +252,6 @@ namespace Servers
 					_scoreboard.Players.Remove(unit);
 					continue;
 				}
-				var view = car.GetComponent<PhotonView>();
-				view.viewID = PhotonNetwork.MAX_VIEW_IDS - 1 - i;
-				car.name = "BOT_" + view.viewID;
-				unit.UnitId = view.viewID;
 				SendSpawn(unit);
 			}
 			SendScoreboard();
@@ -263,12 +281,18 @@ namespace Servers
 				Finish(killer.Team);
 			else if (frags >= _fragLimit - 1 && (!_countdown || _countdownTeam != killer.Team))
 			{
-				// One frag from the limit: the clock becomes the server's countdown for that team.
-				if (!_countdown)
-					Send(new DesertWarsServerMessage { CountdownStart = new CountdownStart() });
+				// One frag from the limit: the clock becomes the server's countdown for that team. Its ticks come a
+				// second apart from its start; a countdown that passes to the other team ticks at once.
+				bool started = _countdown;
 				_countdown = true;
 				_countdownTeam = killer.Team;
-				Tick();
+				if (started)
+					Tick();
+				else
+				{
+					Send(new DesertWarsServerMessage { CountdownStart = new CountdownStart() });
+					_tickClock = 1f;
+				}
 			}
 		}
 

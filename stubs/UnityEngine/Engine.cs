@@ -105,6 +105,7 @@ namespace UnityEngine
 			SetScreen(1920, 1080, 320f);
 			PlayerPrefs.Unload();
 			QuitRequested = false;
+			Purchasing.UnityPurchasing.s_PayNext = false;
 		}
 
 		/// Runs the [RuntimeInitializeOnLoadMethod] methods of the game's assemblies once, before the first scene loads.

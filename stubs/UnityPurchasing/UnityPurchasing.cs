@@ -13,7 +13,7 @@ namespace UnityEngine.Purchasing
 		public static string DefaultPrice = "4.99 USD";
 
 		internal const int SubscriptionDays = 30;
-		static bool s_PayNext;
+		internal static bool s_PayNext;
 
 		/// Stand-in only, for tests: the next purchase is paid.
 		public static void PayNextPurchase() { s_PayNext = true; }

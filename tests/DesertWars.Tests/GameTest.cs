@@ -82,6 +82,7 @@ namespace DesertWars.Tests
 			ContainerHolder.Container = null;
 			Initializer.Instance = null;
 			GameModePicker.GameMode = GameMode.TeamDeathmatch;
+			CarScript.PlayerTeam = TestPlugins.DesertWars.Protobuff.Team.None;
 			typeof(Tutorial).GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			typeof(DPISwitcher).GetField("_FixedDpiSet", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			// Its static constructor follows the active scene through an event that Engine.Reset clears: run it again.
@@ -117,9 +118,7 @@ namespace DesertWars.Tests
 		/// </summary>
 		protected void Restart()
 		{
-			var queue = Resolve<RequestQueue>();
-			Func<string, object> field = name => typeof(RequestQueue).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(queue);
-			Assert.True(Run(() => ((ICollection)field("_queue")).Count == 0 && field("_sending") == null && field("_localStateCore") == null));
+			Assert.True(Saved());
 			bool disableTutorial = Config.DisableTutorial, useLocalState = Config.UseLocalState;
 			PhotonNetwork.Disconnect();
 			Engine.Reset();
@@ -131,6 +130,14 @@ namespace DesertWars.Tests
 			Host.RegisterPrefabs();
 			Log.Clear();
 			Start();
+		}
+
+		/// <summary>Runs frames until what the game queued for the profile server (or this machine) is saved.</summary>
+		protected bool Saved()
+		{
+			var queue = Resolve<RequestQueue>();
+			Func<string, object> field = name => typeof(RequestQueue).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(queue);
+			return Run(() => ((ICollection)field("_queue")).Count == 0 && field("_sending") == null && field("_localStateCore") == null);
 		}
 
 		/// <summary>Runs frames (1/30 s each) until the condition holds, within realSeconds of real time; false if not.</summary>

@@ -1,4 +1,4 @@
-// Protocol with the profile server (stand-in: stubs/Servers), also in /work/notes/protocols.md:
+// Protocol with the profile server (stand-in: stubs/Servers):
 // - HTTP POST to Config.ServerUrl + name, name being "Init", "ProcessCommandsBatch", "Promo", "Feedback" or "DeleteUser".
 // - Body: LordaraLib.ServerShared.ServerRequest { PlayerId, Request } serialized with MessagePack. The one set field of
 //   S.Request is the request's message: InitRequest (asks for the saved state), ProcessCommandsBatchRequest

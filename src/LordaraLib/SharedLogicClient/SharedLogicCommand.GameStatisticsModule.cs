@@ -24,11 +24,6 @@ namespace LordaraLib.SharedLogicClient
 				CommandProcessor.Process<object, S.GameStatisticsModule_AddPlayedGames>(new S.GameStatisticsModule_AddPlayedGames());
 			}
 
-			public static void AddStartedGames()
-			{
-				CommandProcessor.Process<object, S.GameStatisticsModule_AddStartedGames>(new S.GameStatisticsModule_AddStartedGames());
-			}
-
 			public static void AddNewSession()
 			{
 				CommandProcessor.Process<object, S.GameStatisticsModule_AddNewSession>(new S.GameStatisticsModule_AddNewSession());

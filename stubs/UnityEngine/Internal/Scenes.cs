@@ -84,6 +84,7 @@ namespace UnityEngine.Internal
 			Loaded.Add(scene);
 			Lifecycle.BuildAuthored(scene, s_Builders[name]);
 			if (mode == LoadSceneMode.Single || Active == null) SetActive(scene);
+			SceneManager.RaiseSceneLoaded(scene, mode);
 		}
 
 		internal static void Unload(SceneData scene)

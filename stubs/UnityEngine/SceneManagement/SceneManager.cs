@@ -28,12 +28,17 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		public static event Action<Scene, Scene> activeSceneChanged;
+		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		internal static void RaiseActiveSceneChanged(SceneData previous, SceneData current)
 		{
 			if (activeSceneChanged != null) activeSceneChanged(new Scene(previous), new Scene(current));
 		}
-		internal static void ClearEvents() { activeSceneChanged = null; }
+		internal static void RaiseSceneLoaded(SceneData scene, LoadSceneMode mode)
+		{
+			if (sceneLoaded != null) sceneLoaded(new Scene(scene), mode);
+		}
+		internal static void ClearEvents() { activeSceneChanged = null; sceneLoaded = null; }
 
 		public static Scene GetActiveScene() { return new Scene(Scenes.Active); }
 		public static Scene GetSceneByName(string name) { return new Scene(Scenes.Loaded.FirstOrDefault(s => s.name == name)); }

@@ -18,8 +18,9 @@ namespace DesertWars.Tests.Car
 		public void BotIsBuiltFromItsStateAtItsSpawnPointWithTheNoobScaling()
 		{
 			Battle(wins: 0);
+			// The match server's bots come in after the player's car: against a new player allies deal 1.5x, enemies 1/1.5.
+			Assert.All(Bots, b => Assert.Equal(b._upgradeDef.DamageKoeff * (b.Team == Me.Team ? 1.5f : 1f / 1.5f), Part<float>(b, "_baseDamageKoeff"), 4));
 			var enemy = Bot("Golf", Other(Me.Team), 1);
-			var ally = Bot("Golf", Me.Team, 1);
 
 			Assert.Equal("BOT_" + enemy.ViewId, enemy.name);
 			Assert.NotNull(enemy.transform.Find("Golf"));
@@ -27,7 +28,6 @@ namespace DesertWars.Tests.Car
 			Assert.Equal(CarType.Golf, enemy.CarType);
 			Assert.Equal(300, enemy.damageable.hitpoints);
 			Assert.Equal(1f / 1.5f, enemy.WeaponController.DamageKoeff, 4);
-			Assert.Equal(1.5f, ally.WeaponController.DamageKoeff, 4);
 			var point = Resolve<SpawnPoints>().GetSpawnPoint(enemy.Team, 1);
 			Assert.True(Vector3.Distance(point.position, enemy.transform.position) < 0.01f);
 			Assert.Equal(point.rotation, enemy.transform.rotation);

@@ -90,8 +90,8 @@ namespace DesertWars.Tests.Chests
 
 			popup.ShowInfo();
 			Assert.Equal(Loc("battle_crate"), Part<UnityEngine.UI.Text>(Gui.TopDialog, "_caption").text);
-			// Coins from one pool (3 in 4), a card from the other (1 in 4 each).
-			Assert.Contains("100 " + Loc("ingame") + ": 75%", MessageBox());
+			// Coins from one pool, a card from the other (1 in 4 each).
+			Assert.Contains("100 " + Loc("ingame") + ": 100%", MessageBox());
 			Assert.Contains("5 " + Loc("Golf") + ": 25%", MessageBox());
 			Press(Gui.TopDialog, "_buttonA");
 

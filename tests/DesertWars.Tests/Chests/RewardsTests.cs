@@ -82,6 +82,18 @@ namespace DesertWars.Tests.Chests
 		}
 
 		[Fact]
+		public void EveryRewardAFreeChestCanGiveHasItsTile()
+		{
+			var defs = Resolve<Definitions>();
+			var pools = defs.ChestsRewardPoolListDefs.Where(l => l.Id == "chest_free").Select(l => l.PoolId).ToList();
+			var rewards = GiveAndShow("chest_free", defs.ChestsRewardPoolDefs.Where(p => pools.Contains(p.Id)).Select(p => p.RewardId).ToArray());
+			ClaimAll(rewards.Count);
+
+			Assert.Equal(rewards.Select(r => "+" + r.Amount), Reveal.GetComponentsInChildren<ChestRewardItem>().Select(t => Text(t, "_amount")));
+			Assert.Empty(Errors);
+		}
+
+		[Fact]
 		public void UpgradeableTokenTileGlowsAndLeadsToTheGarage()
 		{
 			Resolve<MoneyModule>().AddTokens("Golf", 5);

@@ -95,6 +95,27 @@ namespace DesertWars.Tests.Garage
 		}
 
 		[Fact]
+		public void AnAnswerMadeBeforeTheUpgradeStartedLeavesTheSpeedUpAtItsShownPrice()
+		{
+			Config.DisableTutorial = true;
+			Start();
+			Money.AddTokens("Sedan", 20);
+			var popup = OpenPopup("Sedan");
+			Assert.True(Saved());
+			// A command goes out and is answered at once; the answer reaches the game after the upgrade has started.
+			SharedLogicCommand.GameStatisticsModule.AddNewSession();
+			Frames(1);
+			System.Threading.Thread.Sleep(300);
+			popup.StartUpgrade();
+			int price = int.Parse(Text(popup, "_speedUpPrice")), real = Money.Real;
+			Frames(1);
+
+			popup.SpeedUpUpgrade();
+			Assert.Equal(real - price, Money.Real);
+			Assert.False(Upgrades.CurrentUpgrade.HasValue);
+		}
+
+		[Fact]
 		public void PopupShortagesOfferConversionTokensOrTheWeaponHint()
 		{
 			StartInMenu();

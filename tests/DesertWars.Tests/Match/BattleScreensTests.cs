@@ -30,14 +30,14 @@ namespace DesertWars.Tests.Match
 			enemy.GetComponent<EVP.VehicleController>().enabled = false;
 			enemy.transform.position = Me.transform.position + new Vector3(0, 0, 134.5f);
 			var bar = Part<HealthBar>(enemy, "_healthbar");
-			Resolve<NamesHolderRegistry>().RegisterUnit(UnitIdUtils.GetUnitId(enemy.ViewId), "Rival");
 			Me.targetSelector.enabled = false;
 			Me.targetSelector.targetCar = enemy;
 			Frames(40);
 
 			Assert.Equal(Color.red, Part<Image>(bar, "_health").color);
 			Assert.Equal("130m", Text(bar, "_distanceLabel"));
-			Assert.Equal("Rival", Text(bar, "_targetName"));
+			// The name the server's bot was instantiated with.
+			Assert.Equal((string)enemy.PhotonView.instantiationData[4], Text(bar, "_targetName"));
 			EnemyCarries(enemy, 3);
 			Assert.Equal("<sprite name=cubes>3", Text(bar, "_scores"));
 			EnemyCarries(enemy, 0);
@@ -87,6 +87,7 @@ namespace DesertWars.Tests.Match
 			Assert.Equal(new[] { "2", "1", "0" }, new[] { Text(green[0], "_fragsText"), Text(green[0], "_deathsText"), Text(green[0], "_barrelsText") });
 			Assert.True(Part<GameObject>(green[0], "_selected").activeSelf);
 			Assert.True(Part<GameObject>(green[2], "_waiting").activeSelf);
+			Assert.Contains((string)CarScript.PlayersList.First(c => c.Team != Me.Team).PhotonView.instantiationData[4], red.Select(r => Text(r, "_nicknameText")));
 			var carDef = Resolve<DefinitionsContainer>().Defs.CarDefDict[Me._upgradeDef.ItemId];
 			Assert.Equal(Resolve<Rarity>().GetRarity(carDef.Rarity).Color, Part<TextMeshProUGUI>(green[0], "_carName").color);
 			Assert.All(green, r => Assert.Equal(Color.green, Part<Image>(r, "_teamBand").color));

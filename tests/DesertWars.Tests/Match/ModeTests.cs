@@ -85,6 +85,27 @@ namespace DesertWars.Tests.Match
 		}
 
 		[Fact]
+		public void OneFragFromTheLimitTheServersHurryUpStaysUntilItsFirstTickASecondLater()
+		{
+			StartInMenu();
+			Gui.Get<MainMenuScreen>().Play();
+			GameModePicker.GameMode = GameMode.TeamDeathmatch;
+			Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<ConnectAndJoinToGrabPoints>() != null, 30f));
+			// A frag limit of 2 and a short warm-up.
+			foreach (var field in new[] { "_targetScores", "_skirmishDurations" })
+				typeof(ConnectAndJoinToGrabPoints).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.SetValue(UnityEngine.Object.FindObjectOfType<ConnectAndJoinToGrabPoints>(), new[] { field == "_targetScores" ? 2 : 1 });
+			Assert.True(Run(() => GameModePicker.instance != null && Mode.MatchStarted && Me != null, 60f));
+
+			Enemy.damageable.ApplyDamage(Me.ViewId, 1e6f);
+			Assert.True(Run(() => Text(Hud, "_bigText") == Loc("HurryUp")));
+			Frames(20);
+			Assert.Equal(Loc("HurryUp"), Text(Hud, "_bigText"));
+			Assert.True(Run(() => Text(Hud, "_countdownText") != ""));
+			Assert.Equal("", Text(Hud, "_bigText"));
+		}
+
+		[Fact]
 		public void TeamDeathmatchSpawnsPickupsOnTheirPointsOnce()
 		{
 			StartMatch();

@@ -10,8 +10,6 @@ namespace DesertWars.Tests.SharedLogic
 		public void CommandsCountMatchesAndSessions()
 		{
 			SharedLogicCommand.GameStatisticsModule.AddNewSession();
-			SharedLogicCommand.GameStatisticsModule.AddStartedGames();
-			SharedLogicCommand.GameStatisticsModule.AddStartedGames();
 			SharedLogicCommand.GameStatisticsModule.AddPlayedGames();
 			SharedLogicCommand.GameStatisticsModule.AddKill();
 			SharedLogicCommand.GameStatisticsModule.AddDeath();
@@ -19,7 +17,6 @@ namespace DesertWars.Tests.SharedLogic
 
 			var statistics = Module<GameStatisticsModule>();
 			Assert.Equal(1, statistics.GetTotalSessions());
-			Assert.Equal(2, statistics.GetStartedMatches());
 			Assert.Equal(1, statistics.GetTotalMatches());
 		}
 	}

@@ -15,7 +15,6 @@ namespace LordaraLib.SharedLogic.Modules
 	public class DesertWarsQuestsModule : SharedLogicModule<QuestModuleState>
 	{
 		private const string RegularClass = "Regular";
-		private const string CareerClass = "Career";
 		private const int RegularQuestCount = 3;
 		private static readonly TimeSpan RerollCooldown = TimeSpan.FromDays(1);
 

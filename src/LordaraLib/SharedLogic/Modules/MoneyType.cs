@@ -11,8 +11,6 @@ namespace LordaraLib.SharedLogic.Modules
 		RealMoney = Hard,
 		Premium = Hard,
 		SoftCurrency = Soft,
-		Ingame = Soft,
-		/// <summary>CarSelectScreen's name for a soft-money shortage.</summary>
-		HardMoney = Soft
+		Ingame = Soft
 	}
 }
