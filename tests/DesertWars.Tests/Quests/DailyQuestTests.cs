@@ -14,7 +14,6 @@ namespace DesertWars.Tests.Quests
 		public void DailyListShowsThreeQuestsRerollsOneAndTellsTheWaitForTheNext()
 		{
 			StartInMenu();
-			AddDailyQuests(2);
 			OpenQuests().ShowCombatMissions();
 			Assert.Equal(3, Rows.Length);
 
@@ -36,21 +35,25 @@ namespace DesertWars.Tests.Quests
 		{
 			StartInMenu();
 			OpenQuests().ShowCombatMissions();
-			Progress("quest_gun", 3);
-			var row = Row("quest_gun");
-			Assert.Equal("3/5", Text(row, "_progress"));
-			Assert.Equal("<sprite name=money_soft> 100", Part<TMP_Text[]>(row, "_rewards")[0].text);
+			var gun = QuestOf("DependsOnGun");
+			Progress(gun.Id, 3);
+			var row = Row(gun.Id);
+			Assert.Equal("3/" + gun.Amount, Text(row, "_progress"));
+			Assert.Equal("<sprite name=money_soft> " + Soft(gun), Part<TMP_Text[]>(row, "_rewards")[0].text);
 			Assert.False(Shown(row, "_getRevenueButton"));
 
-			Progress("quest_car", 3);
-			Assert.True(Shown(Row("quest_car"), "_getRevenueButton"));
-			Assert.False(Shown(Row("quest_car"), "_rerollButton"));
-			Press(Row("quest_car"), "_getRevenueButton");
+			var car = QuestOf("DependsOnCar").Id;
+			Complete(car);
+			Assert.True(Shown(Row(car), "_getRevenueButton"));
+			Assert.False(Shown(Row(car), "_rerollButton"));
+			var slot = Array.IndexOf(Rows, Row(car));
+			Press(Row(car), "_getRevenueButton");
 			Press(Gui.Get<QuestRewardPopupScreen>(), "_button");
 			Frames(1);
 			Resolve<SharedTime>().SetServerTime(DateTime.UtcNow.AddMinutes(15));
 			Frames(1);
-			row = Row("quest_car");
+			row = Rows[slot];
+			Assert.NotEqual(car, row.QuestDef.Id);
 			Assert.True(Shown(row, "_cooldownLocker"));
 			Assert.True(Shown(row, "_adsButton"));
 			Assert.StartsWith("New quest in \n<size=50>0:44:", Text(row, "_cooldownText"));
@@ -62,19 +65,21 @@ namespace DesertWars.Tests.Quests
 		{
 			StartInMenu();
 			OpenQuests().ShowCombatMissions();
-			Progress("quest_car", 3);
-			Progress("quest_gun", 5);
+			var car = QuestOf("DependsOnCar").Id;
+			var gun = QuestOf("DependsOnGun");
+			Complete(car);
+			Complete(gun.Id);
 			var soft = Money.Ingame;
 
-			Press(Row("quest_car"), "_getRevenueButton");
+			Press(Row(car), "_getRevenueButton");
 			var popup = Gui.Get<QuestRewardPopupScreen>();
 			Assert.Same(popup, Gui.TopDialog);
 			Assert.Equal(soft, Money.Ingame);
 
-			Press(Row("quest_gun"), "_getRevenueX2Button");
+			Press(Row(gun.Id), "_getRevenueX2Button");
 			Frames(2);
-			Assert.Equal(soft + 200, Money.Ingame);
-			Assert.EndsWith("> 200", Text(popup, "_amount"));
+			Assert.Equal(soft + 2 * Soft(gun), Money.Ingame);
+			Assert.EndsWith("> " + 2 * Soft(gun), Text(popup, "_amount"));
 			Assert.False(Shown(popup, "_doubleButton"));
 			Assert.Empty(Errors);
 		}

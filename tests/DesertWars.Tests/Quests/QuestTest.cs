@@ -39,14 +39,14 @@ namespace DesertWars.Tests.Quests
 			Frames(1);
 		}
 
-		/// <summary>Adds daily quest definitions beside the shipped two (of the weapon kind, 5 kills, 45 min cooldown).</summary>
-		protected static void AddDailyQuests(int count)
-		{
-			var defs = Resolve<Definitions>();
-			for (int i = 0; i < count; i++)
-				defs.QuestDefs.Add(new QuestDef { Id = "quest_extra_" + i, Name = "quest_gun_name", Description = "quest_gun_description", QuestClass = "Regular", QuestType = "DependsOnGun", Amount = 5, CooldownTime = 2700, RevenueId = "r_soft_100", RevenueId2 = "" });
-			defs.OnAfterDeserialize();
-		}
+		/// <summary>The quest of the first daily row of the type (the slots hold quests of each type).</summary>
+		protected static QuestDef QuestOf(string questType) { return Rows.First(r => r.QuestDef.QuestType == questType).QuestDef; }
+
+		/// <summary>The soft money the quest gives.</summary>
+		protected static int Soft(QuestDef def) { return Resolve<Definitions>().ChestsRewardDefDict[def.RevenueId].Amount; }
+
+		/// <summary>Progresses the quest to its amount.</summary>
+		protected void Complete(string questId) { Progress(questId, Resolve<Definitions>().QuestDefDict[questId].Amount); }
 
 		/// <summary>Taps the button, then runs a frame (the old rows of a rebuilt list go at its end).</summary>
 		protected void Press(object screen, string button)

@@ -17,7 +17,7 @@ namespace DesertWars.Tests.Quests
 			Assert.False(Shown(screen, "_newQuestIndicator"));
 
 			CloseQuests();
-			Progress("quest_car", 3);
+			Complete(Quests.GetRegularQuests()[0].Id);
 			OpenQuests();
 			Assert.True(Shown(screen, "_newQuestIndicator"));
 
@@ -32,7 +32,8 @@ namespace DesertWars.Tests.Quests
 			StartInMenu();
 			var screen = OpenQuests();
 
-			Assert.Equal("Win 3 battles with Sedan", Text(Row("quest_car"), "_name"));
+			var car = QuestOf("DependsOnCar");
+			Assert.Equal("Win " + car.Amount + " battles with Sedan", Text(Row(car.Id), "_name"));
 			var careerRows = screen.GetComponentsInChildren<CareerStepQuestItem>();
 			Assert.Equal("Reach level 5", Text(careerRows.Single(r => r.QuestDef.Id == "quest_level_2"), "_questName"));
 			Assert.Equal("Finish the training mission", Text(careerRows.Single(r => r.QuestDef.Id == "quest_tutorial"), "_questName"));

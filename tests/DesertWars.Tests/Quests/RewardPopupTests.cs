@@ -14,18 +14,19 @@ namespace DesertWars.Tests.Quests
 		{
 			StartInMenu();
 			OpenQuests().ShowCombatMissions();
-			Progress("quest_car", 3);
+			var car = QuestOf("DependsOnCar");
+			Complete(car.Id);
 			var soft = Money.Ingame;
-			Press(Row("quest_car"), "_getRevenueButton");
+			Press(Row(car.Id), "_getRevenueButton");
 			var popup = Gui.Get<QuestRewardPopupScreen>();
-			Assert.Equal("<size=90><sprite name=money_soft></size><voffset=0.15em> 100", Text(popup, "_amount"));
-			Assert.EndsWith("\n<sprite name=money_soft> 200", Text(popup, "_doubleText"));
+			Assert.Equal("<size=90><sprite name=money_soft></size><voffset=0.15em> " + Soft(car), Text(popup, "_amount"));
+			Assert.EndsWith("\n<sprite name=money_soft> " + 2 * Soft(car), Text(popup, "_doubleText"));
 			Assert.True(Shown(popup, "_doubleButton"));
 
 			Press(popup, "_closeOnTapAnywhere");
 			Assert.False(popup.gameObject.activeSelf);
-			Assert.Equal(soft + 100, Money.Ingame);
-			Assert.False(Quests.CanClaimQuestReward("quest_car"));
+			Assert.Equal(soft + Soft(car), Money.Ingame);
+			Assert.False(Quests.AnyCompletedQuests);
 			Assert.Empty(Errors);
 		}
 
@@ -34,27 +35,29 @@ namespace DesertWars.Tests.Quests
 		{
 			StartInMenu();
 			OpenQuests().ShowCombatMissions();
-			Progress("quest_car", 3);
-			Progress("quest_gun", 5);
+			var car = QuestOf("DependsOnCar");
+			var gun = QuestOf("DependsOnGun");
+			Complete(car.Id);
+			Complete(gun.Id);
 			var soft = Money.Ingame;
-			Press(Row("quest_car"), "_getRevenueButton");
+			Press(Row(car.Id), "_getRevenueButton");
 			var popup = Gui.Get<QuestRewardPopupScreen>();
 			Press(popup, "_button");
 
 			var sounds = new List<string>();
 			MasterAudio.Played += sounds.Add;
-			Press(Row("quest_gun"), "_getRevenueButton");
+			Press(Row(gun.Id), "_getRevenueButton");
 			Press(popup, "_doubleButton");
 			Frames(2);
 			MasterAudio.Played -= sounds.Add;
 			Assert.Equal(new[] { "UiClick" }, sounds);
-			Assert.Equal(soft + 300, Money.Ingame);
+			Assert.Equal(soft + Soft(car) + 2 * Soft(gun), Money.Ingame);
 			Assert.True(popup.gameObject.activeSelf);
-			Assert.EndsWith("> 200", Text(popup, "_amount"));
+			Assert.EndsWith("> " + 2 * Soft(gun), Text(popup, "_amount"));
 			Assert.False(Shown(popup, "_doubleButton"));
 
 			Press(popup, "_closeButton");
-			Assert.Equal(soft + 300, Money.Ingame);
+			Assert.Equal(soft + Soft(car) + 2 * Soft(gun), Money.Ingame);
 			Assert.Empty(Errors);
 		}
 

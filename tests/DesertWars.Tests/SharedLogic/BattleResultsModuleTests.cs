@@ -35,8 +35,8 @@ namespace DesertWars.Tests.SharedLogic
 			Assert.Equal(1, Results.PremiumChestStars);
 			Assert.True(Module<TutorialModule>().FirstBattleFinished);
 			var quests = Module<DesertWarsQuestsModule>();
-			Assert.Equal(1f, quests.GetQuestStateCopy("quest_car").Completed);
-			Assert.Equal(2f, quests.GetQuestStateCopy("quest_gun").Completed);
+			Assert.Equal(3, quests.GetRegularQuests().Count);
+			Assert.All(quests.GetRegularQuests(), q => Assert.Equal(Defs.QuestDefDict[q.Id].QuestType == "DependsOnCar" ? 1f : 2f, q.Completed));
 
 			Assert.Equal(200, Results.GetBattleRevenueIngame(true));
 			SharedLogicCommand.BattleResultsModule.GivePremiumAccountBonus(true);

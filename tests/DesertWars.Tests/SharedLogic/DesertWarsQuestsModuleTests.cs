@@ -4,7 +4,6 @@ using System.Linq;
 using LordaraLib.SharedLogic;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.SharedLogicClient;
-using Newtonsoft.Json.Linq;
 using S;
 using UnityDI;
 using Xunit;
@@ -27,33 +26,39 @@ namespace DesertWars.Tests.SharedLogic
 		public void RegularQuestsProgressAndAClaimedOneGivesWayAfterItsCooldown()
 		{
 			UpdateEvent();
-			Assert.Equal(new[] { "quest_car", "quest_gun" }, Quests.GetRegularQuests().Select(q => q.Id).OrderBy(id => id));
-			Assert.Equal("Sedan", Quests.GetQuestStateCopy("quest_car").AdditionalQuestParameter);
-			Assert.Equal("Sedan", Restart().GetModule<DesertWarsQuestsModule>().GetQuestStateCopy("quest_car").AdditionalQuestParameter);
+			var ids = Quests.GetRegularQuests().Select(q => q.Id).ToList();
+			Assert.Equal(3, ids.Distinct().Count());
+			var car = Defs.QuestDefDict[ids.First(id => Defs.QuestDefDict[id].QuestType == "DependsOnCar")];
+			Assert.Equal("Sedan", Quests.GetQuestStateCopy(car.Id).AdditionalQuestParameter);
+			Assert.Equal("Sedan", Restart().GetModule<DesertWarsQuestsModule>().GetQuestStateCopy(car.Id).AdditionalQuestParameter);
 
 			var completed = new List<string>();
 			var errors = 0;
 			Quests.OnQuestCompleted.Subscribe(d => completed.Add(d.Id));
 			Quests.OnQuestError.Subscribe(e => errors++);
-			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById("quest_car", 2);
-			Assert.Null(SharedLogicCommand.DesertWarsQuestsModule.ClaimQuestReward("quest_car"));
+			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById(car.Id, car.Amount - 1);
+			Assert.Null(SharedLogicCommand.DesertWarsQuestsModule.ClaimQuestReward(car.Id));
 			Assert.Equal(1, errors);
-			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById("quest_car", 1);
-			Assert.Equal(new[] { "quest_car" }, completed);
+			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById(car.Id, 1);
+			Assert.Equal(new[] { car.Id }, completed);
 			Assert.True(Quests.AnyCompletedQuests);
 
 			var ingame = Module<MoneyModule>().Ingame;
-			var rewards = SharedLogicCommand.DesertWarsQuestsModule.ClaimQuestReward("quest_car", true);
-			Assert.Equal(200, rewards.Single().Amount);
-			Assert.Equal(ingame + 200, Module<MoneyModule>().Ingame);
+			var soft = 2 * Defs.ChestsRewardDefDict[car.RevenueId].Amount;
+			var rewards = SharedLogicCommand.DesertWarsQuestsModule.ClaimQuestReward(car.Id, true);
+			Assert.Equal(soft, rewards.Single().Amount);
+			Assert.Equal(ingame + soft, Module<MoneyModule>().Ingame);
 
-			Assert.True(Quests.IsQuestInCooldown(Time.Now, "quest_car"));
-			Assert.False(Quests.CanClaimQuestReward("quest_car"));
-			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById("quest_car", 3);
-			Assert.Equal(0f, Quests.GetQuestStateCopy("quest_car").Completed);
+			var next = Quests.GetRegularQuests().Select(q => q.Id).Except(ids).Single();
+			var amount = Defs.QuestDefDict[next].Amount;
+			Assert.DoesNotContain(car.Id, Quests.GetRegularQuests().Select(q => q.Id));
+			Assert.True(Quests.IsQuestInCooldown(Time.Now, next));
+			Assert.False(Quests.CanClaimQuestReward(next));
+			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById(next, amount);
+			Assert.Equal(0f, Quests.GetQuestStateCopy(next).Completed);
 			Advance(TimeSpan.FromHours(1));
-			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById("quest_car", 3);
-			Assert.True(Quests.CanClaimQuestReward("quest_car"));
+			SharedLogicCommand.DesertWarsQuestsModule.DebugIncrementQuestById(next, amount);
+			Assert.True(Quests.CanClaimQuestReward(next));
 		}
 
 		[Fact]
@@ -83,12 +88,6 @@ namespace DesertWars.Tests.SharedLogic
 		[Fact]
 		public void OneRerollADaySwapsAQuestForAnUnusedOne()
 		{
-			var defs = JObject.FromObject(Defs).ToObject<Definitions>();
-			foreach (var id in new[] { "quest_a", "quest_b" })
-				defs.QuestDefs.Add(new QuestDef { Id = id, QuestClass = "Regular", QuestType = "Other", Amount = 1, RevenueId = "r_soft_100" });
-			defs.OnAfterDeserialize();
-			var core = new SharedLogicCore(defs, null);
-			ContainerHolder.Container.RegisterCustom(() => core);
 			var failed = new List<TimeSpan>();
 			Quests.OnRerollFailed.Subscribe(failed.Add);
 			UpdateEvent();
