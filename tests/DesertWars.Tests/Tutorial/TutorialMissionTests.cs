@@ -173,13 +173,18 @@ namespace DesertWars.Tests.Tutorials
 
 			Assert.True(Run(() => Gui.TopScreen is MainMenuScreen && !Gui.IsLoading, 240f));
 			Assert.True(Resolve<TutorialModule>().FirstBattleFinished);
-			// The garage has the active car, which the car list's cards show their stats against.
+			// The garage has the active car, which the car and weapon cards show their stats against.
 			Assert.Equal(GameObject.FindWithTag("Garage").transform, SetupCarScreen.GarageCar.transform.parent);
 			UnityEngine.Object.FindObjectOfType<MainMenuScreen>().OpenGarage();
 			Frames(2);
-			var cars = Gui.Get<SetupCarScreen>().DoChangeCar();
-			Frames(2);
-			cars.GetComponentsInChildren<ItemView>(true).Last().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			foreach (var open in new Func<Component>[] { () => Gui.Get<SetupCarScreen>().DoChangeCar(), () => Gui.Get<SetupCarScreen>().DoChangeMainGun() })
+			{
+				var list = open();
+				Frames(2);
+				list.GetComponentsInChildren<ItemView>(true).Last().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				Frames(1);
+				Gui.GoBack();
+			}
 			Frames(1);
 			Assert.Empty(Errors);
 		}
