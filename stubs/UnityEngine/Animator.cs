@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator (Unity engine): which state plays and how far it is. No controller or clips are
 // loaded, so every state lasts one second; its normalized time advances with the game time times speed from when it
-// is played, or first read.
+// is played, or first read. Deactivating its object stops it, so that it starts again when the object is enabled.
 using System;
 
 namespace UnityEngine
@@ -17,7 +17,7 @@ namespace UnityEngine
 		const float StateLength = 1f;
 
 		float m_Speed = 1f;
-		[NonSerialized] bool m_Running;
+		[NonSerialized] internal bool m_Running;
 		[NonSerialized] string m_State;
 		[NonSerialized] float m_StartNormalizedTime, m_StartTime;
 

@@ -154,6 +154,7 @@ namespace UnityEngine.Internal
 			foreach (var c in go.m_Components.ToArray())
 			{
 				var b = c as MonoBehaviour;
+				if (c is Animator) ((Animator)c).m_Running = false;
 				if (b == null) continue;
 				Disable(b);
 				Coroutines.StopAll(b);

@@ -105,17 +105,24 @@ namespace DesertWars.Tests.Match
 		{
 			StartMatch();
 			int played = Resolve<GameStatisticsModule>().GetTotalMatches();
+			for (int win = 1; win <= 3; win++)
+			{
+				if (win > 1) Play();
+				Server(new DesertWarsServerMessage { FinishMatch = new FinishMatch { Winner = Me.Team } });
+				Assert.True(Run(() => Gui.TopOverlay is VictoryScreen));
+				Assert.True(Time.timeScale <= 0.25f);
+				Assert.True(Resolve<BattleResultsModule>().Results.Victory);
+				// The reused overlay plays its animation (1 s of the slowed game) from the start at every win.
+				Frames(90);
+				Assert.True(Gui.TopOverlay is VictoryScreen, "win " + win);
 
-			Server(new DesertWarsServerMessage { FinishMatch = new FinishMatch { Winner = Me.Team } });
-			Assert.True(Run(() => Gui.TopOverlay is VictoryScreen));
-			Assert.True(Time.timeScale <= 0.25f);
-			Assert.True(Resolve<BattleResultsModule>().Results.Victory);
-
-			Assert.True(InMenu());
-			Assert.True(Run(() => Gui.TopDialog is ResultsScreen));
-			Assert.Equal(1f, Time.timeScale);
-			Assert.Equal(played + 1, Resolve<GameStatisticsModule>().GetTotalMatches());
-			Assert.Null(PhotonNetwork.room);
+				Assert.True(Run(() => Gui.TopDialog is ResultsScreen && !Gui.IsLoading, 30f));
+				// The third win asks for a rating over the main menu.
+				Assert.Equal(win < 3 ? "MainMenuScreen" : "RateGameScreen", Gui.TopScreen.GetType().Name);
+				Assert.Equal(1f, Time.timeScale);
+				Assert.Equal(played + win, Resolve<GameStatisticsModule>().GetTotalMatches());
+				Assert.Null(PhotonNetwork.room);
+			}
 			NoErrors();
 		}
 
