@@ -83,11 +83,15 @@ namespace Example
 		}
 
 		/// <summary>
-		/// What every battle arena holds: the teams' spawn points behind their force fields, the pickup points, the bots'
-		/// patrol points and speed zones, the camera rig, the aiming area and the pickup spawner. Returns the pickup points.
+		/// What every battle arena holds: the ground, the teams' spawn points behind their force fields, the pickup points,
+		/// the bots' patrol points and speed zones, the camera rig, the aiming area and the pickup spawner. Returns the
+		/// pickup points.
 		/// </summary>
 		static CubeSpawnPoint[] BuildArena()
 		{
+			var ground = new GameObject("Ground", typeof(BoxCollider));
+			ground.transform.position = new Vector3(0, -0.5f, 0);
+			ground.transform.localScale = new Vector3(200, 1, 200);
 			var spawns = Tagged("SpawnPoints");
 			var spawnPoints = spawns.AddComponent<SpawnPoints>();
 			var fields = new List<SpawnForceField>();
@@ -250,6 +254,7 @@ namespace Example
 		static GameObject Pickup(string name, PickableType type)
 		{
 			var crate = new GameObject(name, typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(PickupItem));
+			crate.GetComponent<Rigidbody>().mass = 200;
 			var item = crate.GetComponent<PickupItem>();
 			item._pickableType = type;
 			Set(item, "_model", Child(crate, "Model"));

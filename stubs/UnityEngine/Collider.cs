@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Collider and BoxCollider (Unity engine): kept settings; no shapes are tested.
+// Stand-in for UnityEngine.Collider and BoxCollider (Unity engine): kept settings; no shapes are tested but a static
+// box's top face, the ground of Physics.
 namespace UnityEngine
 {
 	public class Collider : Component

@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine.Physics (Unity engine): steps the rigidbodies in the fixed step; detects no contacts, so
-// the host raises OnCollision*/OnTrigger* itself; raycasts hit the box colliders (Unity's unit boxes).
+// Stand-in for UnityEngine.Physics (Unity engine): steps the rigidbodies in the fixed step; a body with gravity comes
+// to rest on the top face of a static box collider below it (the ground); detects no contacts, so the host raises
+// OnCollision*/OnTrigger* itself; raycasts hit the box colliders (Unity's unit boxes).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,6 +14,7 @@ namespace UnityEngine
 
 		internal static readonly List<Rigidbody> s_Bodies = new List<Rigidbody>();
 		static readonly HashSet<KeyValuePair<Collider, Collider>> s_Ignored = new HashSet<KeyValuePair<Collider, Collider>>();
+		static List<BoxCollider> s_Grounds;
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
@@ -19,7 +22,27 @@ namespace UnityEngine
 		public static void Simulate(float step)
 		{
 			s_Bodies.RemoveAll(b => b.m_Destroyed);
+			s_Grounds = null;
 			foreach (var body in s_Bodies.ToArray()) body.Step(step);
+		}
+
+		/// The ground rule: a body that would go down through the top face of an enabled, non-trigger box collider without
+		/// a rigidbody, within the face's bounds, is kept on the face: one that falls onto it stops, one that lies on it
+		/// keeps its sideways motion. Nothing else collides.
+		internal static void KeepOnGround(Rigidbody body, float fromY)
+		{
+			if (s_Grounds == null)
+				s_Grounds = Object.FindObjectsOfType<BoxCollider>().Where(b => b.enabled && !b.isTrigger && b.GetComponentInParent<Rigidbody>() == null).ToList();
+			var t = body.transform;
+			foreach (var box in s_Grounds)
+			{
+				var p = box.transform.worldToLocalMatrix.MultiplyPoint3x4(t.position) - box.center;
+				float top = box.transform.localToWorldMatrix.MultiplyPoint3x4(box.center + new Vector3(0f, 0.5f, 0f)).y;
+				if (Mathf.Abs(p.x) > 0.5f || Mathf.Abs(p.z) > 0.5f || fromY < top || t.position.y >= top) continue;
+				t.position = new Vector3(t.position.x, top, t.position.z);
+				body.velocity = fromY > top ? Vector3.zero : new Vector3(body.velocity.x, 0f, body.velocity.z);
+				return;
+			}
 		}
 
 		public static void IgnoreCollision(Collider collider1, Collider collider2) { IgnoreCollision(collider1, collider2, true); }

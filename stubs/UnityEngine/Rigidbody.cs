@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody (Unity engine): keeps the body's state; Physics.Simulate integrates it with
-// gravity, the forces added since the last step and drag. With no colliders its inertia tensor is (1, 1, 1).
+// gravity, the forces added since the last step and drag, and keeps it on the ground (Physics.KeepOnGround). With no
+// colliders its inertia tensor is (1, 1, 1).
 using System;
 
 namespace UnityEngine
@@ -95,7 +96,9 @@ namespace UnityEngine
 				m_Velocity = v * Mathf.Clamp01(1f - m_Drag * dt);
 				var w = (m_AngularVelocity + m_AngularAcceleration * dt + m_AngularVelocityChange) * Mathf.Clamp01(1f - m_AngularDrag * dt);
 				m_AngularVelocity = Vector3.ClampMagnitude(w, MaxAngularVelocity);
+				float fromY = t.position.y;
 				t.position += m_Velocity * dt;
+				if (m_UseGravity) Physics.KeepOnGround(this, fromY);
 				float speed = m_AngularVelocity.magnitude;
 				if (speed > 0f)
 					t.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, m_AngularVelocity / speed) * t.rotation;

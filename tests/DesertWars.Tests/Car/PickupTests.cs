@@ -45,18 +45,24 @@ namespace DesertWars.Tests.Car
 		}
 
 		[Fact]
-		public void TheMasterDropsACrateBackWithAnUpwardImpulse()
+		public void CratesLieAtTheirPointsAndTheMasterDropsOneBackWithAHop()
 		{
 			Battle(GameMode.GrabPoints);
+			Frames(30);
+			var points = Part<CubeSpawnPoint[]>(Mode, "_cubeSpawnPoints");
+			Assert.All(PickupItem.AllPickupItems, c => Assert.Equal(points[c.spawnPointId].transform.position, c.transform.position));
 			var crate = Crate(PickableType.Barrel);
 			crate.gameObject.SetActive(false);
 			crate.Drop(new Vector3(5, 0, 5));
 			Frames(2);
 			var body = crate.GetComponent<Rigidbody>();
 			Assert.True(crate.gameObject.activeSelf);
-			Assert.InRange(body.velocity.y, 850, 1150);
-			// Sideways 330..660, in any direction.
-			Assert.InRange(new Vector2(body.velocity.x, body.velocity.z).magnitude, 320, 670);
+			// An impulse of about 1000 up and 330..660 sideways (in any direction): a hop that lands near by.
+			Assert.InRange(body.velocity.y * body.mass, 700, 1150);
+			Assert.InRange(new Vector2(body.velocity.x, body.velocity.z).magnitude * body.mass, 320, 670);
+			Assert.True(Run(() => crate.IsGrounded()));
+			Assert.Equal(0f, crate.transform.position.y);
+			Assert.InRange(Vector3.Distance(crate.transform.position, new Vector3(5, 0, 5)), 0.5f, 5f);
 		}
 
 		[Fact]
