@@ -110,9 +110,13 @@ namespace Example
 				fields.Add(new SpawnForceField { ForceField = field, Team = team });
 				var enter = Child(spawns, "ForceField " + team + " enter", typeof(BoxCollider), typeof(UnblockForcefieldOnEnter));
 				enter.GetComponent<BoxCollider>().isTrigger = true;
+				enter.transform.position = field.transform.position;
+				enter.transform.localScale = new Vector3(30f, 10f, 10f);
 				Set(enter.GetComponent<UnblockForcefieldOnEnter>(), "forceFieldCollider", field);
 				var leave = Child(spawns, "ForceField " + team + " leave", typeof(BoxCollider), typeof(BlockForcefieldOnLeave));
 				leave.GetComponent<BoxCollider>().isTrigger = true;
+				leave.transform.position = field.transform.position;
+				leave.transform.localScale = new Vector3(30f, 10f, 10f);
 				Set(leave.GetComponent<BlockForcefieldOnLeave>(), "forceFieldCollider", field);
 			}
 			spawnPoints.ForceFields = fields.ToArray();

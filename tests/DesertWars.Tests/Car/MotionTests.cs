@@ -99,6 +99,11 @@ namespace DesertWars.Tests.Car
 			Battle();
 			var spawns = GameObject.FindGameObjectWithTag("SpawnPoints").transform;
 			var field = spawns.Find("ForceField " + Me.Team).GetComponent<Collider>();
+			// The way out of the spawn runs through the team's zones at its field (10 m ahead), not at the arena's centre.
+			var hits = new RaycastHit[10];
+			var zones = hits.Take(Physics.RaycastNonAlloc(Me.transform.position + Vector3.up, Me.transform.forward, hits, 20f)).Select(h => h.collider.name);
+			Assert.Contains("ForceField " + Me.Team + " enter", zones);
+			Assert.Contains("ForceField " + Me.Team + " leave", zones);
 			Raise(spawns.Find("ForceField " + Me.Team + " leave").gameObject, "OnTriggerExit", Me.damageable.hitBox);
 			Assert.True(Me.LeavedFromForceField);
 			Assert.False(Physics.GetIgnoreCollision(Me.damageable.hitBox, field));
