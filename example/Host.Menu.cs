@@ -54,13 +54,23 @@ namespace Example
 			});
 		}
 
-		/// <summary>The settings screen with its three tabs, language item template and quality toggles; the rating stars.</summary>
+		/// <summary>
+		/// The settings screen with its three tabs, language item template, quality toggles and the game's one audio mixer,
+		/// which the loader of the saved volumes has too; the rating stars.
+		/// </summary>
 		static void RegisterSettingsPrefabs()
 		{
+			Engine.RegisterPrefab("AudioMixerSettingsLoader", () =>
+			{
+				var loader = new GameObject("AudioMixerSettingsLoader", typeof(AudioMixerSettingsLoader));
+				Set(loader.GetComponent<AudioMixerSettingsLoader>(), "_audioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
+				return loader;
+			});
 			Engine.RegisterPrefab("SettingsScreen", () =>
 			{
 				var screen = Screen<SettingsScreen>();
 				var settings = screen.GetComponent<SettingsScreen>();
+				Set(settings, "_audioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
 				settings.tabs = Array.ConvertAll(new[] { "SettingsTab", "LanguageTab", "PromoCodesTab" }, name => Child(screen, name, typeof(TabElement)).GetComponent<TabElement>());
 				var language = Child(screen, "LanguageItem", typeof(LanguageItem)).GetComponent<LanguageItem>();
 				Set(language, "_colors", new[] { Color.white, Color.yellow });

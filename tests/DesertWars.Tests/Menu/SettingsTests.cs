@@ -43,6 +43,13 @@ namespace DesertWars.Tests.Menu
 			Assert.Equal(2, Resolve<QualitySettingsManager>().CurrentQuality);
 			Assert.Equal(1, PlayerPrefs.GetInt("Input"));
 			Assert.Empty(Errors);
+
+			// The game's audio has the one mixer, and the next start shows the saved volumes.
+			Part<AudioMixer>(Resolve<AudioMixerSettingsLoader>(), "_audioMixer").GetFloat("Music", out music);
+			Assert.Equal(-20f, music);
+			Restart();
+			Frames(1);
+			Assert.Equal(-20f, Part<Slider>(OpenSettings(), "_musicVolume").value);
 		}
 
 		[Fact]
