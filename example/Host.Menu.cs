@@ -34,6 +34,13 @@ namespace Example
 				Child(screen, "PlayButton", typeof(UnityEngine.UI.Button), typeof(PlayButton));
 				return screen;
 			});
+			Engine.RegisterPrefab("PlayerStatsOverlay", () =>
+			{
+				var overlay = Screen<PlayerStatsOverlay>();
+				Set(overlay.GetComponent<PlayerStatsOverlay>(), "_defaultColor", Color.white);
+				Set(overlay.GetComponent<PlayerStatsOverlay>(), "_premiumColor", Color.yellow);
+				return overlay;
+			});
 			RegisterSettingsPrefabs();
 			Engine.RegisterPrefab("CarSelectScreen", ItemListScreen<CarSelectScreen>);
 			Engine.RegisterPrefab("WeaponSelectScreen", () => WithItemTutorial(ItemListScreen<WeaponSelectScreen>(), TutorialStep.HardMoneyPopUp));

@@ -28,7 +28,10 @@ namespace DesertWars.Tests.Menu
 			Assert.Equal("/" + exp.NextLevelExp, Text(Bar, "_expTxt"));
 			Assert.Equal((float)exp.Exp / exp.NextLevelExp, Fill("_earnedExpSld"), 3);
 			Assert.Equal(Resolve<PlayerIdentity>().PlayerName, Text(Bar, "_caption"));
-			Assert.Equal(Part<Color>(Bar, "_defaultColor"), Part<TMPro.TextMeshProUGUI>(Bar, "_caption").color);
+			var caption = Part<TMPro.TextMeshProUGUI>(Bar, "_caption").color;
+			Assert.Equal(Part<Color>(Bar, "_defaultColor"), caption);
+			// Drawn visibly, and not as a premium player's name is.
+			Assert.True(caption.a > 0 && caption != Part<Color>(Bar, "_premiumColor") && Part<Color>(Bar, "_premiumColor").a > 0);
 			Assert.Equal(league.HonorPoints.ToString(), Text(Bar, "_earnedRatingTxt"));
 			Assert.Equal("/" + (int)league.GetMaxHonorPointForLeague(league.League), Text(Bar, "_ratingTxt"));
 			Assert.Empty(Errors);
