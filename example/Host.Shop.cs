@@ -104,9 +104,11 @@ namespace Example
 			var menu = mainMenu.GetComponent<MainMenuScreen>();
 			foreach (var button in new[] { "_kingChestButton", "_spinBattleChestButton", "_battleChestInfoButton" })
 				Set(menu, button, Child(mainMenu, button.TrimStart('_'), typeof(Button)).GetComponent<Button>());
-			// The crate roulette's strip: a cell per rarity, named after it, that glows when the spin stops on it.
+			// The crate roulette's strip: a cell per rarity, named after it, that glows when the spin stops on it; cells so
+			// wide that the spin's slow-down steps five of them, which brings the rolled rarity's cell to rest.
 			var roulette = Child(mainMenu, "Roulette", typeof(Roulette)).GetComponent<Roulette>();
 			roulette.grid = Child(roulette.gameObject, "Grid", typeof(RectTransform), typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>();
+			roulette.grid.cellSize = new Vector2(555, 555);
 			foreach (var rarity in s_Rarities)
 			{
 				var cell = Child(roulette.grid.gameObject, rarity, typeof(RectTransform), typeof(Animation));

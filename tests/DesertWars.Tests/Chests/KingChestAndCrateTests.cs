@@ -64,10 +64,13 @@ namespace DesertWars.Tests.Chests
 			money.AddChestCoins(10);
 			var events = EventSystem.current;
 			var cells = Part<Roulette>(Menu, "_roulette").grid.GetComponentsInChildren<Animation>();
+			var crate = Resolve<DesertWarsChestModule>().GetChestByTag(Resolve<ChestSlotsModule>().GetCurrentChestTag());
 
 			Press(Menu, "_spinBattleChestButton");
 			Assert.False(events.enabled);
 			Assert.True(Run(() => cells.Any(c => c.IsPlaying("roulette_glow")), 10f));
+			// The strip comes to rest on the cell of the rolled crate's rarity.
+			Assert.Equal(((ChestType)crate.ChestRarity).ToString(), cells.Single(c => c.IsPlaying("roulette_glow")).name);
 			Assert.Null(Gui.TopDialog);
 
 			Assert.True(Run(() => Gui.TopDialog != null, 5f));
