@@ -62,10 +62,15 @@ namespace Example
 			});
 		}
 
-		/// <summary>The weapon list, whose item card carries the menu tutorial's pointer for that step (the list turns it on).</summary>
+		/// <summary>
+		/// The weapon list, whose item card carries the menu tutorial's pointer for that step (the list turns it on); the
+		/// card's template waits in an inactive holder, so it is not shown as a card itself.
+		/// </summary>
 		static GameObject WithItemTutorial(GameObject screen, TutorialStep step)
 		{
-			var item = Child(screen, "ItemView", typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(ItemView));
+			var templates = Child(screen, "Templates");
+			templates.SetActive(false);
+			var item = Child(templates, "ItemView", typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(ItemView));
 			item.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 240);
 			var button = item.GetComponent<UnityEngine.UI.Button>();
 			button.targetGraphic = item.GetComponent<UnityEngine.UI.Image>();

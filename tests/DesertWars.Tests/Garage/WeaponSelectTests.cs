@@ -21,6 +21,7 @@ namespace DesertWars.Tests.Garage
 
 			var items = Part<System.Collections.Generic.List<ItemView>>(weapons, "_items");
 			Assert.Equal(new[] { "Vulcan", "ShotGun", "Rocket", "Laser" }, items.Select(i => i.ItemId));
+			Assert.DoesNotContain(weapons.GetComponentsInChildren<ItemView>(), i => !items.Contains(i));
 			Assert.Equal(new[] { "ShotGun" }, items.Where(i => i.GetComponent<global::Tutorial>().enabled).Select(i => i.ItemId));
 			Assert.Empty(Errors);
 		}
