@@ -34,6 +34,12 @@ namespace Example
 				Child(screen, "PlayButton", typeof(UnityEngine.UI.Button), typeof(PlayButton));
 				return screen;
 			});
+			Engine.RegisterPrefab("SetupCarScreen", () =>
+			{
+				var screen = Screen<SetupCarScreen>();
+				Set(screen.GetComponent<SetupCarScreen>(), "_offerBanner", OfferBanner(screen));
+				return screen;
+			});
 			Engine.RegisterPrefab("PlayerStatsOverlay", () =>
 			{
 				var overlay = Screen<PlayerStatsOverlay>();

@@ -30,6 +30,14 @@ namespace DesertWars.Tests.Shop
 			Assert.Equal(Loc("offer_starter_banner"), Text(Banner, "Name"));
 			Assert.StartsWith("Ends in 01:59:", Text(Banner, "Timer"));
 			OpenOffer();
+
+			// The garage's banner shows the offer as the main menu's does.
+			Object.FindObjectOfType<MainMenuScreen>().OpenGarage();
+			Frames(2);
+			var garage = Part<PackageOfferBanner>(Gui.Get<SetupCarScreen>(), "_offerBanner");
+			Assert.True(Shown(garage, "offer_starter"));
+			Assert.Equal(Loc("offer_starter_banner"), Text(garage, "Name"));
+			Assert.StartsWith("Ends in 01:59:", Text(garage, "Timer"));
 			Assert.Empty(Errors);
 		}
 
