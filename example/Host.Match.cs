@@ -83,11 +83,15 @@ namespace Example
 		}
 
 		/// <summary>
-		/// What every battle arena holds: the teams' spawn points behind their force fields, the pickup points, the bots'
-		/// patrol points and speed zones, the camera rig, the aiming area and the pickup spawner. Returns the pickup points.
+		/// What every battle arena holds: the ground, the teams' spawn points behind their force fields, the pickup points,
+		/// the bots' patrol points and speed zones, the camera rig, the aiming area and the pickup spawner. Returns the
+		/// pickup points.
 		/// </summary>
 		static CubeSpawnPoint[] BuildArena()
 		{
+			var ground = new GameObject("Ground", typeof(BoxCollider));
+			ground.transform.position = new Vector3(0, -0.5f, 0);
+			ground.transform.localScale = new Vector3(200, 1, 200);
 			var spawns = Tagged("SpawnPoints");
 			var spawnPoints = spawns.AddComponent<SpawnPoints>();
 			var fields = new List<SpawnForceField>();
@@ -106,9 +110,13 @@ namespace Example
 				fields.Add(new SpawnForceField { ForceField = field, Team = team });
 				var enter = Child(spawns, "ForceField " + team + " enter", typeof(BoxCollider), typeof(UnblockForcefieldOnEnter));
 				enter.GetComponent<BoxCollider>().isTrigger = true;
+				enter.transform.position = field.transform.position;
+				enter.transform.localScale = new Vector3(30f, 10f, 10f);
 				Set(enter.GetComponent<UnblockForcefieldOnEnter>(), "forceFieldCollider", field);
 				var leave = Child(spawns, "ForceField " + team + " leave", typeof(BoxCollider), typeof(BlockForcefieldOnLeave));
 				leave.GetComponent<BoxCollider>().isTrigger = true;
+				leave.transform.position = field.transform.position;
+				leave.transform.localScale = new Vector3(30f, 10f, 10f);
 				Set(leave.GetComponent<BlockForcefieldOnLeave>(), "forceFieldCollider", field);
 			}
 			spawnPoints.ForceFields = fields.ToArray();
@@ -250,6 +258,7 @@ namespace Example
 		static GameObject Pickup(string name, PickableType type)
 		{
 			var crate = new GameObject(name, typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(PickupItem));
+			crate.GetComponent<Rigidbody>().mass = 200;
 			var item = crate.GetComponent<PickupItem>();
 			item._pickableType = type;
 			Set(item, "_model", Child(crate, "Model"));

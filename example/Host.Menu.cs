@@ -34,6 +34,19 @@ namespace Example
 				Child(screen, "PlayButton", typeof(UnityEngine.UI.Button), typeof(PlayButton));
 				return screen;
 			});
+			Engine.RegisterPrefab("SetupCarScreen", () =>
+			{
+				var screen = Screen<SetupCarScreen>();
+				Set(screen.GetComponent<SetupCarScreen>(), "_offerBanner", OfferBanner(screen));
+				return screen;
+			});
+			Engine.RegisterPrefab("PlayerStatsOverlay", () =>
+			{
+				var overlay = Screen<PlayerStatsOverlay>();
+				Set(overlay.GetComponent<PlayerStatsOverlay>(), "_defaultColor", Color.white);
+				Set(overlay.GetComponent<PlayerStatsOverlay>(), "_premiumColor", Color.yellow);
+				return overlay;
+			});
 			RegisterSettingsPrefabs();
 			Engine.RegisterPrefab("CarSelectScreen", ItemListScreen<CarSelectScreen>);
 			Engine.RegisterPrefab("WeaponSelectScreen", () => WithItemTutorial(ItemListScreen<WeaponSelectScreen>(), TutorialStep.HardMoneyPopUp));
@@ -54,13 +67,23 @@ namespace Example
 			});
 		}
 
-		/// <summary>The settings screen with its three tabs, language item template and quality toggles; the rating stars.</summary>
+		/// <summary>
+		/// The settings screen with its three tabs, language item template, quality toggles and the game's one audio mixer,
+		/// which the loader of the saved volumes has too; the rating stars.
+		/// </summary>
 		static void RegisterSettingsPrefabs()
 		{
+			Engine.RegisterPrefab("AudioMixerSettingsLoader", () =>
+			{
+				var loader = new GameObject("AudioMixerSettingsLoader", typeof(AudioMixerSettingsLoader));
+				Set(loader.GetComponent<AudioMixerSettingsLoader>(), "_audioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
+				return loader;
+			});
 			Engine.RegisterPrefab("SettingsScreen", () =>
 			{
 				var screen = Screen<SettingsScreen>();
 				var settings = screen.GetComponent<SettingsScreen>();
+				Set(settings, "_audioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
 				settings.tabs = Array.ConvertAll(new[] { "SettingsTab", "LanguageTab", "PromoCodesTab" }, name => Child(screen, name, typeof(TabElement)).GetComponent<TabElement>());
 				var language = Child(screen, "LanguageItem", typeof(LanguageItem)).GetComponent<LanguageItem>();
 				Set(language, "_colors", new[] { Color.white, Color.yellow });
