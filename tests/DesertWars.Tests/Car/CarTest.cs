@@ -27,10 +27,18 @@ namespace DesertWars.Tests.Car
 			get { return (System.Collections.IList)typeof(Room).GetField("m_Players", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(PhotonNetwork.room); }
 		}
 
-		protected void Battle(GameMode mode = GameMode.TeamDeathmatch, int wins = 6, bool started = true)
+		/// <summary>The player's active car, when given, is that car with its weapon at the state's upgrades.</summary>
+		protected void Battle(GameMode mode = GameMode.TeamDeathmatch, int wins = 6, bool started = true, CarState car = null)
 		{
 			StartInMenu();
 			State<ExperienceModuleState>(Resolve<ExperienceModule>()).MatchesWon = wins;
+			if (car != null)
+			{
+				var cars = State<CarsModuleState>(Resolve<CarsModule>());
+				cars.Cars.Add(car);
+				cars.ActiveCarId = car.CarId;
+				State<WeaponsModuleState>(Resolve<WeaponsModule>()).Weapons.Add(new WeaponState { WeaponId = car.MainWeaponId, UpgradeId = car.MainWeaponUpgradeId });
+			}
 			Gui.Get<MainMenuScreen>().Play();
 			GameModePicker.GameMode = mode;
 			Assert.True(Run(() => Object.FindObjectOfType<ConnectAndJoinToGrabPoints>() != null, 30f));

@@ -146,7 +146,8 @@ namespace DesertWars.Tests.Car
 		[Fact]
 		public void BotsGetTheirRigLoadoutsInTheTierAndPatrolPoints()
 		{
-			Battle();
+			// The top of the shipped items: power 10, the top tier.
+			Battle(car: new CarState { CarId = "Destroyer", UpgradeId = "Destroyer_2", MainWeaponId = "Laser", MainWeaponUpgradeId = "Laser_2" });
 			Assert.Equal(6, BotRandomPoint.BotRandomPoints.Count);
 			var exp = Resolve<ExperienceModule>();
 			var defs = Resolve<LordaraLib.SharedLogic.Definitions>();
@@ -161,6 +162,7 @@ namespace DesertWars.Tests.Car
 					+ exp.GetLevel(bot.WeaponController.WeaponDef, bot.WeaponController.WeaponUpgradeDef);
 				Assert.InRange(level, min, max);
 			}
+			NoErrors();
 		}
 	}
 }

@@ -54,10 +54,10 @@ namespace DesertWars.Tests.SharedLogic
 			Assert.Equal(3, Module<CarsModule>().CalcBestCarPower());
 			Assert.Equal(1, Experience.CarPowerMod);
 			Experience.TierToLevelRange(Experience.Tier, out var min, out var max);
-			Assert.Equal((0, 1), (min, max));
+			Assert.Equal((1, 1), (min, max));
 
 			SharedLogicCommand.CarsModule.SetActiveCar("Destroyer");
-			Assert.Equal(1, Experience.Tier);
+			Assert.Equal(3, Experience.Tier);
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace LordaraLib.SharedLogic.Modules
 		/// <summary>Players with fewer wins are beginners: own rooms, gentler bots.</summary>
 		private const int NoobWins = 3;
 		/// <summary>Power levels (car level + weapon level) per matchmaking tier.</summary>
-		private const int LevelsPerTier = 2;
+		private const int LevelsPerTier = 1;
 
 		public readonly ModuleEvent OnExperienceChanged = new ModuleEvent();
 		/// <summary>Carries the new level.</summary>
