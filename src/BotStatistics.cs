@@ -29,7 +29,7 @@ public class BotStatistics : MonoBehaviour
 
             if (botBrain == null)
             {
-                return;
+                continue;
             }
 
             if (botBrain.CurrenTargetType == DesertWars.BotBrain.TargetType.Car && botBrain.TargetCar == CarScript.Player)

@@ -82,8 +82,9 @@ public class RigidbodyView : Photon.MonoBehaviour
 				var positionDifference = _rigidbody.velocity*lag;
 
 				// A gap over 6 units is closed by a coroutine that also disables the hit box,
-				// rather than by the small per-step moves.
-				if ((_rigidbody.position - networkPosition).magnitude > 6.0f) {
+				// rather than by the small per-step moves; one already running follows the new
+				// network position.
+				if (!springing && (_rigidbody.position - networkPosition).magnitude > 6.0f) {
 					StartCoroutine(Spring());
 				}
 

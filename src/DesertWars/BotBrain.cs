@@ -185,8 +185,13 @@ namespace DesertWars
                     break;
                 case FSMBot.FsmState.MoveCloserToPlayer:
                     {
-                        // CurrPriorityTransform must be non-null here. Entering MoveCloserToPlayer
-                        // with no human players keeps an older value or leaves it null.
+                        // Entering MoveCloserToPlayer with no human players keeps an older value or
+                        // leaves it null; with none (or its car gone) the bot chooses again.
+                        if (CurrPriorityTransform == null)
+                        {
+                            _fsm.ProcessEvent(FSMBot.FsmEvent.target_reached);
+                            break;
+                        }
                         float dist = (transform.position - CurrPriorityTransform.position).sqrMagnitude;
                         _targetDummy.position = CurrPriorityTransform.position;
                         if (dist < closeEnoughDist)

@@ -213,6 +213,12 @@ namespace DesertWars
                         {
                             continue;
                         }
+                        // A rarity the tier gives no weight is never picked by SelectByRarity, so
+                        // it is not offered; a car level left with no weapon is dropped below.
+                        if (batchContext.RarityWeights[wRarity] == 0)
+                        {
+                            continue;
+                        }
 
                         // Intersects the window with the weapon's own shifted range. If the ranges
                         // do not meet, the weapon is skipped.
@@ -309,13 +315,17 @@ namespace DesertWars
             minLevel = Math.Min(_maxCarRarity, minLevel);
             maxLevel = Math.Min(maxLevel, _maxCarRarity);
 
-            // Only the weights for rarities minLevel..maxLevel are summed, matching the loop
-            // below.
-            int sum = batchContext.RarityWeights.Skip(minLevel).Take(maxLevel - minLevel + 1).Sum();
+            // Only the weights for rarities minLevel..maxLevel that have in-game cars are summed,
+            // matching the loop below.
+            int sum = batchContext.RarityWeights.Skip(minLevel).Take(maxLevel - minLevel + 1).Where((w, i) => _carsByRarity.ContainsKey(minLevel + i)).Sum();
             int rnd = _rnd.Next(sum) + 1;
 
             for (int rarity = minLevel; rarity <= maxLevel; rarity++)
             {
+                if (!_carsByRarity.ContainsKey(rarity))
+                {
+                    continue;
+                }
                 int rarityWeight = batchContext.RarityWeights[rarity];
                 rnd -= rarityWeight;
                 if (rnd <= 0)

@@ -56,8 +56,8 @@ namespace DesertWars
             float emission = Mathf.PingPong(time, 1f);
             Color color = Color.red * Mathf.LinearToGammaSpace(emission);
           
-            // sharedMaterial changes every renderer using this material, not only this bomb.
-            rend.sharedMaterial.SetColor("_EmissionColor", color);
+            // The renderer's own copy of the material, so only this bomb pulses.
+            rend.material.SetColor("_EmissionColor", color);
             
         }
     }

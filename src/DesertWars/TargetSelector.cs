@@ -92,8 +92,8 @@ namespace DesertWars
 
         public bool IsVisible(CarScript car)
         {
-            if ((car.damageable.hitBox != null && car.IsInvisible) || Owner == null)
-                return false;// car invisible or we destroyed
+            if (car.damageable.hitBox == null || car.IsInvisible || Owner == null)
+                return false;// car without hit box, invisible or we destroyed
 
             if (IsTargetTooFarTooShoot(car))
                 return false; // too far away
@@ -261,8 +261,8 @@ namespace DesertWars
                 if (Owner == CarScript.Player)
                 {
                     // Indexes directly, so a marker must exist for targetCar when the owner is the
-                    // player.
-                    TargetMarker.TargetMarkers[targetCar].SetVisible(true);
+                    // player. A dead target keeps the marker the loop above hid.
+                    TargetMarker.TargetMarkers[targetCar].SetVisible(targetCar.damageable.isAlive);
                     if (Owner.WeaponController.WeaponDef.CrosshairType == CrosshairType.Lock)
                         TargetMarker.TargetMarkers[targetCar].SetLockAmount(lockValue);
                 }

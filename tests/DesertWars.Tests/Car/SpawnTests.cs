@@ -164,5 +164,21 @@ namespace DesertWars.Tests.Car
 			}
 			NoErrors();
 		}
+
+		[Fact]
+		public void BotLoadoutsComeOnlyFromRaritiesTheTierWeighsAndTheGameHas()
+		{
+			StartInMenu();
+			var defs = Resolve<LordaraLib.SharedLogic.Definitions>();
+			// The tier weighs only the commonest rarity, though a weapon a rarity up also fits some of its cars' levels.
+			var generator = new BotGenerator();
+			Part<System.Collections.Generic.Dictionary<int, int[]>>(generator, "_rarityWeightsByTier")[4] = new[] { 100, 0, 0, 0 };
+			Assert.All(generator.GenerateBots(10, 4), b => Assert.Equal(0, defs.WeaponDefDict[b.MainWeaponId].Rarity));
+
+			// No car of a rarity the tier weighs is in the game: the bots come from the others.
+			foreach (var car in defs.CarDefs.Where(c => c.Rarity == 2))
+				car.IsInGame = false;
+			Assert.All(new BotGenerator().GenerateBots(10, 8), b => Assert.NotEqual(2, defs.CarDefDict[b.CarId].Rarity));
+		}
 	}
 }
