@@ -97,7 +97,7 @@ public class PickupDropOnDestroy : PunBehaviour
         }
 
         // Only the client whose own player made the kill records the smashed boxes.
-        if (killerId == CarScript.Player.photonView.viewID)
+        if (CarScript.Player != null && killerId == CarScript.Player.photonView.viewID)
         {
             _battleResultsCollector.SmashBoxes(count);
         }

@@ -281,8 +281,8 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
             SentPickup = false;
         }
 
-        // RPCs that reach a crate after it has been disabled are ignored.
-        if (!this.gameObject.GetActive())
+        // RPCs that reach a crate after it has been taken or disabled are ignored.
+        if (!this.gameObject.GetActive() || isPickedUp)
         {
             Debug.Log("Ignored PU RPC, cause item is inactive. " + this.gameObject);
             return;
@@ -322,7 +322,7 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
         if (_pickableType == PickableType.MULTIKILL)
         {
             var src = CarScript.GetByViewId(pickuperPhotonView);
-            if (src.Team == CarScript.PlayerTeam)
+            if (src != null && src.Team == CarScript.PlayerTeam)
             {
                 SetMainLightColor(_blueGrad);
                 _lightLowQualityRay.SetColor(Color.blue);
@@ -432,10 +432,12 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
         }
 
         // Stops a pending disable, so a crate picked up less than 1.5 s ago isn't hidden right
-        // after it respawns.
+        // after it respawns. It is still active, so SetActive ran no OnEnable: it is shown here.
         if (_waitAndDisable != null)
         {
             StopCoroutine(_waitAndDisable);
+            _waitAndDisable = null;
+            OnEnable();
         }
         gameObject.transform.position = pos;
         // Velocity is zeroed first so the impulse doesn't add to leftover motion.

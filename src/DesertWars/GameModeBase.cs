@@ -159,7 +159,7 @@
           }
   
           /// <summary>
-          /// Subscriptions made here are removed in OnDestroy, except PickupItem.PickedUp.
+          /// Subscriptions made here are removed in OnDestroy.
           /// </summary>
           protected override void SafeStart()
           {
@@ -622,6 +622,7 @@
           {
               _scoreboardStateHolder.OnUpdateState -= OnScoreboardStateUpdatedInt;
               _photonServerInterface.OnServerMessage -= OnServerMessage;
+              PickupItem.PickedUp -= OnPickedUp;
               _hud.ClearHud();
           }
 
@@ -742,13 +743,13 @@
   
           /// <summary>
           /// Sends abandon statistics using MatchStartTime. If the match never started, the
-          /// duration is measured from the default DateTime.
+          /// duration is 0.
           /// </summary>
           public void OnLeaveBatte(string abandonType)
           {
               var car = _carsModule.ActiveCarClone;
               var playerId = PhotonNetwork.player.ID;
-              GameStatistics.OnBattleAbandoned((int)(DateTime.UtcNow - MatchStartTime).TotalSeconds, 
+              GameStatistics.OnBattleAbandoned(MatchStarted ? (int)(DateTime.UtcNow - MatchStartTime).TotalSeconds : 0, 
                   abandonType,
                   _scoreboardStateHolder.GetFrags(playerId), 
                   _scoreboardStateHolder.GetDeaths(playerId), 

@@ -133,9 +133,9 @@ namespace DesertWars
 			// Spreads spawns 0.5 units from the point in a random horizontal direction.
 			var circular = Random.insideUnitCircle.normalized*.5f;
 			var randomOffset = new Vector3(circular.x, 0, circular.y);
-			// An id of -1 spawns on every point of the requested type at once.
+			// An id of -1 spawns on every free point of the requested type at once.
 			if (spawnPickable.PickupSpawnpointId == -1) {
-				var suitableSpawnPoints = _cubeSpawnPoints.Where(s => s.type == spawnPickable.Type).ToArray();
+				var suitableSpawnPoints = _cubeSpawnPoints.Where(s => s.type == spawnPickable.Type && _spawnPointAvailability[s]).ToArray();
 				var prefabName = GetPickupPrefabName(spawnPickable.Type);
 				for (int index = 0; index < suitableSpawnPoints.Length; index++) {
 					var go = PhotonNetwork.InstantiateSceneObject(prefabName, suitableSpawnPoints[index].transform.position + randomOffset, Quaternion.identity, 0, null);

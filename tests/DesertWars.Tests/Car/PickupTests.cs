@@ -119,5 +119,61 @@ namespace DesertWars.Tests.Car
 			Assert.Same(enemy, puppet.WeaponController.targetCar);
 			Assert.True(puppet.burnPoint.GetChild(0).gameObject.activeSelf);
 		}
+
+		[Fact]
+		public void AGlowingCrateTakenByAPlayerWhoLeftGivesMyLaterRequestNothing()
+		{
+			Battle();
+			HoldFire();
+			var crate = Crate(PickableType.Damage);
+			crate._pickableType = PickableType.MULTIKILL;
+			var other = Remote("Sedan", Other(Me.Team));
+			int otherId = other.ViewId;
+			Object.Destroy(other.gameObject);
+			Frames(1);
+
+			Raise(crate.gameObject, "OnTriggerEnter", Me.damageable.hitBox);
+			// The other player's request reaches the room before mine, its car already gone.
+			crate.PunPickup(otherId, new PhotonMessageInfo(new PhotonPlayer(false, 2, "Other"), 0, crate.photonView));
+			Assert.True(crate.isPickedUp);
+			Frames(2);
+			Assert.Equal(0, Resolve<BattleResultsCollector>().BattleResult.Collected);
+			NoErrors();
+		}
+
+		[Fact]
+		public void ACrateDroppedBackWhileItFadesShowsAgainAndCanBeTaken()
+		{
+			Battle(GameMode.GrabPoints);
+			HoldFire();
+			var crate = Crate(PickableType.Barrel);
+			Raise(crate.gameObject, "OnTriggerEnter", Me.damageable.hitBox);
+			Frames(2);
+			Assert.True(crate.isPickedUp);
+			crate.Drop(new Vector3(5, 0, 5));
+			Frames(2);
+			Assert.False(crate.isPickedUp);
+			Assert.True(Part<GameObject>(crate, "_model").activeSelf && Part<GameObject>(crate, "_trigger").activeSelf);
+			Frames(60);
+			Assert.True(crate.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ACarrierLeavingWhileIHaveNoCarDropsItsCrates()
+		{
+			Battle(GameMode.GrabPoints, wins: 2);
+			HoldFire();
+			var carrier = Bots.First(b => b.Team != Me.Team);
+			var crate = Crate(PickableType.Barrel);
+			Raise(crate.gameObject, "OnTriggerEnter", carrier.damageable.hitBox);
+			Frames(50);
+
+			var me = Me;
+			CarScript.Player = null;
+			try { PhotonNetwork.Destroy(carrier.gameObject); Frames(2); }
+			finally { CarScript.Player = me; }
+			Assert.True(crate.gameObject.activeSelf);
+			NoErrors();
+		}
 	}
 }

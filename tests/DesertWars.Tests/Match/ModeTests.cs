@@ -171,5 +171,18 @@ namespace DesertWars.Tests.Match
 			GameModePicker.GameMode = GameMode.GrabPoints;
 			Assert.Equal(1, scoreboard.GetTeamScore(Team.Alpha));
 		}
+
+		[Fact]
+		public void AModeGoneWithItsSceneHearsNoMorePickups()
+		{
+			StartMatch();
+			var mode = Mode;
+
+			Server(new DesertWarsServerMessage { Cleanup = new Cleanup() });
+			Assert.True(InMenu());
+
+			Assert.True(mode == null);
+			Assert.DoesNotContain(PickupItem.PickedUp.GetInvocationList(), d => ReferenceEquals(d.Target, mode));
+		}
 	}
 }
