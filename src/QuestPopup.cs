@@ -102,8 +102,9 @@ public class QuestPopup : MonoBehaviour
 
         _seq.Append(DOTween.To(() => _canvasGroup.alpha, x => _canvasGroup.alpha = x, 1f, _time));
         _seq.Play();
-        // Each Show starts a new Hide coroutine. Earlier ones are not stopped and will still run
-        // their fade-out.
+        // Each Show starts a new Hide coroutine; an earlier one is stopped so it cannot fade this
+        // notice out early.
+        StopAllCoroutines();
         StartCoroutine(Hide());
     }
 

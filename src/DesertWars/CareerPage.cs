@@ -64,7 +64,10 @@ namespace DesertWars
 
         private void OnEnable()
         {
-            UpdateSteps();
+            // Also ends a slide that closing the window cut short (its DoUpdateSteps stopped with
+            // it): the claimed step goes and the row is put back at x 0.
+            UpdateSteps(true);
+            _stepsContainer.anchoredPosition = new Vector2(0, _stepsContainer.localPosition.y);
         }
 
         private void UpdateSteps(bool removeClaimed = false)
@@ -120,8 +123,8 @@ namespace DesertWars
             yield return new WaitForSeconds(2.5f);
             UpdateSteps(true);
             _stepsContainer.anchoredPosition = new Vector2(0, _stepsContainer.localPosition.y);
-            // Input comes back only if the tab is still active; otherwise SetActive(true) leaves
-            // it blocked until the tab is shown again.
+            // Input comes back only if the tab is still active; otherwise TabElement.Show turns it
+            // on when the tab is shown again.
             _canvasGroup.blocksRaycasts = _isActive;
         }
 

@@ -34,8 +34,8 @@ namespace DesertWars
             int stepSize = 360 / _totalSegments;
             int stepPos = 0;
 
-            // Progress 0.5 with 12 segments gives 180 / 30 = 6 lit segments.
-            int last = Mathf.CeilToInt(360 * progress / (360 / _totalSegments));
+            // Progress 0.5 with 12 segments gives 0.5 * 12 = 6 lit segments.
+            int last = Mathf.CeilToInt(progress * _totalSegments);
 
             // The template is turned on only while cloning so the copies start active, then hidden
             // again.

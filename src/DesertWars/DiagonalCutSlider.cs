@@ -53,9 +53,9 @@ namespace DesertWars
 			if (width <= cornerWidth)
 			{
 				_fill.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 0);
-				// Scaled as cornerWidth / 100 * width; for example, a 20-unit corner with width 10
-				// gives 2, which fillAmount clamps to 1.
-				float cornerFill = ((cornerWidth / 100) * width);
+				// The share of the corner covered; for example, a 20-unit corner with width 10
+				// gives 0.5.
+				float cornerFill = Mathf.InverseLerp(0, cornerWidth, width);
 				_corner.fillAmount = cornerFill;
 			}
 			else

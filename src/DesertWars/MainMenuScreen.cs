@@ -182,6 +182,8 @@ namespace DesertWars
 
         // ENDINJECTIONS
 
+        private Action<OfferState> _onBuyOffer;
+
         private void Awake()
         {
             // Must run first: every [Dependency] field below is null until the container fills it,
@@ -223,10 +225,11 @@ namespace DesertWars
                 SharedLogicCommand.DesertWarsOffersModule.UpdateOffers();
             }
 
-            _offersModule.OnBuyOffer.Subscribe(_ =>
+            _onBuyOffer = _ =>
             {
                 UpdateOffers();
-            });
+            };
+            _offersModule.OnBuyOffer.Subscribe(_onBuyOffer);
 
             UpdateOffers();
             
@@ -281,8 +284,7 @@ namespace DesertWars
 
         /// <summary>
         /// Undoes the Awake subscriptions on modules that outlive this screen. Without this,
-        /// destroyed instances would keep receiving callbacks. The offer purchase subscription is a
-        /// lambda and is not removed here.
+        /// destroyed instances would keep receiving callbacks.
         /// </summary>
         private void OnDestroy()
         {
@@ -291,6 +293,7 @@ namespace DesertWars
             _localizationData.OnChangeLocale -= UpdateOffers;
             _chestSlotsModule.OnSlotsChanged.Unsubscribe(CheckForUnlocks);
             _premiumShopModule.OnPurchase.Unsubscribe(CheckForUnlocks);
+            _offersModule.OnBuyOffer.Unsubscribe(_onBuyOffer);
         }
         
         private void CheckForUnlocks()

@@ -247,6 +247,11 @@ namespace DesertWars
                 _premiumModule.OnBuyPremium.Unsubscribe(UpdatePremium);
             }
 
+            if (_upgradesModule != null)
+            {
+                _upgradesModule.OnUpgradeFinished.Unsubscribe(ShowGainedExp);
+            }
+
             if (_localizationData != null)
             {
                 _localizationData.OnChangeLocale -= UpdateExp;

@@ -81,9 +81,8 @@ namespace DesertWars
         
         private void OnRerollFailed(System.TimeSpan timeToNextReroll)
         {
-            // Only Hours and Minutes are used, so a wait of a day or more loses the days: 1 day 2
-            // h 5 min shows as "2:05".
-            string timeText = $"{timeToNextReroll.Hours:D1}:{timeToNextReroll.Minutes:D2}";
+            // Whole hours, days included, and minutes: 1 day 2 h 5 min shows as "26:05".
+            string timeText = $"{(int)timeToNextReroll.TotalHours:D1}:{timeToNextReroll.Minutes:D2}";
             GenericMessageBoxDef messageBoxDef = new GenericMessageBoxDef
             {
                 Caption = _localizationData.Get("Message"),

@@ -106,6 +106,7 @@ namespace DesertWars
 
 		private CarUpgradeDef _carUpgradeDef;
 		private WeaponUpgradeDef _weaponUpgradeDef;
+		private System.Action<OfferState> _onBuyOffer;
 		
 		private void Awake()
 		{
@@ -129,11 +130,12 @@ namespace DesertWars
 				LordaraLib.SharedLogicClient.SharedLogicCommand.DesertWarsOffersModule.UpdateOffers();
 			}
 			
-			// This subscription is never removed in OnDestroy.
-			_offersModule.OnBuyOffer.Subscribe(o =>
+			// OnDestroy removes this handler too.
+			_onBuyOffer = o =>
 			{
 				UpdateOffers();
-			});
+			};
+			_offersModule.OnBuyOffer.Subscribe(_onBuyOffer);
 			
 			UpdateOffers();
 		}
@@ -141,6 +143,7 @@ namespace DesertWars
 		private void OnDestroy()
 		{
 			_localizationData.OnChangeLocale -= UpdateOffers;
+			_offersModule.OnBuyOffer.Unsubscribe(_onBuyOffer);
 		}
 		
 		private void UpdateOffers()

@@ -349,7 +349,7 @@ namespace DesertWars
 				_items[i].Setup(_definitions.WeaponDefDict[items[i].Id]);
 			}
 
-			UpdateButtons();
+			if (_selectedItemView != null) UpdateButtons();
 		}
 
 		private void OnEnable()
@@ -519,7 +519,8 @@ namespace DesertWars
 		private void Update()
 		{
 			var upgradeInfo = _upgradesModule.CurrentUpgrade;
-			if (upgradeInfo != null)
+			// Nothing is selected while the screen shows without a garage car.
+			if (upgradeInfo != null && _selectedItemView != null)
 			{
 				if (upgradeInfo.Value.Def.ItemId == _selectedItemView.ItemId)
 				{

@@ -113,5 +113,19 @@ namespace DesertWars.Tests.Garage
 
 			Assert.Empty(Errors);
 		}
+
+		[Fact]
+		public void AClosedGarageLeavesNoOfferListenerBehind()
+		{
+			StartInMenu();
+			var handlers = Part<System.Collections.Generic.List<System.Action<LordaraLib.SharedLogic.Modules.OfferState>>>(Resolve<LordaraLib.SharedLogic.Modules.DesertWarsOffersModule>().OnBuyOffer, "_handlers");
+			int count = handlers.Count;
+
+			Gui.Close(OpenGarage().gameObject);
+			Frames(1);
+			OpenGarage();
+
+			Assert.Equal(count + 1, handlers.Count);
+		}
 	}
 }

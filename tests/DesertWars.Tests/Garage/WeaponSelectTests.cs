@@ -94,5 +94,24 @@ namespace DesertWars.Tests.Garage
 			Assert.Equal(15, Money.Real);
 			Assert.Empty(Errors);
 		}
+
+		[Fact]
+		public void WithoutAGarageCarTheListShowsWhileAnUpgradeRunsAndEnds()
+		{
+			StartInMenu();
+			Money.AddTokens("Sedan", 20);
+			SharedLogicCommand.UpgradesModule.BuyUpgrade("Sedan_1");
+			SetupCarScreen.GarageCar = null;
+
+			Gui.Show<WeaponSelectScreen>();
+			Frames(2);
+			var time = Resolve<LordaraLib.ServerClientUtils.SharedTime>();
+			time.SetServerTime(time.Now.AddSeconds(61));
+			SharedLogicCommand.UpgradesModule.UseReadyUpgrade();
+			Frames(1);
+
+			Assert.False(Upgrades.CurrentUpgrade.HasValue);
+			Assert.Empty(Errors);
+		}
 	}
 }

@@ -127,5 +127,18 @@ namespace DesertWars.Tests.Menu
 			Assert.False(slots.GetSlotInfo(1).HasChest);
 			Assert.Empty(Errors);
 		}
+
+		[Fact]
+		public void AClosedMenuLeavesNoOfferListenerBehind()
+		{
+			InMenu();
+			var handlers = Part<System.Collections.Generic.List<System.Action<OfferState>>>(Resolve<DesertWarsOffersModule>().OnBuyOffer, "_handlers");
+			int count = handlers.Count;
+
+			Gui.Close(Menu.gameObject);
+			Frames(1);
+
+			Assert.Equal(count - 1, handlers.Count);
+		}
 	}
 }

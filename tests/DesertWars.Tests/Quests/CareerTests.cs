@@ -94,5 +94,39 @@ namespace DesertWars.Tests.Quests
 			Assert.True(Run(() => Shown(page, "_noSteps")));
 			Assert.Empty(Errors);
 		}
+
+		[Fact]
+		public void ASlideCutShortByLeavingTheTabOrTheWindowStillDropsTheClaimedStep()
+		{
+			StartInMenu();
+			FinishFirstStepQuests();
+			Quest.ClaimQuestReward("quest_tutorial");
+			Quest.ClaimQuestReward("quest_level");
+			var screen = OpenQuests();
+			var page = screen.GetComponentInChildren<CareerPage>();
+			var input = page.GetComponent<UnityEngine.CanvasGroup>();
+
+			Press(Cards[0], "_claimButton");
+			Press(Gui.Get<QuestRewardPopupScreen>(), "_button");
+			screen.ShowCombatMissions();
+			Frames(10);
+			screen.ShowCareerGoals();
+			Assert.True(Run(() => Cards.Length == 1));
+			Assert.True(input.blocksRaycasts);
+
+			Progress("quest_level_2", 4);
+			Quest.ClaimQuestReward("quest_level_2");
+			Press(Cards[0], "_claimButton");
+			Press(Gui.Get<QuestRewardPopupScreen>(), "_button");
+			CloseQuests();
+			Frames(90);
+			OpenQuests();
+
+			Assert.Empty(Cards);
+			Assert.True(Shown(page, "_noSteps"));
+			Assert.Equal(0f, Part<UnityEngine.RectTransform>(page, "_stepsContainer").anchoredPosition.x);
+			Assert.True(input.blocksRaycasts);
+			Assert.Empty(Errors);
+		}
 	}
 }
