@@ -40,6 +40,7 @@ public class FlaresRenderer : MonoBehaviour
 	{
 		Object.Destroy(_flareIntensityMaterial);
 		Object.Destroy(_blitAddMaterial);
+		Object.Destroy(_mesh);
 	}
 
 	void OnRenderImage(RenderTexture src, RenderTexture dest)

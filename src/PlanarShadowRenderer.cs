@@ -62,7 +62,10 @@ public class PlanarShadowRenderer : MonoBehaviour
 		Shader.SetGlobalMatrix("_PlanarShadowMatrix_VP", Matrix4x4.Scale(Vector3.zero));
 		Shader.EnableKeyword("ENABLE_PLANAR_SHADOWS");
 		Camera.onPreRender += OnCameraPreRender;
-		 
+		// Casters enabled before this renderer (as a scene loads) found no Instance to register with.
+		foreach(var caster in FindObjectsOfType<PlanarShadowCaster>())
+			if(caster.enabled && caster._renderer != null)
+				AddRenderer(caster._renderer);
 	}
 
 	void OnDisable()
@@ -95,6 +98,8 @@ public class PlanarShadowRenderer : MonoBehaviour
 
 	public void AddRenderer(Renderer renderer)
 	{
+		if(_renderers.Contains(renderer))
+			return;
 		_renderers.Add(renderer);
 		_shouldUpdateCommandBuffer = true;
 	}
@@ -122,6 +127,8 @@ public class PlanarShadowRenderer : MonoBehaviour
 			_shadowTexture.filterMode = FilterMode.Point;
 			_camera.backgroundColor = _farClipPlaneDepth;
 			_camera.targetTexture = _shadowTexture;
+			// OnDisable reset the global to white; the new texture replaces it even with no caster change.
+			Shader.SetGlobalTexture("_PlanarShadowTexture", _shadowTexture);
 		}
 
 		// The command buffer is rebuilt only after a renderer is added or removed.

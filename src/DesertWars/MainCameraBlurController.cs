@@ -26,13 +26,12 @@ namespace DesertWars
 		}
 
 		/// <summary>
-		/// Blur stays on for every top screen except the main menu, including when there is no
-		/// screen.
+		/// Blur is on only while the top screen is one of _screens; off with no screen.
 		/// </summary>
 		private void BlurOnChangeScreen(Component from, Component to)
 		{
 			if (_blur == null) return;
-			_blur.enabled = _gui.TopScreen == null || _gui.TopScreen.name != "MainMenuScreen";
+			_blur.enabled = _gui.TopScreen != null && System.Array.IndexOf(_screens, _gui.TopScreen.name) >= 0;
 		}
 
 		private void OnDestroy()

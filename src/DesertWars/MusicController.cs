@@ -35,7 +35,8 @@ namespace DesertWars
         public void PlayMenuMusic()
         {
             StopMusic();
-            
+            // A track picked again keeps playing: its fade-out just started is killed.
+            if (currentMusic == _menuMusic) KillTweener();
             currentMusic = _menuMusic;
             currentMusic.enabled = true;
             _tweener = currentMusic.DOFade(1f, 1f);
@@ -47,7 +48,9 @@ namespace DesertWars
             
             // Random.Range with int bounds excludes the maximum, so every index of the array can
             // be picked. An empty array throws.
-            currentMusic = _battleMusic[Random.Range(0, _battleMusic.Length)];
+            AudioSource music = _battleMusic[Random.Range(0, _battleMusic.Length)];
+            if (music == currentMusic) KillTweener();
+            currentMusic = music;
             currentMusic.enabled = true;
             _tweener = currentMusic.DOFade(1f, 1f);
         }
@@ -57,6 +60,8 @@ namespace DesertWars
             // The source is captured locally so the completion callback disables the old track
             // even after currentMusic is reassigned, unless it was picked again meanwhile.
             AudioSource music = currentMusic;
+            // Nothing has played yet on the first start.
+            if (music == null) return;
             _tweener = music
                 .DOFade(0f, 1f)
                 .OnComplete(() => { if (music != currentMusic) music.enabled = false; });

@@ -10,6 +10,8 @@ namespace DesertWars
         [SerializeField] private Material _allyMaterial;
         [SerializeField] private Material _enemyMaterial;
         [SerializeField] private Renderer _renderer;
+
+        private bool _cloned;
         
         private IEnumerator Start()
         {
@@ -17,12 +19,21 @@ namespace DesertWars
             // reach the shared assets.
             _allyMaterial = Instantiate(_allyMaterial);
             _enemyMaterial = Instantiate(_enemyMaterial);
+            _cloned = true;
             while (true)
             {
                 yield return new WaitForSeconds(1);
                 // Rechecked every second, since the local player's team can change after start.
                 _renderer.material = PhotonNetwork.player.GetTeam() != _team ? _enemyMaterial : _allyMaterial;
             }
+        }
+
+        private void OnDestroy()
+        {
+            // Only the clones made in Start are this tank's; the assets are shared.
+            if (!_cloned) return;
+            Destroy(_allyMaterial);
+            Destroy(_enemyMaterial);
         }
     }
 }

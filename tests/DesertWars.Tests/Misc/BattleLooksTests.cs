@@ -94,5 +94,22 @@ namespace DesertWars.Tests.Misc
 			Assert.StartsWith("Battle", playing.name);
 			Assert.Equal(1f, playing.volume);
 		}
+
+		[Fact]
+		public void ShadowMapComesBackWhenSwitchedOnAgainAndCastersMadeBeforeTheSunAreDrawn()
+		{
+			StartMatch();
+			Sun.GetComponent<PlanarShadowRenderer>().enabled = false;
+			Sun.GetComponent<PlanarShadowRenderer>().enabled = true;
+			Frames(1);
+			Assert.IsType<RenderTexture>(Shader.GetGlobalTexture("_PlanarShadowTexture"));
+
+			// A scene whose lamp comes up before its sun.
+			Object.Destroy(Sun);
+			Frames(1);
+			var lamp = new GameObject("Lamp", typeof(MeshRenderer), typeof(PlanarShadowCaster));
+			var sun = new GameObject("Sun", typeof(Camera), typeof(PlanarShadowRenderer)).GetComponent<PlanarShadowRenderer>();
+			Assert.Contains(lamp.GetComponent<Renderer>(), Part<System.Collections.Generic.List<Renderer>>(sun, "_renderers"));
+		}
 	}
 }

@@ -13,16 +13,18 @@ namespace DesertWars.Tests.Misc
 		static AudioSource[] Tracks { get { return Object.FindObjectOfType<MusicController>().GetComponentsInChildren<AudioSource>(true); } }
 
 		[Fact]
-		public void GarageBlursBehindEveryScreenButTheMainMenu()
+		public void GarageBlursBehindTheListedScreensOnly()
 		{
 			StartInMenu();
 			var blur = Object.FindObjectOfType<UnityStandardAssets.ImageEffects.BlurOptimized>();
 			Assert.False(blur.enabled);
 
-			Object.FindObjectOfType<MainMenuScreen>().OpenSettings();
+			Object.FindObjectOfType<MainMenuScreen>().OpenPremium();
 			Assert.True(blur.enabled);
 
 			Gui.GoBack();
+			Assert.False(blur.enabled);
+			Object.FindObjectOfType<MainMenuScreen>().OpenSettings();
 			Assert.False(blur.enabled);
 		}
 
@@ -80,6 +82,23 @@ namespace DesertWars.Tests.Misc
 				Assert.Single(playing);
 				Assert.Equal(1f, playing[0].volume);
 			}
+		}
+
+		[Fact]
+		public void BattleTrackPickedAgainStaysUpWhenTheSceneChangesDuringItsFade()
+		{
+			StartInMenu();
+			var music = Resolve<MusicController>();
+			music.PlayRandomBattleMusic();
+			Frames(45);
+			do { Frames(45); music.PlayRandomBattleMusic(); } while (Tracks.Count(t => t.enabled) > 1);
+			var playing = Tracks.Single(t => t.enabled);
+			Frames(5);
+
+			UnityEngine.SceneManagement.SceneManager.SetActiveScene(UnityEngine.SceneManagement.SceneManager.GetSceneByName("main_menu_bg_new"));
+			Frames(45);
+			Assert.True(playing.enabled);
+			Assert.Equal(1f, playing.volume);
 		}
 
 		[Fact]
