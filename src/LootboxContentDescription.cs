@@ -39,7 +39,7 @@ public class LootboxContentDescription : ScriptableObject
     {
         if (string.IsNullOrEmpty(_hexColorWithAlpha))
         {
-            _hexColorWithAlpha = ColorUtility.ToHtmlStringRGB(Color);
+            _hexColorWithAlpha = ColorUtility.ToHtmlStringRGBA(ColorWithAlpha);
         }
         
         return _hexColorWithAlpha;

@@ -80,10 +80,10 @@ public class PackageOfferPopup : MonoBehaviour
         _discount.SetText(StringCache.builder.ConcatFormat(_loc.Get("VarSale"), $"<size=28>{_offerDef.Discount}%</size>"));
         string priceString = _purchaser.GetPriceString(_offerDef.BankId, 1);
         StringCache.builder.Length = 0;
-        // Assumes the price string contains a space, so the first two space-separated parts can be
-        // styled separately. Without a space, priceSplit[1] is out of range.
+        // The first two space-separated parts are styled separately. Without a space, the whole
+        // price is the amount.
         string[] priceSplit = priceString.Split(' ');
-        _price.SetText(StringCache.builder.ConcatFormat("<color=#74E3E8FF>{0}</color> {1}", priceSplit[0], priceSplit[1]));
+        _price.SetText(StringCache.builder.ConcatFormat("<color=#74E3E8FF>{0}</color> {1}", priceSplit[0], priceSplit.Length > 1 ? priceSplit[1] : string.Empty));
         
         int existItemsCount = _rewardItems.Count;
         

@@ -88,6 +88,14 @@ namespace DesertWars
         private ChestDef _def;
 
         /// <summary>
+        /// The countdowns running on _updateProvider, so a new one replaces the old and they stop
+        /// with this card.
+        /// </summary>
+        private Coroutine _dailyCooldown;
+
+        private Coroutine _adsCooldown;
+
+        /// <summary>
         /// Rich-text timer formats. Argument order is hours, minutes, seconds, or minutes, seconds
         /// without the hours.
         /// </summary>
@@ -237,8 +245,8 @@ namespace DesertWars
             }
 
             // This coroutine is started on _updateProvider, so StopAllCoroutines on this widget
-            // does not stop it.
-            _updateProvider.StartCoroutine(DailyCooldownCoroutine()); //показать время
+            // does not stop it; the handle does.
+            _dailyCooldown = RestartCooldown(_dailyCooldown, DailyCooldownCoroutine()); //показать время
 
             if (!_freeStuffModule.IsOnAdsCooldown(CooldownTypes.Chest, _sharedTime.Now))
             {
@@ -247,7 +255,7 @@ namespace DesertWars
             }
             else
             {
-                _updateProvider.StartCoroutine(AdsCooldownCoroutine()); //показать время
+                _adsCooldown = RestartCooldown(_adsCooldown, AdsCooldownCoroutine()); //показать время
                 _blocker.SetActiveFast(true);
             }
         }
@@ -276,7 +284,7 @@ namespace DesertWars
 
             _chestAnimator.ShowChest(ChestType.Ad, _def, chest);
 
-            _updateProvider.StartCoroutine(AdsCooldownCoroutine());
+            _adsCooldown = RestartCooldown(_adsCooldown, AdsCooldownCoroutine());
             _blocker.SetActiveFast(true);
 
             GameStatistics.OnVideoWatched(_gui.TopScreen.name, "FreeChest", _def.Tag);
@@ -286,20 +294,21 @@ namespace DesertWars
         {
 
             var chest = SharedLogicCommand.FreeStuffModule.GiveDailyChestToPlayer(_def.Tag);
-            // The blocker is raised before the result is known. It stays up if the daily reward
-            // was refused and the ad path does not clear it.
-            _blocker.SetActiveFast(true);
 
             if (chest == null)
             {
                 return false;
             }
 
+            // The blocker is raised only once the reward is given; a refused one leaves it to the
+            // ad path.
+            _blocker.SetActiveFast(true);
+
             _chestAnimator.ShowChest(ChestType.Ad, _def, chest);
 
-            // CheckCooldowns already starts a daily countdown, so this adds a second one.
+            // CheckCooldowns already starts a daily countdown, so this one replaces it.
             CheckCooldowns();
-            _updateProvider.StartCoroutine(DailyCooldownCoroutine());
+            _dailyCooldown = RestartCooldown(_dailyCooldown, DailyCooldownCoroutine());
 
             return true;
         }
@@ -332,14 +341,19 @@ namespace DesertWars
 
             _stringBuilder.Length = 0;
 
-            // When the ad cooldown ends, the watch-ad prompt appears only while the daily reward
-            // is still used. Otherwise the label is cleared.
+            // When the ad cooldown ends, the watch-ad prompt appears while the daily reward is
+            // still used, otherwise the free label, and the blocker is lowered.
             if (_freeStuffModule.IsOnDailyCooldown(type, _sharedTime.Now))
             {
                 _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color> <sprite=\"freeStaff\" name=\"TV-Icon\">", _loc.Get("WhatchAd"));
             }
+            else
+            {
+                _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color>", _loc.Get("free"));
+            }
 
             Price.SetText(_stringBuilder);
+            _blocker.SetActiveFast(false);
         }
 
         private IEnumerator DailyCooldownCoroutine()
@@ -353,15 +367,33 @@ namespace DesertWars
             _stringBuilder.Length = 0;
             _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color>", _loc.Get("free"));
             Price.SetText(_stringBuilder);
-            // Also stops this widget's own coroutines. Coroutines started on _updateProvider keep
-            // running.
+            // Also stops this widget's own coroutines and the ad countdown on _updateProvider, and
+            // lowers the blocker, as the free box can be claimed again.
             StopAllCoroutines();
+            StopCooldown(_adsCooldown);
+            _blocker.SetActiveFast(false);
+        }
+
+        private Coroutine RestartCooldown(Coroutine running, IEnumerator countdown)
+        {
+            StopCooldown(running);
+            return _updateProvider.StartCoroutine(countdown);
+        }
+
+        private void StopCooldown(Coroutine running)
+        {
+            if (running != null)
+            {
+                _updateProvider.StopCoroutine(running);
+            }
         }
 
         private void OnDestroy()
         {
             _loc.OnChangeLocale -= UpdateView;
             StopAllCoroutines();
+            StopCooldown(_dailyCooldown);
+            StopCooldown(_adsCooldown);
         }
     }
 }

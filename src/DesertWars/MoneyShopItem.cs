@@ -64,6 +64,14 @@ namespace DesertWars
 
         private BankCardsDef _def;
 
+        /// <summary>
+        /// The countdowns running on _updateProvider, so a new one replaces the old and they stop
+        /// with this card.
+        /// </summary>
+        private Coroutine _dailyCooldown;
+
+        private Coroutine _adsCooldown;
+
         private string timeFormatNoTextHours = "<color=#009EC8FF>{0}</color><size=90%>h " + "<color=#009EC8FF>{1}</color><size=90%>m</size> " + "<color=#009EC8FF>{2}</color><size=90%>s</size>";
 
         private string timeFormatNoText = "<color=#009EC8FF>{0}</color><size=90%>m</size> " + "<color=#009EC8FF>{1}</color><size=90%>s</size>";
@@ -116,9 +124,9 @@ namespace DesertWars
 
             ContainerHolder.Container.BuildUp(this);
             // Expects the store price as "amount currency" separated by a space. Without a space,
-            // priceSplit[1] throws.
+            // the whole price is the amount.
             var priceSplit = _purchaser.GetPriceString(_def.Id, 1).Split(' ');
-            Price.text = string.Format("<color=#74E3E8FF>{0}</color> {1}", priceSplit[0], priceSplit[1]);
+            Price.text = string.Format("<color=#74E3E8FF>{0}</color> {1}", priceSplit[0], priceSplit.Length > 1 ? priceSplit[1] : string.Empty);
             _btn.onClick.RemoveListener(OnClickBuy);
             _btn.onClick.AddListener(OnClickBuy);
             _blocker.SetActiveFast(false);
@@ -143,7 +151,7 @@ namespace DesertWars
                 return;
             }
 
-            _updateProvider.StartCoroutine(DailyCooldownCoroutine()); //показать время
+            _dailyCooldown = RestartCooldown(_dailyCooldown, DailyCooldownCoroutine()); //показать время
 
             if (!_freeStuffModule.IsOnAdsCooldown(CooldownTypes.HardCurrency, _sharedTime.Now))
             {
@@ -152,7 +160,7 @@ namespace DesertWars
             }
             else
             {
-                _updateProvider.StartCoroutine(AdsCooldownCoroutine()); //показать время
+                _adsCooldown = RestartCooldown(_adsCooldown, AdsCooldownCoroutine()); //показать время
                 _blocker.SetActiveFast(true);
             }
         }
@@ -224,11 +232,10 @@ namespace DesertWars
 
         private bool TryRecieveDailyReward()
         {
-            // Unlike the loot box, this checks the cooldown before granting, so the blocker is
-            // raised only when the reward is refused.
+            // Unlike the loot box, this checks the cooldown before granting. A refused reward
+            // leaves the blocker to the ad path.
             if (_freeStuffModule.IsOnDailyCooldown(CooldownTypes.HardCurrency, _sharedTime.Now))
             {
-                _blocker.SetActiveFast(true);
                 return false;
             }
 
@@ -238,7 +245,7 @@ namespace DesertWars
 
             ShowRewardMessage();
 
-            _updateProvider.StartCoroutine(DailyCooldownCoroutine());
+            _dailyCooldown = RestartCooldown(_dailyCooldown, DailyCooldownCoroutine());
 
             return true;
         }
@@ -247,6 +254,7 @@ namespace DesertWars
         {
             if (_freeStuffModule.IsOnAdsCooldown(CooldownTypes.HardCurrency, _sharedTime.Now))
             {
+                _blocker.SetActiveFast(true);
                 return false;
             }
 
@@ -263,7 +271,8 @@ namespace DesertWars
 
         private void RecieveAdsItem()
         {
-            _updateProvider.StartCoroutine(AdsCooldownCoroutine());
+            _adsCooldown = RestartCooldown(_adsCooldown, AdsCooldownCoroutine());
+            _blocker.SetActiveFast(true);
             ShowRewardMessage();
             GameStatistics.OnVideoWatched(_gui.TopScreen.name, "FreeMoney", _def.Id);
         }
@@ -294,14 +303,19 @@ namespace DesertWars
 
             _stringBuilder.Length = 0;
 
-            // Shows the watch-ad prompt only while the daily reward is spent. Otherwise the label
-            // is cleared.
+            // Shows the watch-ad prompt while the daily reward is spent, otherwise the free label,
+            // and lowers the blocker.
             if (_freeStuffModule.IsOnDailyCooldown(type, _sharedTime.Now))
             {
                 _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color> <sprite=\"freeStaff\" name=\"TV-Icon\">", _loc.Get("WhatchAd"));
             }
+            else
+            {
+                _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color>", _loc.Get("free"));
+            }
 
             Price.SetText(_stringBuilder);
+            _blocker.SetActiveFast(false);
         }
 
         private IEnumerator DailyCooldownCoroutine()
@@ -313,13 +327,34 @@ namespace DesertWars
             _stringBuilder.Length = 0;
             _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color>", _loc.Get("free"));
             Price.SetText(_stringBuilder);
+            // The ad countdown runs on _updateProvider, so it is stopped by its handle, and the
+            // blocker is lowered, as the free crystals can be claimed again.
             StopAllCoroutines();
+            StopCooldown(_adsCooldown);
+            _blocker.SetActiveFast(false);
+        }
+
+        private Coroutine RestartCooldown(Coroutine running, IEnumerator countdown)
+        {
+            StopCooldown(running);
+            return _updateProvider.StartCoroutine(countdown);
+        }
+
+        private void StopCooldown(Coroutine running)
+        {
+            if (running != null)
+            {
+                _updateProvider.StopCoroutine(running);
+            }
         }
 
         private void OnDestroy()
         {
+            _purchaser.OnProductsLoaded -= UpdatePrice;
             _loc.OnChangeLocale -= UpdateView;
             StopAllCoroutines();
+            StopCooldown(_dailyCooldown);
+            StopCooldown(_adsCooldown);
         }
     }
 }

@@ -38,7 +38,8 @@ namespace DesertWars
         {
             ContainerHolder.Container.BuildUp(this);
 
-            // Packs whose id contains "test" are skipped, but the loop index still counts them.
+            // Packs whose id contains "test" are skipped, and only the listed ones are counted.
+            int listed = 0;
             for (int i = 0; i < _definitions.PremiumPackDefs.Count; i++)
             {
                 if(_definitions.PremiumPackDefs[i].Id.Contains("test")) continue;
@@ -46,9 +47,8 @@ namespace DesertWars
                 var item = Instantiate(_premiumScreenItemPrefab, _container, false);
                 item.Def = _definitions.PremiumPackDefs[i];
                 
-                // The best offer is chosen by its index in the definitions, not by the items
-                // actually created, so it may land on no created item if index 1 is a test pack.
-                if (i == 1)
+                // The best offer is the second listed item.
+                if (listed++ == 1)
                 {
                     item.SetAsBestOffer();
                 }

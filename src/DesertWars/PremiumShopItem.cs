@@ -83,9 +83,9 @@ namespace DesertWars
             {
                 return;
             }
-            // Assumes the price has a space between amount and currency, as in MoneyShopItem.
+            // Splits the price at a space between amount and currency, as in MoneyShopItem.
             var priceSplit = _purchaser.GetPriceString(_def.Id, 1).Split(" ".ToCharArray());
-            Price.text = string.Format("<color=#74E3E8FF>{0}</color> {1}", priceSplit[0], priceSplit[1]);
+            Price.text = string.Format("<color=#74E3E8FF>{0}</color> {1}", priceSplit[0], priceSplit.Length > 1 ? priceSplit[1] : string.Empty);
         }
 
         public override void OnClickBuy()

@@ -209,10 +209,11 @@ namespace DesertWars
                 }
                 Debug.Log("Tokens");
 
+                int premiumPacks = 0;
                 for (int i = 0; i < _definitions.PremiumPackDefs.Count; i++)
                 {
-                    // Packs whose Id contains "test" are skipped. The index i still counts them,
-                    // so the best-offer mark depends on the raw list position.
+                    // Packs whose Id contains "test" are skipped and not counted for the
+                    // best-offer mark.
                     if (_definitions.PremiumPackDefs[i].Id.Contains("test"))
                     {
                         continue;
@@ -220,9 +221,8 @@ namespace DesertWars
                     var item = Instantiate(_premiumItemPrefab, _premiumContainer, false);
                     item.gameObject.SetActive(true);
                     item.Def = _definitions.PremiumPackDefs[i];
-                    // i refers to the position in PremiumPackDefs, not to the count of items
-                    // shown.
-                    if (i == 1)
+                    // The best offer is the second item shown.
+                    if (premiumPacks++ == 1)
                     {
                         item.SetAsBestOffer();
                     }

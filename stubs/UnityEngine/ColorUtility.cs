@@ -5,6 +5,8 @@ namespace UnityEngine
     {
         public static string ToHtmlStringRGB(Color color) => Byte(color.r) + Byte(color.g) + Byte(color.b);
 
+        public static string ToHtmlStringRGBA(Color color) => ToHtmlStringRGB(color) + Byte(color.a);
+
         static string Byte(float channel) => ((int)System.Math.Round(Mathf.Clamp01(channel) * 255f)).ToString("X2");
     }
 }

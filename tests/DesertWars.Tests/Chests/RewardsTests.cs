@@ -135,6 +135,7 @@ namespace DesertWars.Tests.Chests
 
 			Assert.Throws<IndexOutOfRangeException>(() => rarity.GetRarity(4));
 			Assert.Throws<IndexOutOfRangeException>(() => rarity.GetRarity(-1));
+			Assert.Equal(legendary.GetHexColor() + "80", legendary.GetHexColorWithAlpha());
 		}
 	}
 }

@@ -62,5 +62,21 @@ namespace DesertWars.Tests.Shop
 			Assert.True(Shown(free, "blocker"));
 			Assert.Empty(Errors);
 		}
+
+		[Fact]
+		public void PriceWithNoSpaceIsShownAndThePackStillBuys()
+		{
+			UnityPurchasing.DefaultPrice = "$4.99";
+			try
+			{
+				StartInMenu();
+				var pack = Cards<MoneyShopItem>(OpenShop(), 2)[1];
+				Assert.Equal("<color=#74E3E8FF>$4.99</color> ", Text(pack, "Price"));
+				Tap(pack);
+				Assert.Equal(1, Declined("bank_1"));
+				Assert.Empty(Errors);
+			}
+			finally { UnityPurchasing.DefaultPrice = "4.99 USD"; }
+		}
 	}
 }
