@@ -44,11 +44,11 @@ public class ConnectAndJoinDebugScene : Photon.PunBehaviour {
 
     /// <summary>
     /// A random number taken as the user id gives each launch its own identity; seeding from
-    /// frameCount makes the value depend on when Start runs.
+    /// the tick count makes the value differ between launches.
     /// </summary>
     public virtual void Start() {
         PhotonNetwork.autoJoinLobby = false;
-        UnityEngine.Random.seed = Time.frameCount;
+        UnityEngine.Random.seed = Environment.TickCount;
         string rnd = UnityEngine.Random.Range(int.MinValue, int.MaxValue).ToString();
         PhotonNetwork.AuthValues = new AuthenticationValues(rnd);
     }

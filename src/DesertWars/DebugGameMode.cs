@@ -63,6 +63,7 @@ namespace DesertWars
 
 		private float destructionTimer;
 		private bool startedShooting;
+		private Texture2D _timerBackground;
 
 		/// <summary>
 		/// Set in Awake so the mode is already chosen before any Start runs.
@@ -192,6 +193,12 @@ namespace DesertWars
 		/// </summary>
 		private void OnGUI()
 		{
+			// The buttons act on the player's car, which Start spawns once the joiner has started.
+			if (carGo == null)
+			{
+				return;
+			}
+
 			// start buttons
 			for (int i = 0; i < botSpawnPresets.Length; i++)
 			{
@@ -270,8 +277,13 @@ namespace DesertWars
 			// end buttons
 
 			var _style = new GUIStyle();
-			// A new texture is created on every OnGUI call, which can run several times per frame.
-			_style.normal.background = MakeTex(2, 2, Color.black);
+			// The texture is made on the first OnGUI call and reused, as OnGUI can run several times
+			// per frame.
+			if (_timerBackground == null)
+			{
+				_timerBackground = MakeTex(2, 2, Color.black);
+			}
+			_style.normal.background = _timerBackground;
 
 			GUILayout.BeginHorizontal(_style);
 			GUI.color = Color.green;
@@ -283,6 +295,11 @@ namespace DesertWars
 			GUI.color = Color.white;
 
 			GUILayout.EndHorizontal();
+		}
+
+		private void OnDestroy()
+		{
+			Destroy(_timerBackground);
 		}
 
 		/// <summary>

@@ -440,9 +440,9 @@ namespace DesertWars
 
 		/// <summary>
 		/// Waits one frame at a time until the car for this slot is spawned, showing the respawn
-		/// marker meanwhile. It ends early if the player leaves the scoreboard. ids is read by
-		/// index each frame, so changes to the list between frames affect which player this slot
-		/// shows.
+		/// marker meanwhile. It ends early if the player leaves the scoreboard or the list no longer
+		/// reaches this slot. ids is read by index each frame, so changes to the list between frames
+		/// affect which player this slot shows.
 		/// </summary>
 		private IEnumerator SetItemInTeamPanel(int index, List<int> ids, Image[] icons, TextMeshProUGUI[] cubeTexts, GameObject[] spawnTimers)
 		{
@@ -453,7 +453,7 @@ namespace DesertWars
 			{
 				yield return null;
 
-				state = _scoreboardStateHolder.State.Players.FirstOrDefault(p => p.UnitId == ids[index]);
+				state = index < ids.Count ? _scoreboardStateHolder.State.Players.FirstOrDefault(p => p.UnitId == ids[index]) : null;
 				if (state == null)
 				{
 					yield break;

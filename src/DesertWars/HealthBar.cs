@@ -21,7 +21,7 @@ namespace DesertWars
     {
         /// <summary>
         /// Static, so every health bar shares one pool of damage numbers; entries of destroyed
-        /// objects are pruned in Awake.
+        /// objects are pruned in Awake and in ShowHit.
         /// </summary>
         private static List<TextMeshProUGUI> numbersPool = new List<TextMeshProUGUI>();
 
@@ -242,6 +242,9 @@ namespace DesertWars
                 return;
 
             TextMeshProUGUI text = null;
+
+            // Texts destroyed with another bar's parent since the last Awake are dropped first.
+            numbersPool.RemoveAll(g => g == null);
 
             // The first inactive text is reused; if all are busy, a new one joins the shared pool.
             for (int i = 0; i < numbersPool.Count; i++)

@@ -224,14 +224,16 @@ namespace DesertWars
 			// The module's star count already includes this battle's stars. Subtracting them gives
 			// the count before the battle, which is then counted up one star at a time.
 			int counter = _kingChestModule.Stars - numStars;
+			// The timeline of an earlier showing is dropped, so the count steps with this showing's stars.
+			_delay = 0;
 
 			// Counting up only happens while the chest is neither cooling down nor ready. When it
 			// can be opened, the full count is written once below instead.
 			if (!_kingChestModule.IsInCooldown(_sharedTime.Now) && !_kingChestModule.CanOpen()) {
 				for (int i = 0; i < numStars; i++) {
 					++counter;
-					// Every step is queued with the same _delay, because _delay is only advanced
-					// by coroutines started later in this method.
+					// Each step is queued with _delay, which the star tween's Enable pushes out by
+					// 0.4s, so the steps come 0.4s apart from the start of this showing.
 					StartCoroutine(SetText(_kingChestCounter, _delay, counter.ToStringFast()));
 					StartCoroutine(Enable(_kingStarTween, _delay, true));
 				}

@@ -75,9 +75,10 @@ namespace DesertWars
             {
                 File.WriteAllText(resultsFile, "Отсутствует presets.txt");
                 System.Diagnostics.Process.Start(resultsFile);
-                // Application.Quit does not stop this method, so the lines after each error report
-                // still run.
+                // Application.Quit does not stop this method, so each error report returns after
+                // it.
                 Application.Quit();
+                return;
             }
 
             // Split() with no arguments splits on whitespace. A valid line has 12 tokens as
@@ -90,6 +91,7 @@ namespace DesertWars
                 File.WriteAllText(resultsFile, "Пресет №" + presetId + " содержит неправильное количество тачек (" + ((presetHalfBrothers.Length)/2f) + " вместо 6)");
                 System.Diagnostics.Process.Start(resultsFile);
                 Application.Quit();
+                return;
             }
 			playerTeam.Clear();
 			for (int i = 0; i < 3; i++)
@@ -100,6 +102,7 @@ namespace DesertWars
 					File.WriteAllText(resultsFile, "Несуществующий апгрейд машины №" + i + " (" + carUpgrade + ") в пресете №" + presetId);
 					System.Diagnostics.Process.Start(resultsFile);
 					Application.Quit();
+					return;
 				}
 				var carId = _defs.CarUpgradeDefDict[carUpgrade].ItemId;
 
@@ -109,6 +112,7 @@ namespace DesertWars
 					File.WriteAllText(resultsFile, "Несуществующий апгрейд оружия №" + i + " (" + weaponUpgrade + ") в пресете №" + presetId);
 					System.Diagnostics.Process.Start(resultsFile);
 					Application.Quit();
+					return;
 				}
 				var weaponId = _defs.WeaponUpgradeDefDict[weaponUpgrade].ItemId;
 
@@ -123,6 +127,7 @@ namespace DesertWars
 					File.WriteAllText(resultsFile, "Несуществующий апгрейд машины №" + i + " (" + carUpgrade + ") в пресете №" + presetId);
 					System.Diagnostics.Process.Start(resultsFile);
 					Application.Quit();
+					return;
 				}
 				var carId = _defs.CarUpgradeDefDict[carUpgrade].ItemId;
 
@@ -132,6 +137,7 @@ namespace DesertWars
 					File.WriteAllText(resultsFile, "Несуществующий апгрейд оружия №" + i + " (" + weaponUpgrade + ") в пресете №" + presetId);
 					System.Diagnostics.Process.Start(resultsFile);
 					Application.Quit();
+					return;
 				}
 				var weaponId = _defs.WeaponUpgradeDefDict[weaponUpgrade].ItemId;
 

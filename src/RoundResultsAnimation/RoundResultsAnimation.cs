@@ -44,6 +44,7 @@ namespace RoundResultsAnimation
         private Text _text;
 
         private string _secondMessageText;
+        private bool _flaresCopied;
 
         /// <summary>
         /// ShowMessage overwrites this with its callback. That drops handlers added with += and
@@ -112,14 +113,16 @@ namespace RoundResultsAnimation
             foreach (var element in _flares)
             {
                 // Copying the material lets each flare be tinted without recolouring the shared
-                // asset. Each call adds one more copy.
-                element.material = Instantiate(element.material);
+                // asset. The copy is made on the first call and tinted again on later ones.
+                if (!_flaresCopied)
+                    element.material = Instantiate(element.material);
                 element.material.SetColor("_Color", preset.BrightColor);
             }
+            _flaresCopied = true;
 
             // Set font outline and shadow color
             _outline.effectColor = preset.FontOutline;
-            _shadow.effectColor = preset.GlowColor;
+            _shadow.effectColor = preset.FontShadow;
 
             // Set background color
             _background.color = preset.BackgroundColor;

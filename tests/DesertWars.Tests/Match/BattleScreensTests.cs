@@ -66,6 +66,14 @@ namespace DesertWars.Tests.Match
 			Assert.NotEqual(start, number.transform.localPosition);
 			Frames(12);
 			Assert.False(number.gameObject.activeSelf);
+
+			// The idle pooled texts gone with another bar's parent: the next hit drops them and shows its number.
+			foreach (var idle in pool.Where(t => !t.gameObject.activeSelf).ToList())
+				Object.Destroy(idle.gameObject);
+			Frames(1);
+			enemy.damageable.ApplyDamage(Me.ViewId, 40);
+			Assert.True(Run(() => pool.Any(t => t != null && t.gameObject.activeSelf && t.text == "40")));
+			Assert.DoesNotContain(pool, t => t == null);
 		}
 
 		[Fact]

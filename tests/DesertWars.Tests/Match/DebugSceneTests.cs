@@ -71,6 +71,11 @@ namespace DesertWars.Tests.Match
 
 			// The timer runs once my car opens fire on them.
 			Assert.True(Run(() => Part<float>(mode, "destructionTimer") > 0f));
+			// Drawn again and again, the timer's background is made once.
+			var onGui = typeof(DebugGameMode).GetMethod("OnGUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			int next = new Texture2D(1, 1).GetInstanceID() + 1;
+			for (int i = 0; i < 5; i++) onGui.Invoke(mode, null);
+			Assert.Equal(next, new Texture2D(1, 1).GetInstanceID());
 		}
 
 		/// <summary>A position update for the car, as a remote client's OnPhotonSerializeView sends it, lag seconds old.</summary>

@@ -34,6 +34,13 @@ namespace DesertWars.Tests.Match
 			int me = PhotonNetwork.player.ID;
 			Scoreboard(Unit(me, Me.Team), Unit(999, Me.Team), Unit(998, Me.Team), Unit(997, Me.Team));
 			Assert.Contains("Error: _playerTeamIds.Count > 3", Errors);
+			// Players whose cars never came leave: the slots still waiting for them end quietly.
+			Scoreboard(Unit(me, Me.Team), Unit(12345, Me.Team), Unit(12346, Me.Team));
+			Frames(2);
+			Errors.Clear();
+			Scoreboard(Unit(me, Me.Team));
+			Frames(2);
+			NoErrors();
 		}
 
 		[Fact]
