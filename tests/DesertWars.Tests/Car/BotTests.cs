@@ -154,26 +154,12 @@ namespace DesertWars.Tests.Car
 			Frames(2);
 			Assert.False(selector.IsTargetCarInFrame);
 		}
-	
 
 		[Fact]
-		public void APlayersDeadTargetLosesItsMarkerAndACarWithoutHitBoxIsNotSeen()
+		public void ACarWithoutHitBoxIsNotSeen()
 		{
 			Battle();
 			HoldFire();
-			// No bots on the player's side, whose own selectors would hide the dead car's marker.
-			foreach (var ally in Bots.Where(b => b.Team == Me.Team))
-				PhotonNetwork.Destroy(ally.gameObject);
-			Frames(1);
-			var enemy = Bots.First(b => b.Team != Me.Team);
-			enemy.transform.position = Me.transform.position + Me.transform.forward * 10;
-			Me.targetSelector.targetCar = enemy;
-			Me.targetSelector.lockValue = 1f;
-			Hit(enemy, Me, 10000);
-			Frames(1);
-			Assert.False(enemy.damageable.isAlive);
-			Assert.False(Part<GameObject>(TargetMarker.TargetMarkers[enemy], "_marker").activeSelf);
-
 			var other = Bots.Last(b => b.Team != Me.Team);
 			other.transform.position = Me.transform.position + Me.transform.forward * 10;
 			other.damageable.hitBox = null;

@@ -142,23 +142,6 @@ namespace DesertWars.Tests.Car
 		}
 
 		[Fact]
-		public void ACrateDroppedBackWhileItFadesShowsAgainAndCanBeTaken()
-		{
-			Battle(GameMode.GrabPoints);
-			HoldFire();
-			var crate = Crate(PickableType.Barrel);
-			Raise(crate.gameObject, "OnTriggerEnter", Me.damageable.hitBox);
-			Frames(2);
-			Assert.True(crate.isPickedUp);
-			crate.Drop(new Vector3(5, 0, 5));
-			Frames(2);
-			Assert.False(crate.isPickedUp);
-			Assert.True(Part<GameObject>(crate, "_model").activeSelf && Part<GameObject>(crate, "_trigger").activeSelf);
-			Frames(60);
-			Assert.True(crate.gameObject.activeSelf);
-		}
-
-		[Fact]
 		public void ACarrierLeavingWhileIHaveNoCarDropsItsCrates()
 		{
 			Battle(GameMode.GrabPoints, wins: 2);

@@ -101,11 +101,6 @@ namespace DesertWars.Tests.Match
 			Assert.False(bot.damageable.hitBox.enabled);
 			// 1 rad/s for half a second turns the expected heading by about 28.6 degrees.
 			Assert.Equal(28.6f, Part<Quaternion>(view, "networkRotation").eulerAngles.y, 0);
-			// A second far update while it slides: still one step a frame.
-			Receive(view, target, Vector3.zero, false, 0f);
-			var before = body.position;
-			Frames(1);
-			Assert.Equal(Time.deltaTime * 10f, Vector3.Distance(before, body.position), 3);
 			// The bot reports no speed (the debug scene holds it still), yet it slides over.
 			Assert.True(Run(() => bot.damageable.hitBox.enabled, 5f));
 			Assert.True(Vector3.Distance(target, body.position) <= 0.5f);

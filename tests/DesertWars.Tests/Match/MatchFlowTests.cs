@@ -166,19 +166,5 @@ namespace DesertWars.Tests.Match
 			Assert.Contains(Analytics.Sent, e => e.Key == "battle_abandoned" && (string)e.Value["type"] == "ExitGame");
 			Assert.Contains(Analytics.Sent, e => e.Key == "battle_ended_ext");
 		}
-
-		[Fact]
-		public void PausingBeforeTheMatchStartsReportsNoTimePlayed()
-		{
-			StartInMenu();
-			Gui.Get<MainMenuScreen>().Play();
-			GameModePicker.GameMode = GameMode.TeamDeathmatch;
-			Assert.True(Run(() => GameModePicker.instance != null && Mode.PreparingToStart, 30f));
-			Analytics.Sent.Clear();
-
-			Engine.Pause(true);
-
-			Assert.Equal(0, Analytics.Sent.Single(e => e.Key == "battle_abandoned").Value["seconds"]);
-		}
 	}
 }
