@@ -246,7 +246,7 @@ namespace DesertWars
 
             // This coroutine is started on _updateProvider, so StopAllCoroutines on this widget
             // does not stop it; the handle does.
-            _dailyCooldown = RestartCooldown(_dailyCooldown, DailyCooldownCoroutine()); //показать время
+            _dailyCooldown = RestartCooldown(_updateProvider, _dailyCooldown, DailyCooldownCoroutine()); //показать время
 
             if (!_freeStuffModule.IsOnAdsCooldown(CooldownTypes.Chest, _sharedTime.Now))
             {
@@ -255,7 +255,7 @@ namespace DesertWars
             }
             else
             {
-                _adsCooldown = RestartCooldown(_adsCooldown, AdsCooldownCoroutine()); //показать время
+                _adsCooldown = RestartCooldown(_updateProvider, _adsCooldown, AdsCooldownCoroutine()); //показать время
                 _blocker.SetActiveFast(true);
             }
         }
@@ -284,7 +284,7 @@ namespace DesertWars
 
             _chestAnimator.ShowChest(ChestType.Ad, _def, chest);
 
-            _adsCooldown = RestartCooldown(_adsCooldown, AdsCooldownCoroutine());
+            _adsCooldown = RestartCooldown(_updateProvider, _adsCooldown, AdsCooldownCoroutine());
             _blocker.SetActiveFast(true);
 
             GameStatistics.OnVideoWatched(_gui.TopScreen.name, "FreeChest", _def.Tag);
@@ -308,7 +308,7 @@ namespace DesertWars
 
             // CheckCooldowns already starts a daily countdown, so this one replaces it.
             CheckCooldowns();
-            _dailyCooldown = RestartCooldown(_dailyCooldown, DailyCooldownCoroutine());
+            _dailyCooldown = RestartCooldown(_updateProvider, _dailyCooldown, DailyCooldownCoroutine());
 
             return true;
         }
@@ -370,30 +370,16 @@ namespace DesertWars
             // Also stops this widget's own coroutines and the ad countdown on _updateProvider, and
             // lowers the blocker, as the free box can be claimed again.
             StopAllCoroutines();
-            StopCooldown(_adsCooldown);
+            StopCooldown(_updateProvider, _adsCooldown);
             _blocker.SetActiveFast(false);
-        }
-
-        private Coroutine RestartCooldown(Coroutine running, IEnumerator countdown)
-        {
-            StopCooldown(running);
-            return _updateProvider.StartCoroutine(countdown);
-        }
-
-        private void StopCooldown(Coroutine running)
-        {
-            if (running != null)
-            {
-                _updateProvider.StopCoroutine(running);
-            }
         }
 
         private void OnDestroy()
         {
             _loc.OnChangeLocale -= UpdateView;
             StopAllCoroutines();
-            StopCooldown(_dailyCooldown);
-            StopCooldown(_adsCooldown);
+            StopCooldown(_updateProvider, _dailyCooldown);
+            StopCooldown(_updateProvider, _adsCooldown);
         }
     }
 }

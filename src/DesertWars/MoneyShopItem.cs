@@ -151,7 +151,7 @@ namespace DesertWars
                 return;
             }
 
-            _dailyCooldown = RestartCooldown(_dailyCooldown, DailyCooldownCoroutine()); //показать время
+            _dailyCooldown = RestartCooldown(_updateProvider, _dailyCooldown, DailyCooldownCoroutine()); //показать время
 
             if (!_freeStuffModule.IsOnAdsCooldown(CooldownTypes.HardCurrency, _sharedTime.Now))
             {
@@ -160,7 +160,7 @@ namespace DesertWars
             }
             else
             {
-                _adsCooldown = RestartCooldown(_adsCooldown, AdsCooldownCoroutine()); //показать время
+                _adsCooldown = RestartCooldown(_updateProvider, _adsCooldown, AdsCooldownCoroutine()); //показать время
                 _blocker.SetActiveFast(true);
             }
         }
@@ -245,7 +245,7 @@ namespace DesertWars
 
             ShowRewardMessage();
 
-            _dailyCooldown = RestartCooldown(_dailyCooldown, DailyCooldownCoroutine());
+            _dailyCooldown = RestartCooldown(_updateProvider, _dailyCooldown, DailyCooldownCoroutine());
 
             return true;
         }
@@ -271,7 +271,7 @@ namespace DesertWars
 
         private void RecieveAdsItem()
         {
-            _adsCooldown = RestartCooldown(_adsCooldown, AdsCooldownCoroutine());
+            _adsCooldown = RestartCooldown(_updateProvider, _adsCooldown, AdsCooldownCoroutine());
             _blocker.SetActiveFast(true);
             ShowRewardMessage();
             GameStatistics.OnVideoWatched(_gui.TopScreen.name, "FreeMoney", _def.Id);
@@ -330,22 +330,8 @@ namespace DesertWars
             // The ad countdown runs on _updateProvider, so it is stopped by its handle, and the
             // blocker is lowered, as the free crystals can be claimed again.
             StopAllCoroutines();
-            StopCooldown(_adsCooldown);
+            StopCooldown(_updateProvider, _adsCooldown);
             _blocker.SetActiveFast(false);
-        }
-
-        private Coroutine RestartCooldown(Coroutine running, IEnumerator countdown)
-        {
-            StopCooldown(running);
-            return _updateProvider.StartCoroutine(countdown);
-        }
-
-        private void StopCooldown(Coroutine running)
-        {
-            if (running != null)
-            {
-                _updateProvider.StopCoroutine(running);
-            }
         }
 
         private void OnDestroy()
@@ -353,8 +339,8 @@ namespace DesertWars
             _purchaser.OnProductsLoaded -= UpdatePrice;
             _loc.OnChangeLocale -= UpdateView;
             StopAllCoroutines();
-            StopCooldown(_dailyCooldown);
-            StopCooldown(_adsCooldown);
+            StopCooldown(_updateProvider, _dailyCooldown);
+            StopCooldown(_updateProvider, _adsCooldown);
         }
     }
 }

@@ -1,8 +1,10 @@
+using System.Collections;
 using DesertWars;
 using LordaraLib.Localization;
 using LordaraLib.PremiumShop;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.UI;
+using LordaraLib.Utils;
 using TMPro;
 using UnityDI;
 using UnityEngine;
@@ -82,6 +84,24 @@ namespace DesertWars
         {
             _purchaser.OnProductsLoaded -= UpdatePrice;
             _loc.OnChangeLocale -= UpdateView;
+        }
+
+        /// <summary>
+        /// Starts a countdown on the provider in place of the running one, so a card keeps one
+        /// countdown of each kind.
+        /// </summary>
+        protected static Coroutine RestartCooldown(UpdateProvider provider, Coroutine running, IEnumerator countdown)
+        {
+            StopCooldown(provider, running);
+            return provider.StartCoroutine(countdown);
+        }
+
+        protected static void StopCooldown(UpdateProvider provider, Coroutine running)
+        {
+            if (running != null)
+            {
+                provider.StopCoroutine(running);
+            }
         }
 
         protected virtual void UpdatePrice()
