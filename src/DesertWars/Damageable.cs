@@ -203,9 +203,9 @@ namespace DesertWars
 
             if (photonView.viewID == targetViewId)
             {
-                bool secondCondition = _expModule.MatchesWon == 0 && (CarScript.Player.ViewId != damagerViewId && damageAmount > hitpoints);
+                bool isLethalHitSpared = _expModule.MatchesWon == 0 && (CarScript.Player.ViewId != damagerViewId && damageAmount > hitpoints);
 
-                if (!secondCondition)
+                if (!isLethalHitSpared)
                 {
                     if (_expModule.MatchesWon == 0 && CarScript.Player.ViewId != damagerViewId)
                     {
@@ -347,8 +347,8 @@ namespace DesertWars
 
             if (_owner.CarType == CarType.Destroyer)
             {
-                var obj = Instantiate(DestroyerBomb, transform.position + Vector3.up, Quaternion.identity);
-                var destroyerBomb = obj.GetComponent<DestroyerBomb>();
+                var bombInstance = Instantiate(DestroyerBomb, transform.position + Vector3.up, Quaternion.identity);
+                var destroyerBomb = bombInstance.GetComponent<DestroyerBomb>();
                 destroyerBomb.StartCountDown(_owner);
 
                 destroyerBomb.Damage = maxHitpoints * _abilitiesSettings.PctHealthBombDamage;
@@ -459,11 +459,11 @@ namespace DesertWars
         {
             if (hitpoints < maxHitpoints)
             {
-                float maxHP = Mathf.Clamp(hitpoints + healValue, healValue, _upgradeDef.HitPoints);
+                float newHitpoints = Mathf.Clamp(hitpoints + healValue, healValue, _upgradeDef.HitPoints);
                 var lastHp = hitpoints;
-                hitpoints = maxHP;
+                hitpoints = newHitpoints;
 
-                OnHeal(healerViewId, maxHP - lastHp);
+                OnHeal(healerViewId, newHitpoints - lastHp);
             }
         }
 
@@ -510,7 +510,7 @@ namespace DesertWars
             //apply dot
             if (_photonView.isMine && _photonView.viewID == targetViewId)
             {
-                bool needToAdd = false;
+                bool isDotRefreshed = false;
                 for (int i = 0; i < _dotsInfo.Count; i++)
                 {
                     var dot = _dotsInfo[i];
@@ -519,12 +519,12 @@ namespace DesertWars
                         dot.DmgPerSec = dmgPerSec;
                         dot.DmgTime = dmgTime;
                         dot.DmgDuration = dmgTime;
-                        needToAdd = true;
+                        isDotRefreshed = true;
                         break;
                     }
                 }
 
-                if (needToAdd == false)
+                if (isDotRefreshed == false)
                 {
                     var effect = _owner.AddEffect(EffectType.NapalmDOT);
                     _dotsInfo.Add(new DOTInfo
@@ -583,17 +583,17 @@ namespace DesertWars
                     if (playerCar.Team == CarScript.PlayerTeam)
                         continue;
 
-                    bool hasDamagerInfo = true;
+                    bool isDamagerInfoMissing = true;
                     foreach (var info in damagerInfos)
                     {
                         if (info.damagerViewId == playerCar.photonView.viewID)
                         {
-                            hasDamagerInfo = false;
+                            isDamagerInfoMissing = false;
                             break;
                         }
                     }
 
-                    if (!hasDamagerInfo)
+                    if (!isDamagerInfoMissing)
                         continue;
 
                     DamagerInfo newInfo = new DamagerInfo();
