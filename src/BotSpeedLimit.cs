@@ -11,13 +11,13 @@ public class BotSpeedLimit : MonoBehaviour
     float SpeedLimit = 5;
     private void OnTriggerEnter(Collider other)
     {
-        var bi = other.transform.root.GetComponent<DesertWars.VehicleBotInput>();
-        if(bi != null)
+        var botInput = other.transform.root.GetComponent<DesertWars.VehicleBotInput>();
+        if(botInput != null)
         {
             var tr = other.transform.root;
             if(Vector3.Dot(tr.forward, transform.forward) > 0)
             {
-                bi.SpeedLimit = SpeedLimit;
+                botInput.SpeedLimit = SpeedLimit;
             }
         }
     }
@@ -27,11 +27,11 @@ public class BotSpeedLimit : MonoBehaviour
     /// </summary>
     private void OnTriggerExit(Collider other)
     {
-        var bi = other.transform.root.GetComponent<DesertWars.VehicleBotInput>();
-        if (bi != null)
+        var botInput = other.transform.root.GetComponent<DesertWars.VehicleBotInput>();
+        if (botInput != null)
         {
             {
-                bi.SpeedLimit = float.MaxValue;
+                botInput.SpeedLimit = float.MaxValue;
             }
         }
     }

@@ -107,9 +107,9 @@ namespace DesertWars
                             }
                             else
                             {
-                                float dist1 = (_carScript.transform.position - _randomPoint.position).sqrMagnitude;
-                                float dist2 = (_carScript.transform.position - player.transform.position).sqrMagnitude;
-                                if (dist2 < dist1)
+                                float nearestSqrDist = (_carScript.transform.position - _randomPoint.position).sqrMagnitude;
+                                float playerSqrDist = (_carScript.transform.position - player.transform.position).sqrMagnitude;
+                                if (playerSqrDist < nearestSqrDist)
                                 {
                                     _randomPoint = player.transform;
                                     CurrPriorityTransform = player.transform;
@@ -306,8 +306,8 @@ namespace DesertWars
                 GameObject dbgTarget = GameObject.FindGameObjectWithTag("BotDebugTarget");
                 if(dbgTarget != null)
                 {
-                    BotTestTarget btt = dbgTarget.GetComponent<BotTestTarget>();
-                    btt.Bot = transform;
+                    BotTestTarget botTestTarget = dbgTarget.GetComponent<BotTestTarget>();
+                    botTestTarget.Bot = transform;
                     CurrPriorityTransform = dbgTarget.transform;
                     _randomPoint = dbgTarget.transform;
                     CurrenTargetType = TargetType.RandomPoint;
@@ -447,19 +447,19 @@ namespace DesertWars
             }
             // The sentinel is int.MaxValue. Any candidate with a smaller rank replaces it, so one
             // always wins when the list is non-empty.
-            RatedTarget lowestEnergyLevel = new RatedTarget()
+            RatedTarget bestRated = new RatedTarget()
             {
                 rank = int.MaxValue
             };
             for (int i = 0; i < ratedTagets.Count; i++)
             {
                 RatedTarget rating = ratedTagets[i];
-                if (rating.rank < lowestEnergyLevel.rank)
+                if (rating.rank < bestRated.rank)
                 {
-                    lowestEnergyLevel = ratedTagets[i];
+                    bestRated = ratedTagets[i];
                 }
             }
-            CurrPriorityTransform = lowestEnergyLevel.target;
+            CurrPriorityTransform = bestRated.target;
             var car = CurrPriorityTransform.GetComponent<CarScript>();
             if (car != null)
             {
@@ -564,19 +564,19 @@ namespace DesertWars
             {
                 return null;
             }
-            RatedTarget lowestEnergyLevel = new RatedTarget()
+            RatedTarget bestRated = new RatedTarget()
             {
                 rank = int.MaxValue
             };
             for (int i = 0; i < ratedTagets.Count; i++)
             {
                 RatedTarget rating = ratedTagets[i];
-                if (rating.rank < lowestEnergyLevel.rank)
+                if (rating.rank < bestRated.rank)
                 {
-                    lowestEnergyLevel = ratedTagets[i];
+                    bestRated = ratedTagets[i];
                 }
             }
-            CurrPriorityTransform = lowestEnergyLevel.target;
+            CurrPriorityTransform = bestRated.target;
             var car = CurrPriorityTransform.GetComponent<CarScript>();
             if (car != null)
             {

@@ -308,19 +308,19 @@ namespace DesertWars
             return null;
         }
 
-        private void GenerateCar(CarState state, int minLevel, int maxLevel, BotGeneratorContext batchContext)
+        private void GenerateCar(CarState state, int minRarity, int maxRarity, BotGeneratorContext batchContext)
         {
             // Both bounds are clamped to the highest car rarity, since the weights are indexed by
             // rarity and _carsByRarity has no higher key.
-            minLevel = Math.Min(_maxCarRarity, minLevel);
-            maxLevel = Math.Min(maxLevel, _maxCarRarity);
+            minRarity = Math.Min(_maxCarRarity, minRarity);
+            maxRarity = Math.Min(maxRarity, _maxCarRarity);
 
-            // Only the weights for rarities minLevel..maxLevel that have in-game cars are summed,
+            // Only the weights for rarities minRarity..maxRarity that have in-game cars are summed,
             // matching the loop below.
-            int sum = batchContext.RarityWeights.Skip(minLevel).Take(maxLevel - minLevel + 1).Where((w, i) => _carsByRarity.ContainsKey(minLevel + i)).Sum();
+            int sum = batchContext.RarityWeights.Skip(minRarity).Take(maxRarity - minRarity + 1).Where((w, i) => _carsByRarity.ContainsKey(minRarity + i)).Sum();
             int rnd = _rnd.Next(sum) + 1;
 
-            for (int rarity = minLevel; rarity <= maxLevel; rarity++)
+            for (int rarity = minRarity; rarity <= maxRarity; rarity++)
             {
                 if (!_carsByRarity.ContainsKey(rarity))
                 {
