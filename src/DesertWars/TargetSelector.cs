@@ -141,8 +141,8 @@ namespace DesertWars
             Vector3 dir;
             float angle;
             float distance;
-            float multiply;
-            float lockDistance;
+            float closeness;
+            float coneScale;
             Vector3 direction;
             float horAngle;
             float verAngle;
@@ -173,26 +173,26 @@ namespace DesertWars
 
                 distance = Vector3.Distance(car.transform.position, Owner.transform.position);
 
-                // Gives 0 at 30 units or more and 1 at 5 or less. At 17.5 units multiply is 0.5,
+                // Gives 0 at 30 units or more and 1 at 5 or less. At 17.5 units closeness is 0.5,
                 // so the cone is twice the weapon angles; at 5 units it is three times.
-                multiply = Mathf.InverseLerp(30f, 5f, distance);
+                closeness = Mathf.InverseLerp(30f, 5f, distance);
                 // 30 - 5 и есть дистанция на которой все и происходит
-                lockDistance = 1.0f + multiply * 2f;
+                coneScale = 1.0f + closeness * 2f;
 
                 direction = Owner.transform.InverseTransformDirection(dir);
 
                 horAngle = Vector3.Angle(Vector3.forward, new Vector3(direction.x, 0, direction.z));
                 verAngle = Vector3.Angle(Vector3.forward, new Vector3(0, direction.y, direction.z));
-                return horAngle < viewAngles.x * lockDistance && verAngle < viewAngles.y * lockDistance;
+                return horAngle < viewAngles.x * coneScale && verAngle < viewAngles.y * coneScale;
             }
             else
             {
                 Camera mainCamera = _cameraStack.TopCamera;
                 RectTransform rectTransform = TargetArea.instance.transform as RectTransform;
-                Vector3 sp = mainCamera.WorldToScreenPoint(car.transform.position);
+                Vector3 screenPoint = mainCamera.WorldToScreenPoint(car.transform.position);
                 // A positive z rejects points behind the camera, which would otherwise project
                 // into the rect mirrored.
-                return RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, _gui.UiCamera) && sp.z > 0;
+                return RectTransformUtility.RectangleContainsScreenPoint(rectTransform, screenPoint, _gui.UiCamera) && screenPoint.z > 0;
             }
         }
         
@@ -245,17 +245,17 @@ namespace DesertWars
                     targetableCars.Add(car);
             }
 
-            bool toSort = true;
+            bool isTargetAttackable = true;
 
             
             if (targetCar != null)
             {
                 // A lost target stays in the list so its lock can decay instead of dropping at
-                // once. toSort false marks the decay path.
+                // once. isTargetAttackable false marks the decay path.
                 if (!targetableCars.Contains(targetCar)) // target loss
                 {
                     targetableCars.Add(targetCar);
-                    toSort = false;
+                    isTargetAttackable = false;
                 }
 
                 if (Owner == CarScript.Player)
@@ -276,7 +276,7 @@ namespace DesertWars
                 // it is lost.
                 if (targetCar == targetableCars[0]) // target stays same
                 {
-                    if (toSort)
+                    if (isTargetAttackable)
                     {
                         // Bots lock twice as fast: with a LockTime of 2, a bot reaches 1 in 1
                         // second and the player in 2.
