@@ -49,8 +49,8 @@ public class ConnectAndJoinDebugScene : Photon.PunBehaviour {
     public virtual void Start() {
         PhotonNetwork.autoJoinLobby = false;
         UnityEngine.Random.seed = Environment.TickCount;
-        string rnd = UnityEngine.Random.Range(int.MinValue, int.MaxValue).ToString();
-        PhotonNetwork.AuthValues = new AuthenticationValues(rnd);
+        string randomUserId = UnityEngine.Random.Range(int.MinValue, int.MaxValue).ToString();
+        PhotonNetwork.AuthValues = new AuthenticationValues(randomUserId);
     }
 
     public virtual void Update()

@@ -100,8 +100,8 @@ public class ConnectAndJoinToGrabPoints : Photon.PunBehaviour
 
         PhotonNetwork.autoJoinLobby = false;
         UnityEngine.Random.seed = Time.frameCount;
-        string rnd = UnityEngine.Random.Range(int.MinValue, int.MaxValue).ToString();
-        PhotonNetwork.AuthValues = new AuthenticationValues(rnd);
+        string randomUserId = UnityEngine.Random.Range(int.MinValue, int.MaxValue).ToString();
+        PhotonNetwork.AuthValues = new AuthenticationValues(randomUserId);
     }
 
     public virtual void Update()
@@ -152,8 +152,8 @@ public class ConnectAndJoinToGrabPoints : Photon.PunBehaviour
         }
         // Clamped so wins beyond the table reuse the last entry: 0 wins gives 3, 3 wins gives 5,
         // 10 wins gives 10.
-        int targets = Mathf.Min(_expModule.MatchesWon, _targetScores.Length - 1);
-        return _targetScores[targets];
+        int scoreIndex = Mathf.Min(_expModule.MatchesWon, _targetScores.Length - 1);
+        return _targetScores[scoreIndex];
     }
 
     private int GetSkirmishDuration()
@@ -167,8 +167,8 @@ public class ConnectAndJoinToGrabPoints : Photon.PunBehaviour
         {
             return _skirmishDurations[_skirmishDurations.Length - 1];
         }
-        int skirms = Mathf.Min(_expModule.MatchesWon, _skirmishDurations.Length - 1);
-        return _skirmishDurations[skirms];
+        int durationIndex = Mathf.Min(_expModule.MatchesWon, _skirmishDurations.Length - 1);
+        return _skirmishDurations[durationIndex];
     }
 
     private int GetMatchDuration()
@@ -177,8 +177,8 @@ public class ConnectAndJoinToGrabPoints : Photon.PunBehaviour
         {
             return _matchDurations[_matchDurations.Length - 1];
         }
-        int skirms = Mathf.Min(_expModule.MatchesWon, _matchDurations.Length - 1);
-        return _matchDurations[skirms];
+        int durationIndex = Mathf.Min(_expModule.MatchesWon, _matchDurations.Length - 1);
+        return _matchDurations[durationIndex];
     }
 
     private ExitGames.Client.Photon.Hashtable NewRoomProperties

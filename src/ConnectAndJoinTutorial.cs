@@ -50,8 +50,8 @@ public class ConnectAndJoinTutorial : Photon.PunBehaviour {
     public virtual void Start() {
         PhotonNetwork.autoJoinLobby = false;
         UnityEngine.Random.seed = Time.frameCount;
-        string rnd = UnityEngine.Random.Range(int.MinValue, int.MaxValue).ToString();
-        PhotonNetwork.AuthValues = new AuthenticationValues(rnd);
+        string randomUserId = UnityEngine.Random.Range(int.MinValue, int.MaxValue).ToString();
+        PhotonNetwork.AuthValues = new AuthenticationValues(randomUserId);
     }
 
     public virtual void Update()

@@ -142,7 +142,7 @@ namespace DesertWars
 		{
 			if (bots.Count > 0)
 			{
-				var allBotsDead = false;
+				var anyBotAlive = false;
 
 				for (int i = 0; i < bots.Count; i++)
 				{
@@ -150,7 +150,7 @@ namespace DesertWars
 					bot.GetComponent<Rigidbody>().velocity = Vector3.zero;
 					bot.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
 
-					allBotsDead = allBotsDead || bot.GetComponent<Damageable>().isAlive;
+					anyBotAlive = anyBotAlive || bot.GetComponent<Damageable>().isAlive;
 				}
 
 				// The timer only starts once the player's weapon first fires. SpawnBot clears the
@@ -162,7 +162,7 @@ namespace DesertWars
 
 				if (startedShooting)
 				{
-					if (allBotsDead)
+					if (anyBotAlive)
 					{
 						destructionTimer += Time.deltaTime;
 					}
@@ -276,22 +276,22 @@ namespace DesertWars
 			}
 			// end buttons
 
-			var _style = new GUIStyle();
+			var timerRowStyle = new GUIStyle();
 			// The texture is made on the first OnGUI call and reused, as OnGUI can run several times
 			// per frame.
 			if (_timerBackground == null)
 			{
 				_timerBackground = MakeTex(2, 2, Color.black);
 			}
-			_style.normal.background = _timerBackground;
+			timerRowStyle.normal.background = _timerBackground;
 
-			GUILayout.BeginHorizontal(_style);
+			GUILayout.BeginHorizontal(timerRowStyle);
 			GUI.color = Color.green;
-			var styleHorizontals = new GUIStyle(@"label");
-			styleHorizontals.fontSize = 30;
+			var timerLabelStyle = new GUIStyle(@"label");
+			timerLabelStyle.fontSize = 30;
 
 			GUILayout.Space(10);
-			GUILayout.Label(destructionTimer.ToString("0.00"), styleHorizontals);
+			GUILayout.Label(destructionTimer.ToString("0.00"), timerLabelStyle);
 			GUI.color = Color.white;
 
 			GUILayout.EndHorizontal();
@@ -347,15 +347,15 @@ namespace DesertWars
 				yield return null;
 			}
 
-			var vbc = botGo.GetComponent<VehicleBotInput>();
-			vbc.enabled = false;
+			var botInput = botGo.GetComponent<VehicleBotInput>();
+			botInput.enabled = false;
 
-			var vc = botGo.GetComponent<VehicleController>();
+			var botVehicleController = botGo.GetComponent<VehicleController>();
 			// Inputs are zeroed after the bot input is disabled, so the vehicle keeps no leftover
 			// control values.
-			vc.throttleInput = 0;
-			vc.brakeInput = 0;
-			vc.steerInput = 0;
+			botVehicleController.throttleInput = 0;
+			botVehicleController.brakeInput = 0;
+			botVehicleController.steerInput = 0;
 
 			var targetSelector = botCar.GetComponentInChildren<TargetSelector>();
 			targetSelector.enabled = false;

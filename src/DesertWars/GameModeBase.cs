@@ -185,9 +185,9 @@
           /// The picked-up pickup's id is treated as a spawn point index, so that point is freed
           /// again.
           /// </summary>
-          private void OnPickedUp(int obj)
+          private void OnPickedUp(int spawnPointId)
           {
-              SetSpawnAvailability(obj, true);
+              SetSpawnAvailability(spawnPointId, true);
           }
   
           void OnScoreboardStateUpdatedInt()
@@ -567,26 +567,26 @@
               // Assumes _startingMatchScreen was set by an earlier PrepareToStart or InitPlayer.
               // Otherwise this throws.
               _startingMatchScreen.Close();
-              var gc = _gui.Get<HUD>().GetComponent<CanvasGroup>();
+              var hudCanvasGroup = _gui.Get<HUD>().GetComponent<CanvasGroup>();
               while (Time.timeScale > 0.25f)
               {
                   float currentTimescale = Time.timeScale;
                   currentTimescale -= Time.unscaledDeltaTime * 1.5f;
                   Time.timeScale = Mathf.Clamp(currentTimescale, 0f, 1f);
-                  gc.alpha -= Time.unscaledDeltaTime * 5f;
+                  hudCanvasGroup.alpha -= Time.unscaledDeltaTime * 5f;
                   yield return null;  
               }
               Animator anim = null;
               MasterAudio.PlaySound(!victory ? "Defeat" : "Victory");
               if (victory)
               {
-                  var s = _gui.Show<VictoryScreen>(GuiScreenType.Overlay, false);
-                  anim = s.GetComponent<Animator>();
+                  var victoryScreen = _gui.Show<VictoryScreen>(GuiScreenType.Overlay, false);
+                  anim = victoryScreen.GetComponent<Animator>();
               }
               else
               {
-                  var s = _gui.Show<DefeatScreen>(GuiScreenType.Overlay, false);
-                  anim = s.GetComponent<Animator>();
+                  var defeatScreen = _gui.Show<DefeatScreen>(GuiScreenType.Overlay, false);
+                  anim = defeatScreen.GetComponent<Animator>();
               }
               
               // Waits until the result animation on layer 0 is at least 99% done. Time scale is

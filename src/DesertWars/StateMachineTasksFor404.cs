@@ -84,11 +84,11 @@ namespace DesertWars
             // Split() with no arguments splits on whitespace. A valid line has 12 tokens as
             // car/weapon upgrade pairs: pairs 0-2 form the player team and 3-5 form the enemy
             // team.
-            string[] presetHalfBrothers = presets[presetId].Split();
-            if (presetHalfBrothers.Length != 12)
+            string[] presetTokens = presets[presetId].Split();
+            if (presetTokens.Length != 12)
             {
                 // The message reports half the token count as cars, so 10 tokens read as 5.
-                File.WriteAllText(resultsFile, "Пресет №" + presetId + " содержит неправильное количество тачек (" + ((presetHalfBrothers.Length)/2f) + " вместо 6)");
+                File.WriteAllText(resultsFile, "Пресет №" + presetId + " содержит неправильное количество тачек (" + ((presetTokens.Length)/2f) + " вместо 6)");
                 System.Diagnostics.Process.Start(resultsFile);
                 Application.Quit();
                 return;
@@ -96,7 +96,7 @@ namespace DesertWars
 			playerTeam.Clear();
 			for (int i = 0; i < 3; i++)
 			{
-				string carUpgrade = presetHalfBrothers[i*2];
+				string carUpgrade = presetTokens[i*2];
 				if (!_defs.CarUpgradeDefDict.ContainsKey(carUpgrade))
 				{
 					File.WriteAllText(resultsFile, "Несуществующий апгрейд машины №" + i + " (" + carUpgrade + ") в пресете №" + presetId);
@@ -106,7 +106,7 @@ namespace DesertWars
 				}
 				var carId = _defs.CarUpgradeDefDict[carUpgrade].ItemId;
 
-				string weaponUpgrade = presetHalfBrothers[i*2 + 1];
+				string weaponUpgrade = presetTokens[i*2 + 1];
 				if (!_defs.WeaponUpgradeDefDict.ContainsKey(weaponUpgrade))
 				{
 					File.WriteAllText(resultsFile, "Несуществующий апгрейд оружия №" + i + " (" + weaponUpgrade + ") в пресете №" + presetId);
@@ -121,7 +121,7 @@ namespace DesertWars
 			enemyTeam.Clear();
 			for (int i = 3; i < 6; i++)
 			{
-				string carUpgrade = presetHalfBrothers[i*2];
+				string carUpgrade = presetTokens[i*2];
 				if (!_defs.CarUpgradeDefDict.ContainsKey(carUpgrade))
 				{
 					File.WriteAllText(resultsFile, "Несуществующий апгрейд машины №" + i + " (" + carUpgrade + ") в пресете №" + presetId);
@@ -131,7 +131,7 @@ namespace DesertWars
 				}
 				var carId = _defs.CarUpgradeDefDict[carUpgrade].ItemId;
 
-				string weaponUpgrade = presetHalfBrothers[i*2 + 1];
+				string weaponUpgrade = presetTokens[i*2 + 1];
 				if (!_defs.WeaponUpgradeDefDict.ContainsKey(weaponUpgrade))
 				{
 					File.WriteAllText(resultsFile, "Несуществующий апгрейд оружия №" + i + " (" + weaponUpgrade + ") в пресете №" + presetId);
@@ -213,8 +213,8 @@ namespace DesertWars
             double diffInPeriods = diffInMinutes / MatchmakingPeriodInMinutes;
             // The remainder keeps its fraction before truncation, so the index stays in
             // 0..Length-1 for times after the epoch.
-            int sceneN = (int)(diffInPeriods % SceneNames.Scenes.Length);
-            return SceneNames.Scenes[sceneN];
+            int sceneIndex = (int)(diffInPeriods % SceneNames.Scenes.Length);
+            return SceneNames.Scenes[sceneIndex];
         }
 
         public void LoadLevel(string levelName)

@@ -32,9 +32,9 @@ namespace DesertWars
 				return;
 			}
 			fragsLeft = _fragsToWin - playerTeamFrags;
-			var shouldClear = fragsLeft <= _fragsLeftNotifyAt;
+			var shouldNotify = fragsLeft <= _fragsLeftNotifyAt;
 			// Notices start only at the notify threshold and stop once the team reaches the limit.
-			if (!shouldClear || playerTeamFrags >= _fragsToWin) {
+			if (!shouldNotify || playerTeamFrags >= _fragsToWin) {
 				return;
 			}
 
