@@ -161,11 +161,11 @@ public class CarCollisionScript : MonoBehaviour
                     int minHeight = 3;
                     int maxHeight = 10;
                     float cameraHeightOffset = Mathf.Lerp(minHeight, maxHeight, normalizedSpeed);
-                    Vector3 playerPosition =
+                    Vector3 aimPoint =
                         _carScript.CameraController.transform.position + Vector3.up * cameraHeightOffset;
                     // Aims the sparks toward a point above the camera so they fly at the viewer;
                     // faster hits aim higher, e.g. speed 15 gives height 6.5.
-                    Quaternion fxRotation = Quaternion.LookRotation(playerPosition - fxPos);
+                    Quaternion fxRotation = Quaternion.LookRotation(aimPoint - fxPos);
 
                     SpawnPieces(fxPos, fxRotation, normalizedSpeed);
                     
@@ -187,9 +187,9 @@ public class CarCollisionScript : MonoBehaviour
         }
     }
 
-    public void SpawnPieces(Vector3 collisionPos, Quaternion dir, float normalizedSpeed)
+    public void SpawnPieces(Vector3 collisionPos, Quaternion rotation, float normalizedSpeed)
     {
-        var effect = F3DPoolManager.Pools["GeneratedPool"].Spawn(_collisionEffect, collisionPos, dir, null);
+        var effect = F3DPoolManager.Pools["GeneratedPool"].Spawn(_collisionEffect, collisionPos, rotation, null);
         if (effect != null)
         {
             

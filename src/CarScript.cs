@@ -609,7 +609,7 @@ public class CarScript : Photon.PunBehaviour {
     IEnumerator CheckForBoomboxNear() {
         var slowEffect = new Effect(EffectType.Slow);
         while (true) {
-            var isBoomobxClose = false;
+            var isBoomboxClose = false;
             for (var i = 0; i < PlayersList.Count; i++) {
                 var carScript = PlayersList[i];
                 if (carScript != null &&
@@ -617,7 +617,7 @@ public class CarScript : Photon.PunBehaviour {
                     carScript.CarType == CarType.Boombox &&
                     carScript.damageable.isAlive &&
                     Vector3.Distance(transform.position, carScript.transform.position) < _abilitiesSettings.BoomBoxRadius) {
-                    isBoomobxClose = true;
+                    isBoomboxClose = true;
                     // Above the forward limit the car is braked hard, so it cannot keep speed it
                     // already had when entering the radius.
                     if (_vehicleController.speed > _vehicleController.MaxSpeedForward) {
@@ -626,10 +626,10 @@ public class CarScript : Photon.PunBehaviour {
                     break;
                 }
             }
-            if (isBoomobxClose && !currentEffects.Contains(slowEffect)) {
+            if (isBoomboxClose && !currentEffects.Contains(slowEffect)) {
                 _vehicleController.VehicleSpeed.BommBoxApplied = true;
                 AddEffect(slowEffect);
-            } else if (!isBoomobxClose && currentEffects.Contains(slowEffect)) {
+            } else if (!isBoomboxClose && currentEffects.Contains(slowEffect)) {
                 _vehicleController.VehicleSpeed.BommBoxApplied = false;
                 RemoveEffect(slowEffect);
             }

@@ -160,9 +160,9 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
 
     void SetMainLightColor(Gradient grad)
     {
-        var col = _light.colorOverLifetime;
-        col.enabled = true;
-        col.color = grad;
+        var colorOverLifetime = _light.colorOverLifetime;
+        colorOverLifetime.enabled = true;
+        colorOverLifetime.color = grad;
     }
 
     void OnEnable()
@@ -382,16 +382,16 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
             int randomAngle = UnityEngine.Random.Range(0, 360);
 
             float sideImpulseForce = UnityEngine.Random.Range(actualSideImpulse / 2, actualSideImpulse);
-            float x = 0;
-            float y = 0;
+            float sideX = 0;
+            float sideZ = 0;
             if (randomizeDirection)
             {
-                x = sideImpulseForce * Mathf.Cos(randomAngle);
-                y = sideImpulseForce * Mathf.Sin(randomAngle);
+                sideX = sideImpulseForce * Mathf.Cos(randomAngle);
+                sideZ = sideImpulseForce * Mathf.Sin(randomAngle);
             }
 
-            var rnd = UnityEngine.Random.Range(.9f, 1.1f);
-            Vector3 force = new Vector3(x, _impulse * rnd, y);
+            var upwardFactor = UnityEngine.Random.Range(.9f, 1.1f);
+            Vector3 force = new Vector3(sideX, _impulse * upwardFactor, sideZ);
             if (!useImpulse)
             {
                 force = Vector3.zero;

@@ -84,9 +84,9 @@ namespace AlteDex
 
                 // Every listed controller is disabled first, so the preset's controller is the
                 // only one of them left enabled.
-                foreach (var TController in _turretControllers)
+                foreach (var turretController in _turretControllers)
                 {
-                    TController.enabled = false;
+                    turretController.enabled = false;
                 }
                 turretPreset.TurretController.enabled = true;
                 _currentPreset = turretPreset.Name;

@@ -104,14 +104,14 @@ namespace DesertWars
 
         private bool PositionCorrect()
         {
-            bool r = true;
+            bool allGrounded = true;
             for (int i = 0; i < _vehicleController.wheelData.Length; i++)
             {
                 WheelData wd = _vehicleController.wheelData[i];
-                r = r && wd.grounded;
+                allGrounded = allGrounded && wd.grounded;
             }
 
-            return r && !_colisionChecker.Bottom.IsTriggered;
+            return allGrounded && !_colisionChecker.Bottom.IsTriggered;
         }
 
         void OnDrawGizmos()
