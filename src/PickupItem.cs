@@ -251,8 +251,7 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
         }
         else
         {
-            Vector3 newPos = (Vector3)stream.ReceiveNext();
-            this.gameObject.transform.position = newPos;
+            this.gameObject.transform.position = (Vector3)stream.ReceiveNext();
         }
     }
 

@@ -135,8 +135,7 @@ namespace DesertWars
                     return  new Tuple<Vector3, Quaternion>( _rigidbody.position + Random.onUnitSphere, Quaternion.Euler(0, euler.y, 0));
                 }
 
-                var trans = _positionsHistory[_positionsHistory.Count - 1];
-                return trans;
+                return _positionsHistory[_positionsHistory.Count - 1];
             }
         }
 

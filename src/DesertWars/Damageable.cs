@@ -209,7 +209,6 @@ namespace DesertWars
                 {
                     if (_expModule.MatchesWon == 0 && CarScript.Player.ViewId != damagerViewId)
                     {
-                        float damage1 = damageAmount;
                         damageAmount *= Health;
                         if (Health < 0.2f)
                         {
@@ -285,7 +284,7 @@ namespace DesertWars
                         var damager = CarScript.GetByViewId(damagerViewId);
                         if (damager != null)
                         {
-                            Vector3 dir = ((Component) damager).transform.position - transform.position;
+                            Vector3 dir = damager.transform.position - transform.position;
                             dir.y = 0;
                             dir = transform.InverseTransformDirection(dir);
                             Vector2 dirN = new Vector2(dir.x, dir.z);
@@ -623,7 +622,7 @@ namespace DesertWars
                     var damager = CarScript.GetByViewId(damageInfo.damagerViewId);
                     if (damager != null)
                     {
-                        Vector3 dir = ((Component) damager).transform.position - transform.position;
+                        Vector3 dir = damager.transform.position - transform.position;
                         dir.y = 0;
                         dir = transform.InverseTransformDirection(dir);
                         Vector2 dirN = new Vector2(dir.x, dir.z);

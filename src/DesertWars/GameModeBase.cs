@@ -318,7 +318,7 @@
                       _startingMatchScreen.Setup(_localizationData.Get("WaitingForPlayers"), _localizationData.Get("Getready"),
                           skirmish.WarmupDuration + MatchStartDelay, () => { });
                       didSetupStartingMatchScreen = true;
-                      _startingMatchScreen.StartWaitingForOpponents((int) skirmish.WarmupDuration);
+                      _startingMatchScreen.StartWaitingForOpponents(skirmish.WarmupDuration);
                   }
               }
           }

@@ -48,8 +48,7 @@ namespace DesertWars
             D = (error - lastError) / dt;
             lastError = error;
 
-            var output = P * Kp + I * Ki + D * Kd;
-            return output;
+            return P * Kp + I * Ki + D * Kd;
         }
     }
 }

@@ -107,8 +107,7 @@ namespace DesertWars
 			// tilt over 50 degrees while touching something counts as stuck.
 			float angleX = eulerAngles.x > 180f ? 360f - eulerAngles.x : eulerAngles.x;
 			float angleZ = eulerAngles.z > 180f ? 360f - eulerAngles.z : eulerAngles.z;
-			bool result = angleZ > 50f || angleX > 50f;
-			return result;
+			return angleZ > 50f || angleX > 50f;
 		}
 	}
 }
