@@ -87,7 +87,7 @@ namespace DesertWars
 
         public Action OnDebugDeath = () => { };
 
-        public const float DestoryEffectTime = 2.4f;
+        public const float DestroyEffectTime = 2.4f;
 
         private class DOTInfo
         {
@@ -306,7 +306,7 @@ namespace DesertWars
         IEnumerator DebugDestroy()
         {
             ShowDeathEffect();
-            yield return new WaitForSeconds(DestoryEffectTime);
+            yield return new WaitForSeconds(DestroyEffectTime);
             Destroy(gameObject);
             OnDebugDeath();
         }
@@ -398,7 +398,7 @@ namespace DesertWars
         IEnumerator DestroyWithEffect()
         {
             ShowDeathEffect();
-            yield return new WaitForSeconds(DestoryEffectTime);
+            yield return new WaitForSeconds(DestroyEffectTime);
             StopCoroutine(StopRotation());
             if (!isAlive)
             {
