@@ -147,7 +147,7 @@ public class CarCollisionScript : MonoBehaviour
                     // stays limited to one hit per Cooldown seconds.
                     _cooldownEndTimestamp = Time.time + this.Cooldown;
 
-                    if (_qualitySettingsManager.CurrentQuality == 0)
+                    if (_qualitySettingsManager.CurrentQuality == QualityOption.Low)
                     {
                         return;
                     }

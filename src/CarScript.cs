@@ -853,8 +853,8 @@ public class CarScript : Photon.PunBehaviour {
         }
         // The first 2.4 s are a death-effect window counted separately; the remaining timer
         // continues from timer - 2.4. ResetTimer setting the timer to 0 cuts both phases short.
-        _timeUntilRespawn = timer - 2.4f;
-		var effectTime = 2.4f;
+        _timeUntilRespawn = timer - Damageable.DestroyEffectTime;
+		var effectTime = Damageable.DestroyEffectTime;
 		while (effectTime > 0 && _timeUntilRespawn > 0) {
 			effectTime -= Time.deltaTime;
 			yield return null;
@@ -947,7 +947,7 @@ public class CarScript : Photon.PunBehaviour {
             respawnScreen.Setup(
                 processMessage: _localizationData.Get("Respawning"),
                 lastSecondMessage: _localizationData.Get("Getready"),
-                duration: 10f,
+                duration: ResetAfterDeathTime,
                 onComplete: () => {
                     _gui.Hide(respawnScreen.gameObject);
                     GameModePicker.instance.GameModeObject.OnPlayerRespawn();

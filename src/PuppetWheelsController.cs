@@ -25,9 +25,9 @@ public class PuppetWheelsController : MonoBehaviour
 			var wheel = _vehicleController.wheels[i];
 			// At quality 0 the wheel colliders are turned off and Update stays disabled, so the
 			// wheel meshes keep their pose.
-			wheel.wheelCollider.enabled = _qualitySettingsManager.CurrentQuality > 0;
+			wheel.wheelCollider.enabled = _qualitySettingsManager.CurrentQuality > QualityOption.Low;
 		}
-		enabled = _qualitySettingsManager.CurrentQuality > 0;
+		enabled = _qualitySettingsManager.CurrentQuality > QualityOption.Low;
 	}
 
 	private void Update()

@@ -136,7 +136,7 @@ namespace DesertWars
                         // A low-level local player whose health is at or below 0.25 is treated as
                         // dead, so the bot stops finishing them off.
                         if (_targetCar == null || _targetCar.damageable == null || !_targetCar.damageable.isAlive ||
-                            (_targetCar == CarScript.Player && _expModule.IsNoob && _targetCar.damageable.Health <= 0.25f))
+                            (_targetCar == CarScript.Player && _expModule.IsNoob && _targetCar.damageable.Health <= TargetSelector.LowPlayerHealth))
                         {
                             _fsm.ProcessEvent(FSMBot.FsmEvent.target_dead);
                             if (_targetCar != null)

@@ -50,12 +50,12 @@ namespace DesertWars
 					_badPositionDetectedCounter--;
 				}
 				_badPositionDetectedCounter = Mathf.Max(_badPositionDetectedCounter, 0);
-				if (_badPositionDetectedCounter > 2)
+				if (_badPositionDetectedCounter > _maxBadPositionCounter)
 				{
 					_badPositionDetectedCounter = 0;
 					Vector3 localEulerAngles = base.transform.localEulerAngles;
 					m_rigidbody.MoveRotation(Quaternion.Euler(0f, localEulerAngles.y, 0f));
-					m_rigidbody.MovePosition(m_rigidbody.position + Vector3.up * 1.6f + UnityEngine.Random.onUnitSphere);
+					m_rigidbody.MovePosition(m_rigidbody.position + Vector3.up * _respawnOffset + UnityEngine.Random.onUnitSphere);
 				}
 			}
 		}
