@@ -92,9 +92,9 @@ public class CarCollisionScript : MonoBehaviour
         {
             return;
         }
-        Vector3 speeds = collision.relativeVelocity;
+        Vector3 relativeVelocity = collision.relativeVelocity;
 
-        if (speeds.magnitude > MinRelativeSpeed)
+        if (relativeVelocity.magnitude > MinRelativeSpeed)
         {
             // Skips contacts whose normal is mostly vertical (floor or landing on a roof), so only
             // side and front hits count as rams.

@@ -40,7 +40,7 @@ public class ConnectAndJoinToGrabPoints : Photon.PunBehaviour
     /// </summary>
     public State PunState { get; private set; }
 
-    #region Stitches
+    #region Dependencies
 
     [Dependency]
     private DesertWarsConfig _config;

@@ -40,24 +40,24 @@ public class PickupDropOnDestroy : PunBehaviour
     {
         get
         {
-            var ret = new List<PickupItem>();
-            foreach (var pu in PickupItem.DisabledPickupItems)
+            var ownedItems = new List<PickupItem>();
+            foreach (var item in PickupItem.DisabledPickupItems)
             {
-                if (pu == null)
+                if (item == null)
                 {
                     continue;
                 }
 
-                var owner = pu.OwnerId;
+                var ownerId = item.OwnerId;
                 // Crates with no owner on the scoreboard are also included, so any unit that dies
                 // can drop them.
-                if (owner == null || UnitIdUtils.GetUnitId(_photonView.viewID) == owner.Value)
+                if (ownerId == null || UnitIdUtils.GetUnitId(_photonView.viewID) == ownerId.Value)
                 {
-                    ret.Add(pu);
+                    ownedItems.Add(item);
                 }
             }
 
-            return ret;
+            return ownedItems;
         }
     }
 

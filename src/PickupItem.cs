@@ -273,7 +273,7 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
     }
 
     [PunRPC]
-    public void PunPickup(int pickuperPhotonView, PhotonMessageInfo msgInfo)
+    public void PunPickup(int pickuperViewId, PhotonMessageInfo msgInfo)
     {
         if (msgInfo.sender.IsLocal)
         {
@@ -287,12 +287,12 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
             return;
         }
 
-        if (CarScript.Player != null && CarScript.Player.ViewId == pickuperPhotonView)
+        if (CarScript.Player != null && CarScript.Player.ViewId == pickuperViewId)
         {
             _battleResultsCollector.OnPickup();
         }
 
-        CarScript pickuper = CarScript.GetByViewId(pickuperPhotonView);
+        CarScript pickuper = CarScript.GetByViewId(pickuperViewId);
         if (pickuper != null)
         {
             pickuper.OnPickUp(_pickableType);
@@ -308,7 +308,7 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
                 {
                     ItemId = photonView.viewID,
                     PickupSpawnpointId = spawnPointId,
-                    PlayerPhotonViewId = pickuperPhotonView,
+                    PlayerPhotonViewId = pickuperViewId,
                     PickableType = _pickableType
                 }
             };
@@ -320,7 +320,7 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
         // fades it out because isPickedUp is set.
         if (_pickableType == PickableType.MULTIKILL)
         {
-            var src = CarScript.GetByViewId(pickuperPhotonView);
+            var src = CarScript.GetByViewId(pickuperViewId);
             if (src != null && src.Team == CarScript.PlayerTeam)
             {
                 SetMainLightColor(_blueGrad);
