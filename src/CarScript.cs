@@ -1239,7 +1239,7 @@ public class CarScript : Photon.PunBehaviour {
     /// <summary>
     /// Bots are matched by view id, players by the actor number of the view's owner.
     /// </summary>
-    public static CarScript GetByUnitId(int viewId) {
+    public static CarScript GetByUnitId(int unitId) {
         for (var i = 0; i < PlayersList.Count; i++) {
             var carScript = PlayersList[i];
             if (carScript == null) {
@@ -1247,10 +1247,10 @@ public class CarScript : Photon.PunBehaviour {
             }
 
             if (carScript.IsBot) {
-                if (carScript.ViewId == viewId) {
+                if (carScript.ViewId == unitId) {
                     return carScript;
                 }
-            } else if (carScript.photonView.OwnerActorNr == viewId) {
+            } else if (carScript.photonView.OwnerActorNr == unitId) {
                 return carScript;
             }
         }

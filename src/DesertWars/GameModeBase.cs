@@ -102,11 +102,11 @@
           /// Marks a cube spawn point free or taken. The id indexes _cubeSpawnPoints, so it must
           /// lie in 0..Length-1.
           /// </summary>
-          public void SetSpawnAvailability(int id, bool flag)
+          public void SetSpawnAvailability(int id, bool isAvailable)
           {
               if (_cubeSpawnPoints.Length <= id)
                   throw new Exception("ID is out of range (" + id + " out of " + _cubeSpawnPoints.Length + ")");
-              _spawnPointAvailability[_cubeSpawnPoints[id]] = flag;
+              _spawnPointAvailability[_cubeSpawnPoints[id]] = isAvailable;
           }
   
           /// <summary>
