@@ -17,7 +17,7 @@ public class QuestNotificationsManager : MonoBehaviour
 	[Dependency]
 	private TutorialModule _tutorialModule;
 	[Dependency]
-	private DesertWars.DesertWarsConfig _conifg;
+	private DesertWars.DesertWarsConfig _config;
 	[Dependency]
 	private Gui _gui;
 
@@ -46,7 +46,7 @@ public class QuestNotificationsManager : MonoBehaviour
     {
 		// Same tutorial gate as the manager, so notices raised during the early tutorial are never
 		// queued at all.
-		if (_tutorialModule.CurrentStep <= TutorialStep.receive_reward_done && !_conifg.DisableTutorial)
+		if (_tutorialModule.CurrentStep <= TutorialStep.receive_reward_done && !_config.DisableTutorial)
             return;
 
         _notificationsManager.AddNotification(new S.NotificationContainer {

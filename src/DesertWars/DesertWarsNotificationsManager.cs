@@ -20,7 +20,7 @@ namespace DesertWars
 		[Dependency]
 		private TutorialModule _tutorialModule;
 		[Dependency]
-		private DesertWarsConfig _conifg;
+		private DesertWarsConfig _config;
 
         [Dependency]
         private Dictionary<string, RevenueDef> _revenueDefDict;
@@ -98,7 +98,7 @@ namespace DesertWars
 
             // During the early tutorial steps no notice is shown. They stay queued until the
             // tutorial passes that step or is disabled.
-            if (_tutorialModule.CurrentStep <= TutorialStep.receive_reward_done && !_conifg.DisableTutorial)
+            if (_tutorialModule.CurrentStep <= TutorialStep.receive_reward_done && !_config.DisableTutorial)
                 return;
 
             Component topScreen = _gui.TopScreen;

@@ -51,7 +51,7 @@ namespace DesertWars
         /// Adds only the first ready item not yet flagged as a notification; every later unflagged
         /// item is flagged shown without a notification.
         /// </summary>
-        public static void CheckItemsForUnlock(ISharedLogicModule module, DesertWarsNotificationsManager _notificationsManager)
+        public static void CheckItemsForUnlock(ISharedLogicModule module, DesertWarsNotificationsManager notificationsManager)
         {
             // The exact type check means any module that is not exactly CarsModule is cast to
             // WeaponsModule, and that cast throws for other types.
@@ -72,7 +72,7 @@ namespace DesertWars
                 }
                 else
                 {
-                    _notificationsManager.AddNotification(NotificationType.ItemReadyToUnlock, items[i], 0);
+                    notificationsManager.AddNotification(NotificationType.ItemReadyToUnlock, items[i], 0);
                     shown = true;  
                 }
             }
