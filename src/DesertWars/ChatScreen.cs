@@ -38,7 +38,7 @@ namespace DesertWars
         /// <summary>
         /// Cached send callback so each send does not allocate a new delegate.
         /// </summary>
-        private static Action<bool> adx;
+        private static Action<bool> _onSendResult;
         void Start()
         {
             ContainerHolder.Container.BuildUp(this);
@@ -62,7 +62,7 @@ namespace DesertWars
         {
 			if (!string.IsNullOrEmpty(_inputField.text))
 			{
-				_chat.SendChatMessage(_inputField.text, adx ?? (adx = (bool s) =>
+				_chat.SendChatMessage(_inputField.text, _onSendResult ?? (_onSendResult = (bool s) =>
                 {
                     Debug.Log("Res for send is " + s);
                 }));
@@ -92,7 +92,7 @@ namespace DesertWars
 
             _chat.OnConnected += OnChangeConnection;
             _chat.OnDisconnected += OnChangeConnection;
-            _chat.OnReceiveMessage += OnRecieveMessage;
+            _chat.OnReceiveMessage += OnReceiveMessage;
 
             Connect();
             _firstTimeInited = true;
@@ -119,16 +119,16 @@ namespace DesertWars
             _chat.Connect(_config.ChatChannelName, _requestQueue.PlayerId);
         }
 
-        void OnRecieveMessage(string from, string msg)
+        void OnReceiveMessage(string from, string msg)
         {
             string processedMsg = string.Format(" {0} {1}: {2}", Environment.NewLine, from, msg);
             // Once the log reaches 32767 characters, the combined text is shortened by the new
             // message's length to bound its size.
-            var _potentialLength = processedMsg.Length + _messagesText.text.Length;
-            var _res = _messagesText.text + processedMsg;
-            if (_potentialLength >= _maxLength) _res = _res.Substring(processedMsg.Length);
+            var potentialLength = processedMsg.Length + _messagesText.text.Length;
+            var log = _messagesText.text + processedMsg;
+            if (potentialLength >= _maxLength) log = log.Substring(processedMsg.Length);
 
-            _messagesText.text = _res;
+            _messagesText.text = log;
 
 
             // Auto-scrolls only when the user is not touching, so reading older messages is not
@@ -147,7 +147,7 @@ namespace DesertWars
             _chat.OnInit -= LateInit;
             _chat.OnConnected -= OnChangeConnection;
             _chat.OnDisconnected -= OnChangeConnection;
-            _chat.OnReceiveMessage -= OnRecieveMessage;
+            _chat.OnReceiveMessage -= OnReceiveMessage;
             _chat.Disconnect();
         }
     }
