@@ -72,7 +72,7 @@ public class GarageCameraController : MonoBehaviour
     [SerializeField]
     private Vector3 previewCameraRotation;
 
-    private Transform tmpweaponSlot;
+    private Transform lastWeaponSlot;
 
     private void Awake()
     {
@@ -114,7 +114,7 @@ public class GarageCameraController : MonoBehaviour
 
         // Kept for the "Add weapon camera position" menu, which needs a weapon slot to have been
         // selected first.
-        tmpweaponSlot = weaponSlot;
+        lastWeaponSlot = weaponSlot;
 
         Vector3 finalPos = slotRelativePos + weaponCameraOffset;
         StartCoroutine(SetCameraTransform(finalPos, weaponCameraRotation));
@@ -135,7 +135,7 @@ public class GarageCameraController : MonoBehaviour
     {
         // The inverse of SetWeaponSelectionCam: it stores the offset that would put the camera
         // where it is now.
-        weaponCameraOffset = _camera.transform.localPosition - transform.InverseTransformPoint(tmpweaponSlot.position);
+        weaponCameraOffset = _camera.transform.localPosition - transform.InverseTransformPoint(lastWeaponSlot.position);
     }
 
     private IEnumerator SetCameraTransform(Vector3 pos, Vector3 rot)

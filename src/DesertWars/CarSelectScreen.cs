@@ -528,13 +528,13 @@ namespace DesertWars
                 item.gameObject.layer = layer;
             }
 
-            var c = car.GetComponentInChildren<F3DFXController>();
+            var fxController = car.GetComponentInChildren<F3DFXController>();
             var weaponDefId = _carsModule.GetMainWeaponIdbyCarId(carId);
             var weapon = _definitions.WeaponDefDict[weaponDefId];
-            c.WeaponDef = weapon;
+            fxController.WeaponDef = weapon;
             // Layers are set a second time for the effect controller's children, after the weapon
             // is assigned.
-            transforms = c.GetComponentsInChildren<Transform>(true);
+            transforms = fxController.GetComponentsInChildren<Transform>(true);
 
             foreach (var item in transforms)
             {

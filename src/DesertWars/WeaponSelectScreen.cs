@@ -197,10 +197,10 @@ namespace DesertWars
 				else
 				{
 					//scroll to screen
-					var indexOfSelectedCar = _items.IndexOf(target.GetComponent<ItemView>());
+					var selectedIndex = _items.IndexOf(target.GetComponent<ItemView>());
 					float screenCenter = _scrollRectTransform.rect.width / 2;
-					float gridPosition = _grid.cellSize.x * indexOfSelectedCar
-						+ _grid.spacing.x * indexOfSelectedCar
+					float gridPosition = _grid.cellSize.x * selectedIndex
+						+ _grid.spacing.x * selectedIndex
 						- screenCenter;
 
 					gridRect.anchoredPosition = new Vector2(-gridPosition, 0);
