@@ -54,7 +54,7 @@ public class QuestPopup : MonoBehaviour
     [SerializeField] private Color _inProgressColor;
 
     private Sequence _seq;
-    private float _time = 0.5f;
+    private float _fadeDuration = 0.5f;
 
     private void Awake()
     {
@@ -100,7 +100,7 @@ public class QuestPopup : MonoBehaviour
             _frames[i].color = questState.Completed < def.Amount ? _inProgressColor : _completeColor;
         }
 
-        _seq.Append(DOTween.To(() => _canvasGroup.alpha, x => _canvasGroup.alpha = x, 1f, _time));
+        _seq.Append(DOTween.To(() => _canvasGroup.alpha, x => _canvasGroup.alpha = x, 1f, _fadeDuration));
         _seq.Play();
         // Each Show starts a new Hide coroutine; an earlier one is stopped so it cannot fade this
         // notice out early.
@@ -116,7 +116,7 @@ public class QuestPopup : MonoBehaviour
         _seq = DOTween.Sequence();
         // The popup closes only after the fade-out completes. Killing this sequence first also
         // cancels that close.
-        _seq.Append(DOTween.To(() => _canvasGroup.alpha, x => _canvasGroup.alpha = x, 0f, _time).OnComplete(() =>
+        _seq.Append(DOTween.To(() => _canvasGroup.alpha, x => _canvasGroup.alpha = x, 0f, _fadeDuration).OnComplete(() =>
         {
             _gui.Close(gameObject);
         }));

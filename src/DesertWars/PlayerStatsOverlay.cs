@@ -78,7 +78,7 @@ namespace DesertWars
         [SerializeField] private Button _settingsButton;
         
         private float _maxCoolness = 0;
-        private Action<string> _calculaceCoolness;
+        private Action<string> _calculateCoolness;
         
         
         [Header("Exp")] 
@@ -121,8 +121,8 @@ namespace DesertWars
 
             _experienceModule.OnLevelUp.Subscribe(LevelUp);
 
-            _calculaceCoolness = carId => CalculateCarCoolness();
-            _carsModule.OnCarChanged.Subscribe(_calculaceCoolness);
+            _calculateCoolness = carId => CalculateCarCoolness();
+            _carsModule.OnCarChanged.Subscribe(_calculateCoolness);
 
             _gui.OnChangeScreen += ShowBackButton;
             // Finished upgrades replay their experience gain instead of snapping the bar to the
@@ -230,7 +230,7 @@ namespace DesertWars
             }
            
             if(_carsModule != null)
-                _carsModule.OnCarChanged.Unsubscribe(_calculaceCoolness);
+                _carsModule.OnCarChanged.Unsubscribe(_calculateCoolness);
 
             if (_gui != null)
             {
@@ -425,9 +425,9 @@ namespace DesertWars
             _lastExpSld.fillAmount = startExpRel;
             _earnedExpSld.fillAmount = startExpRel;
             
-            Sequence seq11 = DOTween.Sequence();
+            Sequence sequence = DOTween.Sequence();
             
-            seq11.Append(DOTween.To(
+            sequence.Append(DOTween.To(
                 () => _earnedExpSld.fillAmount,
                 x => _earnedExpSld.fillAmount = x,
                 currentExpRel,
@@ -435,7 +435,7 @@ namespace DesertWars
             
             // Insert at time 0 runs the counter in parallel with the bar fill. Both wait 2 seconds
             // and then animate for 1 second.
-            seq11.Insert(0, DOTween.To(
+            sequence.Insert(0, DOTween.To(
                 () => expAmount,
                 x => expAmount = x,
                 _experienceModule.Exp,
@@ -446,7 +446,7 @@ namespace DesertWars
                 _lastExpSld.fillAmount = currentExpRel;
             }));
             
-            seq11.Play();
+            sequence.Play();
         }
       
         private void UpdateMoney()

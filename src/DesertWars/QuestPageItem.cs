@@ -124,8 +124,8 @@ namespace DesertWars
         {
             TimeSpan cooldownDef = new TimeSpan(0, 0, 0, QuestDef.CooldownTime);
 
-            TimeSpan cooldownRemains = new TimeSpan(_sharedTime.Now.Ticks - QuestState.Timestamp);
-            return cooldownDef - cooldownRemains;
+            TimeSpan elapsed = new TimeSpan(_sharedTime.Now.Ticks - QuestState.Timestamp);
+            return cooldownDef - elapsed;
         }
 
         /// <summary>

@@ -220,18 +220,18 @@ namespace DesertWars
                     break;
                 case "tokens":
                     _rewards[1].SetActive(true);
-                    BaseItem itemWeaponDef = null;
+                    BaseItem itemDef = null;
 
                     // A token id is looked up as a car first. An id found in neither dictionary
                     // throws.
                     if (_definitions.Defs.CarDefDict.ContainsKey(rewardDef.ItemId)) 
-                        itemWeaponDef = _definitions.Defs.CarDefDict[rewardDef.ItemId];
+                        itemDef = _definitions.Defs.CarDefDict[rewardDef.ItemId];
                     else 
-                        itemWeaponDef = _definitions.Defs.WeaponDefDict[rewardDef.ItemId];
+                        itemDef = _definitions.Defs.WeaponDefDict[rewardDef.ItemId];
 
-                    _itemIcon.sprite = _spritesDatabase.GetSprite(itemWeaponDef.Icon);
+                    _itemIcon.sprite = _spritesDatabase.GetSprite(itemDef.Icon);
 
-                    _itemRarity.color = _rarity.GetRarity(itemWeaponDef.Rarity).ColorWithAlpha;
+                    _itemRarity.color = _rarity.GetRarity(itemDef.Rarity).ColorWithAlpha;
                     _stringBuilder.ConcatFormat("x{0}", rewardDef.Amount);
                     _itemCount.SetText(_stringBuilder);
                     break;
