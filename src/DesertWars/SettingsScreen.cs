@@ -364,9 +364,9 @@ namespace DesertWars
 			_androidNotifications.SendNotification(1, "Title", "Description", 7000L);
 		}
 
-		public void SetButtons(bool en)
+		public void SetButtons(bool isOn)
 		{
-			if (en)
+			if (isOn)
 			{
 				// Input mode is stored as an int: 0 for buttons, 1 for joystick. A toggle turning
 				// off writes nothing.
@@ -375,9 +375,9 @@ namespace DesertWars
 			}
 		}
 
-		public void SetJoystick(bool en)
+		public void SetJoystick(bool isOn)
 		{
-			if (en)
+			if (isOn)
 			{
 				PlayerPrefs.SetInt(InputKey, 1);
 				PlayerPrefs.Save();
