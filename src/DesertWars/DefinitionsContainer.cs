@@ -77,23 +77,20 @@ namespace DesertWars
 				hashSet3.UnionWith(loc.zh_CN);
 				hashSet3.UnionWith(loc.zh_TW);
 			}
-			var array1 = hashSet1.ToArray();
-			var str1   = new string(array1);
+			var str1   = new string(hashSet1.ToArray());
 			Debug.Log(hashSet1.Count.ToString() + " chars");
 			Debug.Log(str1);
 			// Each file is written under the Assets folder and overwrites any earlier output.
 			var path1 = Application.dataPath + "/chars.txt";
 			Debug.Log(path1);
 			File.WriteAllText(path1, str1);
-			var array2 = hashSet2.ToArray();
-			var str2   = new string(array2);
+			var str2   = new string(hashSet2.ToArray());
 			Debug.Log(hashSet2.Count.ToString() + " jp kr chars");
 			Debug.Log(str2);
 			var path2 = Application.dataPath + "/jp_kr_chars.txt";
 			Debug.Log(path2);
 			File.WriteAllText(path2, str2);
-			var array3 = hashSet3.ToArray();
-			var str3   = new string(array3);
+			var str3   = new string(hashSet3.ToArray());
 			Debug.Log(hashSet3.Count.ToString() + " cn chars");
 			Debug.Log(str3);
 			var path3 = Application.dataPath + "/cn_chars.txt";
