@@ -43,59 +43,59 @@ namespace DesertWars
 		[ContextMenu("Get all chars")]
 		public void GetAllChars()
 		{
-			// Set 1 holds the cased locales in both upper and lower case. Set 2 holds Japanese and
-			// Korean, and set 3 holds Chinese. HashSet drops duplicates, so the output order is
-			// unspecified.
-			HashSet<char>         hashSet1         = new HashSet<char>();
-			HashSet<char>         hashSet2         = new HashSet<char>();
-			HashSet<char>         hashSet3         = new HashSet<char>();
+			// casedChars holds the cased locales in both upper and lower case, jpKrChars holds
+			// Japanese and Korean, and cnChars holds Chinese. HashSet drops duplicates, so the output
+			// order is unspecified.
+			HashSet<char>         casedChars       = new HashSet<char>();
+			HashSet<char>         jpKrChars        = new HashSet<char>();
+			HashSet<char>         cnChars          = new HashSet<char>();
 			// The first 13 localization entries are skipped. Every locale field listed below must
 			// be non-null, or ToLower, ToUpper or UnionWith throws.
 			for (int i = 13; i < _localizationDefContainer.LocalizationDef.Count; i++)
 			{
 				var loc = _localizationDefContainer.LocalizationDef[i];
-				hashSet1.UnionWith(loc.ru_RU.ToLower());
-				hashSet1.UnionWith(loc.ru_RU.ToUpper());
-				hashSet1.UnionWith(loc.en_US.ToLower());
-				hashSet1.UnionWith(loc.en_US.ToUpper());
-				hashSet1.UnionWith(loc.fr_FR.ToLower());
-				hashSet1.UnionWith(loc.fr_FR.ToUpper());
-				hashSet1.UnionWith(loc.it_IT.ToLower());
-				hashSet1.UnionWith(loc.it_IT.ToUpper());
-				hashSet1.UnionWith(loc.de_DE.ToLower());
-				hashSet1.UnionWith(loc.de_DE.ToUpper());
-				hashSet1.UnionWith(loc.es_ES.ToLower());
-				hashSet1.UnionWith(loc.es_ES.ToUpper());
-				hashSet1.UnionWith(loc.es_MX.ToLower());
-				hashSet1.UnionWith(loc.es_MX.ToUpper());
-				hashSet1.UnionWith(loc.pt_BR.ToLower());
-				hashSet1.UnionWith(loc.pt_BR.ToUpper());
-				hashSet1.UnionWith(loc.pt_PT.ToLower());
-				hashSet1.UnionWith(loc.pt_PT.ToUpper());
-				hashSet2.UnionWith(loc.ja_JP);
-				hashSet2.UnionWith(loc.ko_KR);
-				hashSet3.UnionWith(loc.zh_CN);
-				hashSet3.UnionWith(loc.zh_TW);
+				casedChars.UnionWith(loc.ru_RU.ToLower());
+				casedChars.UnionWith(loc.ru_RU.ToUpper());
+				casedChars.UnionWith(loc.en_US.ToLower());
+				casedChars.UnionWith(loc.en_US.ToUpper());
+				casedChars.UnionWith(loc.fr_FR.ToLower());
+				casedChars.UnionWith(loc.fr_FR.ToUpper());
+				casedChars.UnionWith(loc.it_IT.ToLower());
+				casedChars.UnionWith(loc.it_IT.ToUpper());
+				casedChars.UnionWith(loc.de_DE.ToLower());
+				casedChars.UnionWith(loc.de_DE.ToUpper());
+				casedChars.UnionWith(loc.es_ES.ToLower());
+				casedChars.UnionWith(loc.es_ES.ToUpper());
+				casedChars.UnionWith(loc.es_MX.ToLower());
+				casedChars.UnionWith(loc.es_MX.ToUpper());
+				casedChars.UnionWith(loc.pt_BR.ToLower());
+				casedChars.UnionWith(loc.pt_BR.ToUpper());
+				casedChars.UnionWith(loc.pt_PT.ToLower());
+				casedChars.UnionWith(loc.pt_PT.ToUpper());
+				jpKrChars.UnionWith(loc.ja_JP);
+				jpKrChars.UnionWith(loc.ko_KR);
+				cnChars.UnionWith(loc.zh_CN);
+				cnChars.UnionWith(loc.zh_TW);
 			}
-			var str1   = new string(hashSet1.ToArray());
-			Debug.Log(hashSet1.Count.ToString() + " chars");
-			Debug.Log(str1);
+			var casedText = new string(casedChars.ToArray());
+			Debug.Log(casedChars.Count.ToString() + " chars");
+			Debug.Log(casedText);
 			// Each file is written under the Assets folder and overwrites any earlier output.
-			var path1 = Application.dataPath + "/chars.txt";
-			Debug.Log(path1);
-			File.WriteAllText(path1, str1);
-			var str2   = new string(hashSet2.ToArray());
-			Debug.Log(hashSet2.Count.ToString() + " jp kr chars");
-			Debug.Log(str2);
-			var path2 = Application.dataPath + "/jp_kr_chars.txt";
-			Debug.Log(path2);
-			File.WriteAllText(path2, str2);
-			var str3   = new string(hashSet3.ToArray());
-			Debug.Log(hashSet3.Count.ToString() + " cn chars");
-			Debug.Log(str3);
-			var path3 = Application.dataPath + "/cn_chars.txt";
-			Debug.Log(path3);
-			File.WriteAllText(path3, str3);
+			var casedPath = Application.dataPath + "/chars.txt";
+			Debug.Log(casedPath);
+			File.WriteAllText(casedPath, casedText);
+			var jpKrText = new string(jpKrChars.ToArray());
+			Debug.Log(jpKrChars.Count.ToString() + " jp kr chars");
+			Debug.Log(jpKrText);
+			var jpKrPath = Application.dataPath + "/jp_kr_chars.txt";
+			Debug.Log(jpKrPath);
+			File.WriteAllText(jpKrPath, jpKrText);
+			var cnText = new string(cnChars.ToArray());
+			Debug.Log(cnChars.Count.ToString() + " cn chars");
+			Debug.Log(cnText);
+			var cnPath = Application.dataPath + "/cn_chars.txt";
+			Debug.Log(cnPath);
+			File.WriteAllText(cnPath, cnText);
 		}
 	}
 }
