@@ -549,7 +549,7 @@ namespace DesertWars
             if (priceInHand >= unlock.TokenPrice)
             {
                 SharedLogicCommand.CarsModule.UnlockCar(_selectedItemView.ItemId);
-                PlayerPrefsExtended.SetBool("ITEM_UNLOCK_SHOWN_" + _selectedItemView.ItemId, true);
+                PlayerPrefsExtended.SetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + _selectedItemView.ItemId, true);
                 Equip();
             }
             else
@@ -568,7 +568,7 @@ namespace DesertWars
                 if (priceInHand >= upgrade.TokenPrice)
                 {
                     SharedLogicCommand.CarsModule.UnlockCar(_selectedItemView.ItemId);
-                    PlayerPrefsExtended.SetBool("ITEM_UNLOCK_SHOWN_" + _selectedItemView.ItemId, true);
+                    PlayerPrefsExtended.SetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + _selectedItemView.ItemId, true);
                     Equip();
                 }
                 else

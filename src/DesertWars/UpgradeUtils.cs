@@ -61,14 +61,14 @@ namespace DesertWars
 
             for (int i = 0; i < items.Length; i++)
             {
-                if (PlayerPrefsExtended.GetBool("ITEM_UNLOCK_SHOWN_" + items[i]))
+                if (PlayerPrefsExtended.GetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + items[i]))
                     continue;
 
                 if (shown)
                 {
                     // The item that got the notification is not flagged here, so it can be
                     // notified again on a later call.
-                    PlayerPrefsExtended.SetBool("ITEM_UNLOCK_SHOWN_" + items[i], true);
+                    PlayerPrefsExtended.SetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + items[i], true);
                 }
                 else
                 {

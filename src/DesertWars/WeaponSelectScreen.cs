@@ -240,7 +240,7 @@ namespace DesertWars
 			if (_moneyModule.Tokens(_selectedItemView.ItemId) >= def.TokenPrice)
 			{
 				SharedLogicCommand.WeaponsModule.UnlockWeapon(_selectedItemView.ItemId);
-				PlayerPrefsExtended.SetBool("ITEM_UNLOCK_SHOWN_" + _selectedItemView.ItemId, true);
+				PlayerPrefsExtended.SetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + _selectedItemView.ItemId, true);
 				Equip();
 			}
 			else
