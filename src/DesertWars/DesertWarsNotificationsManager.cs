@@ -109,7 +109,7 @@ namespace DesertWars
             {
                 Scene currentScene = SceneManager.GetActiveScene();
 
-                if (currentScene.name != "Main")
+                if (currentScene.name != SceneNames.Menu)
                     return;
 
                 if (_gui.AnyVisibleDialog)

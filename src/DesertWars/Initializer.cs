@@ -49,7 +49,7 @@ namespace DesertWars
 		{
 			ContainerHolder.Container.Resolve<QuestNotificationsManager>();
 			_taskQueue = new TaskQueue();
-			if (SceneManager.GetActiveScene().name == "Main")
+			if (SceneManager.GetActiveScene().name == SceneNames.Menu)
 			{
 				LoadMenuCarsAndStuff();
 				_taskQueue.AddTask(new TaskShowScreen<MainMenuScreen>());

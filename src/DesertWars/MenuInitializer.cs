@@ -38,7 +38,7 @@ namespace DesertWars
             
             // Already in the menu scene, so there is nothing to unload or load.
             Scene scene = SceneManager.GetActiveScene();
-            if (scene.name == "Main")
+            if (scene.name == SceneNames.Menu)
                 return;
             
             _isSwitching = true;
