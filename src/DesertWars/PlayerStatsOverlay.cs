@@ -196,9 +196,8 @@ namespace DesertWars
             StringCache.builder.ConcatFormat("/{0}", (int) _desertWarsLeaderboardModule.GetMaxHonorPointForLeague(_desertWarsLeaderboardModule.League));
             _ratingTxt.SetText(StringCache.builder);
             
-            // Both operands are divided without a cast, so if they are integers the fraction is
-            // truncated to 0 or 1 before it reaches the fill. A maximum of zero gives infinity or
-            // NaN for floats, and throws for integers.
+            // The maximum is a float, so the fraction is not truncated. A maximum of zero gives
+            // infinity or NaN.
             float amount = _desertWarsLeaderboardModule.HonorPoints / _desertWarsLeaderboardModule.GetMaxHonorPointForLeague(_desertWarsLeaderboardModule.League);
             
             _earnedRatingSld.fillAmount = amount;
