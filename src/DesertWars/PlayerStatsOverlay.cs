@@ -302,7 +302,7 @@ namespace DesertWars
             float currentCarCoolness = carDef.HitPoints + weapon.Damage;
             
             float maxCarHitPoints = 0;
-            // The two maxima are taken separately over all defs, so the top no longer has to be a
+            // The two maxima are taken separately over all defs, so the top need not be a
             // single real car and weapon combination.
             for (int i = 0; i < _defs.Defs.CarUpgradeDefs.Count; i++)
             {
