@@ -528,13 +528,13 @@ namespace DesertWars
                 item.gameObject.layer = layer;
             }
 
-            var c = car.GetComponentInChildren<F3DFXController>();
+            var fxController = car.GetComponentInChildren<F3DFXController>();
             var weaponDefId = _carsModule.GetMainWeaponIdbyCarId(carId);
             var weapon = _definitions.WeaponDefDict[weaponDefId];
-            c.WeaponDef = weapon;
+            fxController.WeaponDef = weapon;
             // Layers are set a second time for the effect controller's children, after the weapon
             // is assigned.
-            transforms = c.GetComponentsInChildren<Transform>(true);
+            transforms = fxController.GetComponentsInChildren<Transform>(true);
 
             foreach (var item in transforms)
             {
@@ -549,7 +549,7 @@ namespace DesertWars
             if (priceInHand >= unlock.TokenPrice)
             {
                 SharedLogicCommand.CarsModule.UnlockCar(_selectedItemView.ItemId);
-                PlayerPrefsExtended.SetBool("ITEM_UNLOCK_SHOWN_" + _selectedItemView.ItemId, true);
+                PlayerPrefsExtended.SetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + _selectedItemView.ItemId, true);
                 Equip();
             }
             else
@@ -568,7 +568,7 @@ namespace DesertWars
                 if (priceInHand >= upgrade.TokenPrice)
                 {
                     SharedLogicCommand.CarsModule.UnlockCar(_selectedItemView.ItemId);
-                    PlayerPrefsExtended.SetBool("ITEM_UNLOCK_SHOWN_" + _selectedItemView.ItemId, true);
+                    PlayerPrefsExtended.SetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + _selectedItemView.ItemId, true);
                     Equip();
                 }
                 else

@@ -78,7 +78,7 @@ namespace DesertWars
         [SerializeField] private Button _settingsButton;
         
         private float _maxCoolness = 0;
-        private Action<string> _calculaceCoolness;
+        private Action<string> _calculateCoolness;
         
         
         [Header("Exp")] 
@@ -121,8 +121,8 @@ namespace DesertWars
 
             _experienceModule.OnLevelUp.Subscribe(LevelUp);
 
-            _calculaceCoolness = carId => CalculateCarCoolness();
-            _carsModule.OnCarChanged.Subscribe(_calculaceCoolness);
+            _calculateCoolness = carId => CalculateCarCoolness();
+            _carsModule.OnCarChanged.Subscribe(_calculateCoolness);
 
             _gui.OnChangeScreen += ShowBackButton;
             // Finished upgrades replay their experience gain instead of snapping the bar to the
@@ -196,9 +196,8 @@ namespace DesertWars
             StringCache.builder.ConcatFormat("/{0}", (int) _desertWarsLeaderboardModule.GetMaxHonorPointForLeague(_desertWarsLeaderboardModule.League));
             _ratingTxt.SetText(StringCache.builder);
             
-            // Both operands are divided without a cast, so if they are integers the fraction is
-            // truncated to 0 or 1 before it reaches the fill. A maximum of zero gives infinity or
-            // NaN for floats, and throws for integers.
+            // The maximum is a float, so the fraction is not truncated. A maximum of zero gives
+            // infinity or NaN.
             float amount = _desertWarsLeaderboardModule.HonorPoints / _desertWarsLeaderboardModule.GetMaxHonorPointForLeague(_desertWarsLeaderboardModule.League);
             
             _earnedRatingSld.fillAmount = amount;
@@ -230,7 +229,7 @@ namespace DesertWars
             }
            
             if(_carsModule != null)
-                _carsModule.OnCarChanged.Unsubscribe(_calculaceCoolness);
+                _carsModule.OnCarChanged.Unsubscribe(_calculateCoolness);
 
             if (_gui != null)
             {
@@ -303,7 +302,7 @@ namespace DesertWars
             float currentCarCoolness = carDef.HitPoints + weapon.Damage;
             
             float maxCarHitPoints = 0;
-            // The two maxima are taken separately over all defs, so the top no longer has to be a
+            // The two maxima are taken separately over all defs, so the top need not be a
             // single real car and weapon combination.
             for (int i = 0; i < _defs.Defs.CarUpgradeDefs.Count; i++)
             {
@@ -425,9 +424,9 @@ namespace DesertWars
             _lastExpSld.fillAmount = startExpRel;
             _earnedExpSld.fillAmount = startExpRel;
             
-            Sequence seq11 = DOTween.Sequence();
+            Sequence sequence = DOTween.Sequence();
             
-            seq11.Append(DOTween.To(
+            sequence.Append(DOTween.To(
                 () => _earnedExpSld.fillAmount,
                 x => _earnedExpSld.fillAmount = x,
                 currentExpRel,
@@ -435,7 +434,7 @@ namespace DesertWars
             
             // Insert at time 0 runs the counter in parallel with the bar fill. Both wait 2 seconds
             // and then animate for 1 second.
-            seq11.Insert(0, DOTween.To(
+            sequence.Insert(0, DOTween.To(
                 () => expAmount,
                 x => expAmount = x,
                 _experienceModule.Exp,
@@ -446,7 +445,7 @@ namespace DesertWars
                 _lastExpSld.fillAmount = currentExpRel;
             }));
             
-            seq11.Play();
+            sequence.Play();
         }
       
         private void UpdateMoney()

@@ -51,7 +51,7 @@ namespace DesertWars
         /// Adds only the first ready item not yet flagged as a notification; every later unflagged
         /// item is flagged shown without a notification.
         /// </summary>
-        public static void CheckItemsForUnlock(ISharedLogicModule module, DesertWarsNotificationsManager _notificationsManager)
+        public static void CheckItemsForUnlock(ISharedLogicModule module, DesertWarsNotificationsManager notificationsManager)
         {
             // The exact type check means any module that is not exactly CarsModule is cast to
             // WeaponsModule, and that cast throws for other types.
@@ -61,18 +61,18 @@ namespace DesertWars
 
             for (int i = 0; i < items.Length; i++)
             {
-                if (PlayerPrefsExtended.GetBool("ITEM_UNLOCK_SHOWN_" + items[i]))
+                if (PlayerPrefsExtended.GetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + items[i]))
                     continue;
 
                 if (shown)
                 {
                     // The item that got the notification is not flagged here, so it can be
                     // notified again on a later call.
-                    PlayerPrefsExtended.SetBool("ITEM_UNLOCK_SHOWN_" + items[i], true);
+                    PlayerPrefsExtended.SetBool(PlayerPrefsExtended.ITEM_UNLOCK_SHOWN + items[i], true);
                 }
                 else
                 {
-                    _notificationsManager.AddNotification(NotificationType.ItemReadyToUnlock, items[i], 0);
+                    notificationsManager.AddNotification(NotificationType.ItemReadyToUnlock, items[i], 0);
                     shown = true;  
                 }
             }
