@@ -57,8 +57,8 @@ namespace DesertWars
 
             // Singular day word only for exactly 1. For example, 1 gives "day_nominativ" and 7
             // gives "day_plural".
-            string currency = _def.Duration != 1 ? _loc.Get("day_plural") : _loc.Get("day_nominativ");
-            Name.text = string.Format("{0} {1} <br><size=28><color=#FCCA4AFF>PREMIUM</color></size>", _def.Duration, currency);
+            string dayWord = _def.Duration != 1 ? _loc.Get("day_plural") : _loc.Get("day_nominativ");
+            Name.text = string.Format("{0} {1} <br><size=28><color=#FCCA4AFF>PREMIUM</color></size>", _def.Duration, dayWord);
             Icon.sprite = _spritesDatabase.GetSprite(_def.Icon);
             // Resets to the default border each time, so a card that is no longer subscribed loses
             // the highlight.
