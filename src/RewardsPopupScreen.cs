@@ -464,13 +464,13 @@ public class RewardsPopupScreen : MonoBehaviour, IPointerClickHandler
         Close();
         if (_definitions.CarDefDict.ContainsKey(def.ItemId))
         {
-            CarSelectScreen g = _gui.Show<SetupCarScreen>(GuiScreenType.Window).DoChangeCar();
-            g.OnSelect(def.ItemId, true);
+            CarSelectScreen carSelectScreen = _gui.Show<SetupCarScreen>(GuiScreenType.Window).DoChangeCar();
+            carSelectScreen.OnSelect(def.ItemId, true);
         }
         else if (_definitions.WeaponDefDict.ContainsKey(def.ItemId))
 	    {
-		    WeaponSelectScreen gs = _gui.Show<SetupCarScreen>(GuiScreenType.Window).DoChangeMainGun();
-		    gs.OnSelect(def.ItemId, true);
+		    WeaponSelectScreen weaponSelectScreen = _gui.Show<SetupCarScreen>(GuiScreenType.Window).DoChangeMainGun();
+		    weaponSelectScreen.OnSelect(def.ItemId, true);
 	    }
     }
 
