@@ -178,25 +178,25 @@ namespace DesertWars
                 // Otherwise a crate is still opening. The offer is to finish it for hard currency
                 // at the current reduction price.
                 _stringBuilder.ConcatFormat("{0} {1} <sprite name=money_hard>", _localizationData.Get("open_now"), _chestSlotsModule.GetPriceForReducingByMoney(slotId, _sharedTime.Now, _purchaser.IsAnySubscriptionActive()));
-                 var messageBoxDef2 = new GenericMessageBoxDef();
-                 messageBoxDef2.Description = _localizationData.Get("NoFreeSlots");
-                 messageBoxDef2.Icon = "message_box_assert";
+                 var openNowMessageBoxDef = new GenericMessageBoxDef();
+                 openNowMessageBoxDef.Description = _localizationData.Get("NoFreeSlots");
+                 openNowMessageBoxDef.Icon = "message_box_assert";
                     
                     
-                 messageBoxDef2.ButtonALabel = _stringBuilder.ToString();
-                 messageBoxDef2.ButtonAAction = () =>
+                 openNowMessageBoxDef.ButtonALabel = _stringBuilder.ToString();
+                 openNowMessageBoxDef.ButtonAAction = () =>
                  {
                      InstantOpenChest(slotId);
                  };
                  
                     
-                 messageBoxDef2.ButtonBLabel = _localizationData.Get("Play");
-                 messageBoxDef2.ButtonBAction = DoPlay;
+                 openNowMessageBoxDef.ButtonBLabel = _localizationData.Get("Play");
+                 openNowMessageBoxDef.ButtonBAction = DoPlay;
                     
                     
                     
-                 messageBoxDef2.TapAnywhereAction = (() => {});
-                 GenericMessageBoxScreen.Show(messageBoxDef2);
+                 openNowMessageBoxDef.TapAnywhereAction = (() => {});
+                 GenericMessageBoxScreen.Show(openNowMessageBoxDef);
                  return;
             }
 
