@@ -159,8 +159,7 @@ public class TokenShopItem : MonoBehaviour
             _upgradable.SetActive(_slider.value >= 1f);
         }
 
-        Sprite iconSprite = _spritesDatabase.GetSprite(itemIcon);
-        _itemIcon.sprite = iconSprite;
+        _itemIcon.sprite = _spritesDatabase.GetSprite(itemIcon);
 
         Color glowColor = rarityDef.Color;
         // The rarity label uses 75% of the rarity colour at full opacity. The glow uses the full
