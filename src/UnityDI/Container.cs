@@ -24,7 +24,7 @@ namespace UnityDI
 			Register<T>(null, () => Object.FindObjectOfType<T>());
 		}
 
-		/// <summary>The component on the object with that tag; by type, and by the name (the tag when none is given).</summary>
+		/// <summary>The component on the object with that tag; by the name when one is given, else by type and by the tag.</summary>
 		public void RegisterUnityTag<T>(string tag, string name = null) where T : Component
 		{
 			Func<T> find = () =>

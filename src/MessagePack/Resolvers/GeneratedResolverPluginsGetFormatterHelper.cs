@@ -359,7 +359,7 @@ namespace MessagePack.Resolvers
                 case 25: return new MessagePack.Formatters.ListFormatter<LordaraLib.SharedLogicBase.Command>();
                 case 26: return new MessagePack.Formatters.DictionaryFormatter<string, byte[]>();
                 case 27: return new MessagePack.Formatters.ListFormatter<DesertWars.PushNotificationData>();
-                // Indices 28 to 37 are enum types, each with its own enum formatter.
+                // Indices 28 to 36 are enum types, each with its own enum formatter.
                 case 28: return new MessagePack.Formatters.LordaraLib.SharedLogic.Modules.NotificationTypeFormatter();
                 // TutorialStep is declared in the global namespace, which is why its key is
                 // written as global::TutorialStep.
