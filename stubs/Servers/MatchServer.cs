@@ -45,7 +45,7 @@ namespace Servers
 		private bool _botsReceived;
 		private CarState[] _bots;
 		private bool _playersSeen;
-		private int _fragLimit;
+		private int _targetScore;
 		private int _warmupSeconds;
 		private int _matchSeconds;
 		private bool _countdown;
@@ -66,7 +66,7 @@ namespace Servers
 
 		public override void OnCreateGame()
 		{
-			_fragLimit = Property("TargetScore");
+			_targetScore = Property("TargetScore");
 			_warmupSeconds = Property("SkirmishDuration");
 			_matchSeconds = Property("MatchDuration");
 		}
@@ -84,7 +84,7 @@ namespace Servers
 			Send(new DesertWarsServerMessage { InitPlayer = new InitPlayer() });
 			Send(_grabPoints ? new DesertWarsServerMessage { GrabPointsInitialize = new GrabPointsInitialize() } : new DesertWarsServerMessage
 			{
-				TeamDeathmatchInitialize = new TeamDeathmatchInitialize { MatchDuration = _matchSeconds * 1000, MatchFragLimit = _fragLimit }
+				TeamDeathmatchInitialize = new TeamDeathmatchInitialize { MatchDuration = _matchSeconds * 1000, MatchFragLimit = _targetScore }
 			});
 			if (_phase == Phase.Empty)
 			{
@@ -277,9 +277,9 @@ namespace Servers
 			if (_grabPoints || killer == null || victim == null || killer.Team == victim.Team)
 				return;
 			int frags = TeamScore(killer.Team);
-			if (frags >= _fragLimit)
+			if (frags >= _targetScore)
 				Finish(killer.Team);
-			else if (frags >= _fragLimit - 1 && (!_countdown || _countdownTeam != killer.Team))
+			else if (frags >= _targetScore - 1 && (!_countdown || _countdownTeam != killer.Team))
 			{
 				// One frag from the limit: the clock becomes the server's countdown for that team. Its ticks come a
 				// second apart from its start; a countdown that passes to the other team ticks at once.
@@ -312,7 +312,7 @@ namespace Servers
 			if (_phase == Phase.Match && pickup.PickupSpawnpointId >= 0)
 				_pendingPickups.Add(new PendingPickup { Left = PickupRespawnSeconds, PointId = pickup.PickupSpawnpointId, Type = pickup.PickableType });
 			SendScoreboard();
-			if (_grabPoints && unit != null && _phase == Phase.Match && TeamScore(unit.Team) >= _fragLimit)
+			if (_grabPoints && unit != null && _phase == Phase.Match && TeamScore(unit.Team) >= _targetScore)
 				Finish(unit.Team);
 		}
 
