@@ -68,8 +68,8 @@ namespace UnityEngine.Internal
 			foreach (var f in Serialization.SerializedFields(target.GetType()))
 			{
 				var value = f.GetValue(target);
-				var obj = value as Object;
-				if (value == null || (obj != null && obj.m_Destroyed))
+				var asObject = value as Object;
+				if (value == null || (asObject != null && asObject.m_Destroyed))
 				{
 					value = MakeDefault(f.FieldType, f.Name, owner, depth, chain, received);
 					if (value != null) f.SetValue(target, value);
