@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Collider and BoxCollider (Unity engine): kept settings; no shapes are tested but a static
-// box's top face, the ground of Physics.
+// Stand-in for UnityEngine.Collider and BoxCollider (Unity engine): kept settings; no shapes are tested but boxes: a
+// static box's top face is the ground of Physics, and raycasts hit boxes.
 namespace UnityEngine
 {
 	public class Collider : Component

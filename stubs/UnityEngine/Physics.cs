@@ -66,7 +66,7 @@ namespace UnityEngine
 		}
 
 		/// The enabled box colliders of the loaded scenes' active objects that the ray meets within maxDistance (triggers
-		/// too unless ignored), nearest first, as many as results holds; layers are not kept here.
+		/// too unless ignored), nearest first, as many as results holds; the layer mask is not applied here.
 		public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity,
 			int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
