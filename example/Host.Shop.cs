@@ -93,8 +93,7 @@ namespace Example
 		static readonly string[] s_Rarities = { "Common", "Rare", "Epic", "Legendary" };
 
 		/// <summary>
-		/// The main menu's chest parts (issue 12, chests): each chest button its own, the slot template's chest looks by
-		/// rarity.
+		/// The main menu's chest parts: each chest button its own, the slot template's chest looks by rarity.
 		/// </summary>
 		static void RegisterChestParts(GameObject mainMenu)
 		{

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace DesertWars.Tests.Chests
 {
-	/// <summary>F4-F6 and slip 16: the popup of a chest in its slot, its buttons and its rewards.</summary>
+	/// <summary>The popup of a chest in its slot, its buttons and its rewards.</summary>
 	public class ChestPopupTests : ChestTest
 	{
 		static ChestPopupScreen Popup { get { return Screen<ChestPopupScreen>(); } }

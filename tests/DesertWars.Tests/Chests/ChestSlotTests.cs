@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DesertWars.Tests.Chests
 {
-	/// <summary>F1-F3: the main menu's four chest slots.</summary>
+	/// <summary>The main menu's four chest slots.</summary>
 	public class ChestSlotTests : ChestTest
 	{
 		[Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DesertWars.Tests.Chests
 {
-	/// <summary>F9-F12: the crown chest and the battle crate of the main menu.</summary>
+	/// <summary>The crown chest and the battle crate of the main menu.</summary>
 	public class KingChestAndCrateTests : ChestTest
 	{
 		static KingChestModule King { get { return Resolve<KingChestModule>(); } }

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace DesertWars.Tests.Chests
 {
-	/// <summary>F7, F8, F13: the reward reveal, its tiles and the rarity colours.</summary>
+	/// <summary>The reward reveal, its tiles and the rarity colours.</summary>
 	public class RewardsTests : ChestTest
 	{
 		static RewardsPopupScreen Reveal { get { return Screen<RewardsPopupScreen>(); } }

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace DesertWars.Tests.Start
 {
-	/// <summary>From the menu to a battle scene and back (A3-A8, A10), on whatever the battle scene holds.</summary>
+	/// <summary>From the menu to a battle scene and back, on whatever the battle scene holds.</summary>
 	public class LevelFlowTests : GameTest
 	{
 		static string Active { get { return SceneManager.GetActiveScene().name; } }
