@@ -40,10 +40,10 @@ namespace DesertWars.Tests.Menu
 				Example.Host.Profile.AddPromoCode(code, function, parameter);
 			Press(Bar, "_settingsButton");
 			Frames(1);
-			var settings = Gui.TopOverlay;
-			((SettingsScreen)settings).ShowPromoCodesScreen();
+			var settings = (SettingsScreen)Gui.TopOverlay;
+			settings.ShowPromoCodesScreen();
 			Part<TMP_InputField>(settings, "_promoCode").text = code;
-			((SettingsScreen)settings).SendPromocode();
+			settings.SendPromocode();
 			Run(() => Dialog is GenericMessageBoxScreen);
 		}
 	}
