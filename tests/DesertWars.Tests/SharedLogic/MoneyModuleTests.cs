@@ -19,7 +19,7 @@ namespace DesertWars.Tests.SharedLogic
 			Money.OnRealChanged.Subscribe(() => changed++);
 			var real = Money.Real;
 
-			Assert.True(SharedLogicCommand.MoneyModule.TryToSpend(0, 5));
+			Assert.True(SharedLogicCommand.MoneyModule.TryToSpend(MoneyType.Hard, 5));
 
 			Assert.Equal(real - 5, Money.Real);
 			Assert.Equal(1, changed);
