@@ -61,9 +61,9 @@ namespace DesertWars.Tests.Match
 			Assert.False(Hud.statsButton.activeSelf);
 
 			Engine.ClickGui(mode.botSpawnPresets[0].verticalName);
-			Assert.True(Run(() => Part<System.Collections.Generic.List<GameObject>>(mode, "bots").Count == 2
-				&& Part<System.Collections.Generic.List<GameObject>>(mode, "bots").All(b => b.GetComponent<VehicleBotInput>() != null && !b.GetComponent<VehicleBotInput>().enabled)));
-			var bots = Part<System.Collections.Generic.List<GameObject>>(mode, "bots").Select(b => b.GetComponent<CarScript>()).ToList();
+			Assert.True(Run(() => Part<List<GameObject>>(mode, "bots").Count == 2
+				&& Part<List<GameObject>>(mode, "bots").All(b => b.GetComponent<VehicleBotInput>() != null && !b.GetComponent<VehicleBotInput>().enabled)));
+			var bots = Part<List<GameObject>>(mode, "bots").Select(b => b.GetComponent<CarScript>()).ToList();
 			Assert.All(bots, b => Assert.Equal(0.5f, b.damageable.hitpoints / b.damageable.maxHitpoints, 3));
 			var spot = bots[0].transform.position;
 			Frames(30);
@@ -90,8 +90,8 @@ namespace DesertWars.Tests.Match
 		{
 			var mode = OpenDebugScene();
 			Engine.ClickGui(mode.botSpawnPresets[0].horizontalName);
-			Assert.True(Run(() => Part<System.Collections.Generic.List<GameObject>>(mode, "bots").Count == 2));
-			var bot = Part<System.Collections.Generic.List<GameObject>>(mode, "bots")[0].GetComponent<CarScript>();
+			Assert.True(Run(() => Part<List<GameObject>>(mode, "bots").Count == 2));
+			var bot = Part<List<GameObject>>(mode, "bots")[0].GetComponent<CarScript>();
 			Frames(30);
 			var view = bot.GetComponent<RigidbodyView>();
 			var body = bot.GetComponent<Rigidbody>();
