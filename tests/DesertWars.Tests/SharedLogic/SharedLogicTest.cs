@@ -50,9 +50,9 @@ namespace DesertWars.Tests.SharedLogic
 		}
 
 		/// <summary>Moves the shared time on.</summary>
-		protected void Advance(TimeSpan time)
+		protected void Advance(TimeSpan span)
 		{
-			Time.SetServerTime(Time.Now + time);
+			Time.SetServerTime(Time.Now + span);
 		}
 
 		/// <summary>The state as the next start loads it: serialized and read into a new core.</summary>

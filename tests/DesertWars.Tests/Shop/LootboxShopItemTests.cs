@@ -34,16 +34,16 @@ namespace DesertWars.Tests.Shop
 			StartInMenu();
 			var free = Cards<LootboxShopItem>(OpenShop(), 1)[0];
 			var freeStuff = Resolve<FreeStuffModule>();
-			var now = Resolve<LordaraLib.ServerClientUtils.SharedTime>();
+			var time = Resolve<LordaraLib.ServerClientUtils.SharedTime>();
 			Assert.Equal("<color=#74E3E8FF>Free</color>", Text(free, "Price"));
 
 			free.OnClickFree();
-			Assert.True(freeStuff.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.Chest, now.Now));
+			Assert.True(freeStuff.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.Chest, time.Now));
 			Assert.Equal("RewardsPopupScreen", Gui.TopDialog.name);
 			Assert.Contains("Watch ad", Text(free, "Price"));
 
 			free.OnClickFree();
-			Assert.True(freeStuff.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Chest, now.Now));
+			Assert.True(freeStuff.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Chest, time.Now));
 			Assert.Contains("Advertisement.Show: rewardedVideo", Log);
 			Assert.True(Shown(free, "blocker"));
 			Assert.Empty(Errors);
