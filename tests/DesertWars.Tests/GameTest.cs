@@ -75,7 +75,7 @@ namespace DesertWars.Tests
 		}
 
 		/// <summary>The program's own statics that a fresh process would start without.</summary>
-		static void ResetStatics()
+		protected static void ResetStatics()
 		{
 			foreach (var name in new[] { "_commandProcessorEventHandler", "_requestQueue", "_definitions" })
 				typeof(TaskInitDependencyInjection).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);

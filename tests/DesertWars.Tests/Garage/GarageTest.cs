@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.UI;
 using TMPro;
@@ -15,7 +14,7 @@ namespace DesertWars.Tests.Garage
 		{
 			Frames(2);
 			Engine.Reset();
-			typeof(GameTest).GetMethod("ResetStatics", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+			ResetStatics();
 			Example.Host.RegisterScenes();
 			Example.Host.RegisterPrefabs();
 			Log.Clear();
