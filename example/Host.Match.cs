@@ -40,8 +40,8 @@ namespace Example
 		}
 
 		/// <summary>
-		/// A battle scene: the mode picker with the game modes (inactive until picked; the team deathmatch carries the
-		/// matchmaking connector), and the arena.
+		/// A battle scene: the mode picker with the game modes (inactive until picked, each with the matchmaking
+		/// connector), and the arena.
 		/// </summary>
 		static void BuildBattleScene()
 		{
