@@ -16,7 +16,6 @@ namespace Example
 			Engine.RegisterPrefab("CarHeal", () => Effect("CarHeal"));
 			Engine.RegisterPrefab("CarSparks", () => Effect("CarSparks"));
 			Engine.RegisterPrefab("CarDebris", () => Effect("CarDebris"));
-			Engine.RegisterPrefab("HealthBar", () => Widget<HealthBar>());
 			Engine.RegisterPrefab("TargetMarker", () => Widget<TargetMarker>());
 			Engine.RegisterPrefab("OffscreenIndicator", () => Widget<OffscreenIndicator>());
 			Engine.RegisterPrefab("DestroyerBomb", () => new GameObject("DestroyerBomb", typeof(MeshRenderer), typeof(DestroyerBomb)));
