@@ -53,7 +53,7 @@ namespace Example
 			Engine.RegisterPrefab("Rarity", () =>
 			{
 				var rarity = new GameObject("Rarity", typeof(Rarity));
-				Set(rarity.GetComponent<Rarity>(), "_rarityContainers", Array.ConvertAll(new[] { "Common", "Rare", "Epic", "Legendary" },
+				Set(rarity.GetComponent<Rarity>(), "_rarityContainers", Array.ConvertAll(s_Rarities,
 					name => Resources.Load<LootboxContentDescription>("Rarity/" + name)));
 				return rarity;
 			});
