@@ -46,7 +46,7 @@ namespace DesertWars.Tests.Chests
 			Frames(2);
 		}
 
-		/// <summary>Taps the slot and runs until the screen it opens is up.</summary>
+		/// <summary>Taps the slot and runs the two frames in which the screen it opens comes up.</summary>
 		protected void Tap(int slot)
 		{
 			Press(Slot(slot), "SlotButton");
