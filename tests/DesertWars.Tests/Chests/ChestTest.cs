@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using LordaraLib.ServerClientUtils;
 using LordaraLib.SharedLogic.Modules;
 using LordaraLib.UI;
@@ -55,7 +54,7 @@ namespace DesertWars.Tests.Chests
 		/// <summary>The state the animator plays.</summary>
 		protected static string Playing(Animator animator)
 		{
-			return (string)typeof(Animator).GetField("m_State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animator);
+			return Part<string>(animator, "m_State");
 		}
 	}
 }

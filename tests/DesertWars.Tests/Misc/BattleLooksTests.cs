@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using TestPlugins.DesertWars.Protobuff;
 using UnityEngine;
 using Xunit;
@@ -33,7 +32,7 @@ namespace DesertWars.Tests.Misc
 			var camera = Shader.GetGlobalMatrix("_PlanarShadowMatrix_VP").MultiplyPoint(Camera.main.transform.position);
 			Assert.Equal(-0.95f, camera.x, 3);
 			Assert.Equal(0f, camera.y, 3);
-			var anchor = (Transform)typeof(ShadowRotator).GetField("anchor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Sun.GetComponent<ShadowRotator>());
+			var anchor = Part<Transform>(Sun.GetComponent<ShadowRotator>(), "anchor");
 			var toPlayer = (CarScript.Player.transform.position - anchor.position).normalized;
 			Assert.True(Vector3.Dot(toPlayer, Sun.transform.forward) > 0.9999f);
 		}
@@ -55,7 +54,7 @@ namespace DesertWars.Tests.Misc
 		{
 			StartMatch();
 			var flares = Object.FindObjectOfType<FlaresRenderer>();
-			var mesh = (Mesh)typeof(FlaresRenderer).GetField("_mesh", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(flares);
+			var mesh = Part<Mesh>(flares, "_mesh");
 			var lamps = FlareProxy.Instances.Where(f => f.name == "Lamp").ToArray();
 			lamps[0].transform.rotation = Quaternion.LookRotation(-flares.transform.forward);
 			lamps[1].transform.rotation = Quaternion.LookRotation(flares.transform.forward);
@@ -77,7 +76,7 @@ namespace DesertWars.Tests.Misc
 
 			foreach (var look in Object.FindObjectsOfType<SwitchMaterial>())
 			{
-				bool mine = (Team)typeof(SwitchMaterial).GetField("_team", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look) == PhotonNetwork.player.GetTeam();
+				bool mine = Part<Team>(look, "_team") == PhotonNetwork.player.GetTeam();
 				Assert.StartsWith(mine ? "allyMaterial" : "enemyMaterial", look.GetComponent<Renderer>().sharedMaterial.name);
 			}
 		}
