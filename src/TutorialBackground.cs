@@ -49,7 +49,7 @@ public class TutorialBackground : MonoBehaviour {
 
     IEnumerator FadeOutRoutine() {
         Color c = image.color;
-        // Fades out three times faster, then hides the overlay screen once alpha hits zero.
+        // Fades out 2.25 times faster (1.5 per second), then hides the overlay screen once alpha hits zero.
         while(c.a > 0) {
             yield return null;
             c.a = Mathf.MoveTowards(c.a, 0, Time.deltaTime * 1.5f);
