@@ -113,14 +113,14 @@ public class FlaresRenderer : MonoBehaviour
 		_vertices.Clear();
 		_colors.Clear();
 
-		var flareVertexCount = _flareMesh.vertices;
+		var flareVertices = _flareMesh.vertices;
 		for(int i = 0; i < flares.Count; ++i)
 		{
 			// Fades flares by how directly they face the camera. The square root softens the
 			// falloff, so 0.25 becomes 0.5.
 			var alpha = Mathf.Clamp01( Vector3.Dot(cameraForward, flares[i].transform.forward));
 			alpha = Mathf.Sqrt(alpha);
-			for(int j = 0; j < flareVertexCount.Length; ++j)
+			for(int j = 0; j < flareVertices.Length; ++j)
 				_colors.Add(flares[i].GetColor() * alpha);
 
 			// zero out culled flares
@@ -128,15 +128,15 @@ public class FlaresRenderer : MonoBehaviour
 			{
 				// Culled flares keep their vertex slots, collapsed to the origin, so the index
 				// offsets stay valid.
-				for(int j = 0; j < flareVertexCount.Length; ++j)
+				for(int j = 0; j < flareVertices.Length; ++j)
 					_vertices.Add( Vector3.zero);
 				continue;
 			}
 
 			var flareTransform = flares[i].transform;
 			var matrix = Matrix4x4.TRS(flareTransform.position, cameraRotation, flareTransform.localScale);
-			for(int j = 0; j < flareVertexCount.Length; ++j)
-				_vertices.Add( matrix.MultiplyPoint3x4( flareVertexCount[j]));
+			for(int j = 0; j < flareVertices.Length; ++j)
+				_vertices.Add( matrix.MultiplyPoint3x4( flareVertices[j]));
 		}
 
 		_mesh.SetVertices(_vertices);

@@ -89,22 +89,22 @@ public class HighlightNearestFace : MonoBehaviour
 
 	Vector3 FaceCenter(pb_Object pb, pb_Face face)
 	{
-		Vector3[] v = pb.vertices;
-		Vector3 c = Vector3.zero;
+		Vector3[] vertices = pb.vertices;
+		Vector3 center = Vector3.zero;
 		
 		// Averages each distinct vertex once, even when a face's triangles share it. A quad with
 		// corners (0,0,0), (2,0,0), (0,0,2) and (2,0,2) gives (1,0,1).
 		foreach(int i in face.distinctIndices)
 		{
-			c.x += v[i].x;
-			c.y += v[i].y;
-			c.z += v[i].z;
+			center.x += vertices[i].x;
+			center.y += vertices[i].y;
+			center.z += vertices[i].z;
 		}
 		
-		float num = (float)face.distinctIndices.Length;
-		c.x /= num;
-		c.y /= num;
-		c.z /= num;
-		return c;		
+		float count = (float)face.distinctIndices.Length;
+		center.x /= count;
+		center.y /= count;
+		center.z /= count;
+		return center;		
 	}
 }
