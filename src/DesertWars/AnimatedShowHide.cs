@@ -18,7 +18,7 @@ namespace DesertWars {
         private CanvasGroup _canvasGroup;
 
         private Tweener _tweener;
-        private float _tweenSpeed = 0.3f;
+        private float _fullFadeDuration = 0.3f;
 
         /// <summary>
         /// Killing the previous tween stops two tweens writing alpha at once.
@@ -53,7 +53,7 @@ namespace DesertWars {
         /// Duration scales with remaining distance: 0.3 s for a full fade, 0.15 s from alpha 0.5.
         /// </summary>
         private float DurationToValue(float target) {
-            return Mathf.Abs(_canvasGroup.alpha - target) * _tweenSpeed;
+            return Mathf.Abs(_canvasGroup.alpha - target) * _fullFadeDuration;
         }
 
         public void Back() {

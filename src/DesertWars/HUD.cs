@@ -245,7 +245,7 @@ namespace DesertWars
 
             _scoreboardStateHolder.OnUpdateState += ScoreboardStateHolderOnOnUpdateState;
 
-            _shaderValue = Shader.PropertyToID("_Flow");
+            _flowPropertyId = Shader.PropertyToID("_Flow");
 
 			_graphicRaycaster = _gui.Canvas.GetComponent<GraphicRaycaster>();
 			_graphicRaycasterPopups = _gui.PopUpCanvas.GetComponent<GraphicRaycaster>();
@@ -548,10 +548,10 @@ namespace DesertWars
         {
             set
             {
-                var v = _healthBar.rectTransform.sizeDelta;
-                var w = _healthBar.transform.parent.GetComponent<RectTransform>().rect.width;
-                v.x = Mathf.Lerp(-w, 0.0f, value);
-                _healthBar.rectTransform.sizeDelta = v;
+                var size = _healthBar.rectTransform.sizeDelta;
+                var parentWidth = _healthBar.transform.parent.GetComponent<RectTransform>().rect.width;
+                size.x = Mathf.Lerp(-parentWidth, 0.0f, value);
+                _healthBar.rectTransform.sizeDelta = size;
             }
         }
 
@@ -561,27 +561,25 @@ namespace DesertWars
             {
                 if (_barrier != null)
                 {
-                    var v = _barrier.rectTransform.sizeDelta;
+                    var size = _barrier.rectTransform.sizeDelta;
 
-                    float w;
-                    var r = _barrier.transform.parent.GetComponent<RectTransform>().rect;
-                    w = r.width;
+                    var parentWidth = _barrier.transform.parent.GetComponent<RectTransform>().rect.width;
 
-                    var c = _barrier.color;
+                    var color = _barrier.color;
                     // The barrier is fully hidden at exactly zero and fully opaque at any other
                     // value; its width uses the same 0..1 mapping as Health.
                     if (value == 0f)
                     {
-                        c.a = 0;
+                        color.a = 0;
                     }
                     else
                     {
-                        c.a = 1;
+                        color.a = 1;
                     }
-                    _barrier.color = c;
+                    _barrier.color = color;
 
-                    v.x = Mathf.Lerp(-w, 0.0f, value);
-                    _barrier.rectTransform.sizeDelta = v;
+                    size.x = Mathf.Lerp(-parentWidth, 0.0f, value);
+                    _barrier.rectTransform.sizeDelta = size;
                 }
             }
         }
@@ -913,7 +911,7 @@ namespace DesertWars
             _inactivityText.fontSharedMaterial.SetFloat("_FaceDilate", -0.1f + 0.4f * Mathf.PingPong(Time.unscaledTime, 0.5f));
         }
 
-        private int _shaderValue;
+        private int _flowPropertyId;
 
         private GraphicRaycaster _graphicRaycaster;
         private GraphicRaycaster _graphicRaycasterPopups;

@@ -71,7 +71,7 @@ namespace DesertWars
         private AlignToWorldObject _allign;
         private Sequence _sequence;
 
-        private float _tweenSpeed = 0.3f;
+        private float _fullFadeDuration = 0.3f;
         private List<TextMeshProUGUI> activeNumbers = new List<TextMeshProUGUI>();
 
         private int _scoresAmount = -1;
@@ -206,11 +206,11 @@ namespace DesertWars
         public void SetMaxHealth(int health)
         {
             // Each bar stands for 50 health; a remainder adds a partial bar.
-            int fractialPart = health % healthPerBar;
+            int remainder = health % healthPerBar;
 
             int numberOfBars = 0;
 
-            if (fractialPart == 0)
+            if (remainder == 0)
             {
                 numberOfBars = (int)(health / healthPerBar);
                 _barsLayout.spacing = 0;
@@ -219,12 +219,12 @@ namespace DesertWars
             {
                 numberOfBars = (int)(health / healthPerBar) + 1;
 
-                var width = (_barsLayout.transform as RectTransform).rect;
+                var layoutRect = (_barsLayout.transform as RectTransform).rect;
                 // The spacing squeezes the bars so the last one shows only the remainder: 120
-                // health gives 3 bars and a reminder of 0.6.
-                float reminder = 1.0f - (fractialPart * 1.0f / healthPerBar);
+                // health gives 3 bars and a barRemainder of 0.6.
+                float barRemainder = 1.0f - (remainder * 1.0f / healthPerBar);
 
-                _barsLayout.spacing = width.width / numberOfBars * reminder;
+                _barsLayout.spacing = layoutRect.width / numberOfBars * barRemainder;
             }
 
             for (int i = 0; i < _bars.Length; i++)
@@ -249,10 +249,10 @@ namespace DesertWars
             // The first inactive text is reused; if all are busy, a new one joins the shared pool.
             for (int i = 0; i < numbersPool.Count; i++)
             {
-                var items = numbersPool[i];
-                if (!items.gameObject.activeInHierarchy)
+                var pooled = numbersPool[i];
+                if (!pooled.gameObject.activeInHierarchy)
                 {
-                    text = items;
+                    text = pooled;
                     break;
                 }
             }
@@ -334,7 +334,7 @@ namespace DesertWars
         private float DurationToValue(float target)
         {
             CanvasGroup cg = _floatingCombatTextPrefab.GetComponent<CanvasGroup>();
-            return Mathf.Abs(cg.alpha - target) * _tweenSpeed;
+            return Mathf.Abs(cg.alpha - target) * _fullFadeDuration;
         }
 
         private void OnDisable()
