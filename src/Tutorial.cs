@@ -219,25 +219,25 @@ public class Tutorial : MonoBehaviour {
     }
 
     void DisableLayout() {
-        var a = targetGameObject.GetComponentInParent<ContentSizeFitter>();
-        if (a != null) a.enabled = false;
-        var b = targetGameObject.GetComponentInParent<GridLayoutGroup>();
-        if (b != null) b.enabled = false;
-        var c = targetGameObject.GetComponentInParent<HorizontalLayoutGroup>();
-        if (c != null) c.enabled = false;
-        var d = targetGameObject.GetComponentInParent<VerticalLayoutGroup>();
-        if (d != null) d.enabled = false;
+        var sizeFitter = targetGameObject.GetComponentInParent<ContentSizeFitter>();
+        if (sizeFitter != null) sizeFitter.enabled = false;
+        var gridLayout = targetGameObject.GetComponentInParent<GridLayoutGroup>();
+        if (gridLayout != null) gridLayout.enabled = false;
+        var horizontalLayout = targetGameObject.GetComponentInParent<HorizontalLayoutGroup>();
+        if (horizontalLayout != null) horizontalLayout.enabled = false;
+        var verticalLayout = targetGameObject.GetComponentInParent<VerticalLayoutGroup>();
+        if (verticalLayout != null) verticalLayout.enabled = false;
     }
 
     void EnableLayout() {
-        var a = targetGameObject.GetComponentInParent<ContentSizeFitter>();
-        if (a != null) a.enabled = true;
-        var b = targetGameObject.GetComponentInParent<GridLayoutGroup>();
-        if (b != null) b.enabled = true;
-        var c = targetGameObject.GetComponentInParent<HorizontalLayoutGroup>();
-        if (c != null) c.enabled = true;
-        var d = targetGameObject.GetComponentInParent<VerticalLayoutGroup>();
-        if (d != null) d.enabled = true;
+        var sizeFitter = targetGameObject.GetComponentInParent<ContentSizeFitter>();
+        if (sizeFitter != null) sizeFitter.enabled = true;
+        var gridLayout = targetGameObject.GetComponentInParent<GridLayoutGroup>();
+        if (gridLayout != null) gridLayout.enabled = true;
+        var horizontalLayout = targetGameObject.GetComponentInParent<HorizontalLayoutGroup>();
+        if (horizontalLayout != null) horizontalLayout.enabled = true;
+        var verticalLayout = targetGameObject.GetComponentInParent<VerticalLayoutGroup>();
+        if (verticalLayout != null) verticalLayout.enabled = true;
     }
 
     [ContextMenu("Toggle Step")]

@@ -404,22 +404,22 @@ namespace DesertWars
 		}
 
 		/// <summary>
-		/// Leaves exactly one waypoint active; wid must be a valid index.
+		/// Leaves exactly one waypoint active; waypointIndex must be a valid index.
 		/// </summary>
-		void ActivateWaypoint(int wid)
+		void ActivateWaypoint(int waypointIndex)
 		{
 			for (int i = 0; i < waypoints.Length; i++)
 				waypoints[i].gameObject.SetActive(false);
 
-			waypoints[wid].gameObject.SetActive(true);
+			waypoints[waypointIndex].gameObject.SetActive(true);
 		}
 
-		void ActivateInclinationTrigger(int wid)
+		void ActivateInclinationTrigger(int waypointIndex)
 		{
 			for (int i = 0; i < inclinationTriggers.Length; i++)
 				inclinationTriggers[i].gameObject.SetActive(false);
 
-			inclinationTriggers[wid].gameObject.SetActive(true);
+			inclinationTriggers[waypointIndex].gameObject.SetActive(true);
 		}
 
 		private void OnDestroy()
