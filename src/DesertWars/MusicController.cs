@@ -20,7 +20,7 @@ namespace DesertWars
             SceneManagerOnActiveSceneChanged(SceneManager.GetActiveScene(), SceneManager.GetActiveScene());
         }
 
-        private void SceneManagerOnActiveSceneChanged(Scene arg0, Scene scene)
+        private void SceneManagerOnActiveSceneChanged(Scene previous, Scene scene)
         {
             // Kills the running fade-in; a pending fade-out still turns its old track off.
             KillTweener();
