@@ -101,7 +101,7 @@ public class HighlightNearestFace : MonoBehaviour
 			center.z += vertices[i].z;
 		}
 		
-		float count = (float)face.distinctIndices.Length;
+		float count = face.distinctIndices.Length;
 		center.x /= count;
 		center.y /= count;
 		center.z /= count;

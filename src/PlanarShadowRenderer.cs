@@ -205,7 +205,7 @@ public class PlanarShadowRenderer : MonoBehaviour
 
 	static float Frac(float value)
 	{ 
-		return value - (float)System.Math.Truncate((double)value);
+		return value - (float)System.Math.Truncate(value);
 	}
 
 

@@ -212,12 +212,12 @@ namespace DesertWars
 
             if (remainder == 0)
             {
-                numberOfBars = (int)(health / healthPerBar);
+                numberOfBars = health / healthPerBar;
                 _barsLayout.spacing = 0;
             }
             else
             {
-                numberOfBars = (int)(health / healthPerBar) + 1;
+                numberOfBars = health / healthPerBar + 1;
 
                 var layoutRect = (_barsLayout.transform as RectTransform).rect;
                 // The spacing squeezes the bars so the last one shows only the remainder: 120

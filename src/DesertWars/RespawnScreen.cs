@@ -154,7 +154,7 @@ namespace DesertWars {
 			int timeLeft = amount;
 
 			MoveRespawnStatusBar();
-			_text.SetText(_loc.Get($"Getready"));
+			_text.SetText(_loc.Get("Getready"));
 
 			while (timeLeft >= 0) {
 				if (timeLeft > 0) {
